@@ -15,9 +15,8 @@ using System.IO;
 
 namespace MelleRia.Cad.PlugIn
 {
-    public class FunctionLogic
+    public partial class FunctionLogic
     {
-        public static string needCloseFilePaths;
 
         /// <summary>
         /// 更改相关联的辅助文件路径

@@ -13,7 +13,7 @@ using Exception = System.Exception;
 
 namespace MelleRia.Cad.PlugIn
 {
-    public class FunctionLogic
+    public partial class FunctionLogic
     {
         /// <summary>
         /// 图纸拆分

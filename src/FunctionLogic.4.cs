@@ -22,7 +22,7 @@ using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 namespace MelleRia.Cad.PlugIn
 {
     //功能逻辑
-    public class FunctionLogic
+    public partial class FunctionLogic
     {
         /// <summary>
         /// 将基本属性写入自身XData

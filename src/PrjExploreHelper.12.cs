@@ -11,10 +11,9 @@ using System.Drawing;
 
 namespace MelleRia.Cad.PlugIn
 {
-    public class PrjExploreHelper
+    public partial class PrjExploreHelper
     {
         #region 右键快捷菜单实现
-        public static PrjExplorerElectricity m_prjExplorerElectricity;
 
 
         /// <summary>

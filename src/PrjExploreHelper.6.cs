@@ -15,9 +15,8 @@ using webWindow = MelleRia.Cad.ResourceDialog.webhtp;
 
 namespace MelleRia.Cad.PlugIn
 {
-    public class PrjExploreHelper
+    public partial class PrjExploreHelper
     {
-        public static PrjExplorer m_prjExplorer;
 
         public static void DesignListMenu_onSubmit(object sender, EventArgs e)
         {

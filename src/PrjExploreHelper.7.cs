@@ -16,9 +16,8 @@ using BaseDataCache;
 
 namespace MelleRia.Cad.PlugIn
 {
-    public class PrjExploreHelper
+    public partial class PrjExploreHelper
     {
-        public static MelleRia.Cad.ResourceDialog.PrjExplorer m_prjExplorer;
 
         public static void DesignListMenu_onBindingDownloadWithResult(object sender, EventArgs e)
         {

@@ -4,6 +4,9 @@ namespace MelleRia.Cad.PlugIn
 {
     internal partial struct ads_name
     {
+        private unsafe fixed int buffer[2];
+        unsafe private int* item { get { fixed (int* p = buffer) return p; } }
+
         /// <summary>
         /// Copies only the first two elements of item from src.
         /// </summary>

@@ -1,0 +1,3 @@
+namespace MelleRia.Cad.ResourceDialog
+{
+}
