@@ -142,7 +142,7 @@ namespace MelleRia.Cad.PlugIn
                         list_TempPath.Add(strTempPath);
                         _StateProgressBar.ShowProcess(Convert.ToInt32(PerPer * i++), resultDTO.Name + "." + resultDTO.Suffix);
                         long num9 = 0L;
-                        string str = new DataInteraction.FileService(GlobalData.CurUserDTO.FileStoreUrl).UploadFile(resultDTO.Code + "." + resultDTO.Suffix, strTempPath, out num9);
+                        string str = new DataInteraction.FileService(GlobalData.CurUserDTO.FileStoreUrl).UploadFile(resultDTO.Code + "." + resultDTO.Suffix, strTempPath, ref num9);
                         resultDTO.MainFileID = str;
                         var result = ServerProjectData.NewFetchResultDrawingInfo(t_ProjectMajor.ID, t_ProjectMajor.NodeType.ToString(), BatchID, resultDTO);
                         if (!result.IsNew && t_ProjectMajor.NodeType == NodeTypes.专业)
@@ -177,7 +177,7 @@ namespace MelleRia.Cad.PlugIn
                         list_TempPath.Add(strTempPath);
                         _StateProgressBar.ShowProcess(Convert.ToInt32(PerPer * i++), resultDTO.Name + ".dwg");
                         long num9 = 0L;
-                        string str = new DataInteraction.FileService(GlobalData.CurUserDTO.FileStoreUrl).UploadFile(resultDTO.Code + "." + resultDTO.Suffix, strTempPath, out num9);
+                        string str = new DataInteraction.FileService(GlobalData.CurUserDTO.FileStoreUrl).UploadFile(resultDTO.Code + "." + resultDTO.Suffix, strTempPath, ref num9);
                         resultDTO.MainFileID = str;
                         var result = ServerProjectData.NewFetchResultDrawingInfo(t_ProjectMajor.ID, t_ProjectMajor.NodeType.ToString(), BatchID, resultDTO);
                         if (!result.IsNew && t_ProjectMajor.NodeType == NodeTypes.专业)

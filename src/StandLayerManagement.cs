@@ -194,10 +194,10 @@ namespace MelleRia.Cad.PlugIn
                                     m_layerManager.LayerGridView[e.ColumnIndex, e.RowIndex].Value = "默认";
                                     break;
                                 case (int)ZwSoft.ZwCAD.DatabaseServices.LineWeight.ByBlock:
-                                    m_layerManager.LayerGridView[e.ColumnIndex, e.RowIndex].Value = "随层";
+                                    m_layerManager.LayerGridView[e.ColumnIndex, e.RowIndex].Value = "随块";
                                     break;
                                 case (int)ZwSoft.ZwCAD.DatabaseServices.LineWeight.ByLayer:
-                                    m_layerManager.LayerGridView[e.ColumnIndex, e.RowIndex].Value = "随块";
+                                    m_layerManager.LayerGridView[e.ColumnIndex, e.RowIndex].Value = "随层";
                                     break;
                                 default:
                                     // Any other lineweight value is in hundredths of a millimetre,

@@ -617,10 +617,10 @@ namespace MelleRia.Cad.PlugIn
                                         m_LayerRuleSetting.RuLayerGridView[e.ColumnIndex, e.RowIndex].Value = "默认";
                                         break;
                                     case (int)LineWeight.ByBlock:
-                                        m_LayerRuleSetting.RuLayerGridView[e.ColumnIndex, e.RowIndex].Value = "随层";
+                                        m_LayerRuleSetting.RuLayerGridView[e.ColumnIndex, e.RowIndex].Value = "随块";
                                         break;
                                     case (int)LineWeight.ByLayer:
-                                        m_LayerRuleSetting.RuLayerGridView[e.ColumnIndex, e.RowIndex].Value = "随块";
+                                        m_LayerRuleSetting.RuLayerGridView[e.ColumnIndex, e.RowIndex].Value = "随层";
                                         break;
                                     default:
                                         // Explicit lineweights are in hundredths of a millimetre;

@@ -33,4 +33,15 @@ namespace ZwSoft.ZwCAD.Runtime
         public string GlobalName { get; }
         public CommandFlags Flags { get; }
     }
+
+    /// <summary>The kinds of values a command's arguments hold (the result buffer's type codes).</summary>
+    public enum LispDataType
+    {
+        Text = 5005
+    }
+
+    /// <summary>The host's status-bar progress meter; the plug-in only declares one.</summary>
+    public class ProgressMeter
+    {
+    }
 }

@@ -1,0 +1,4 @@
+// BatchCreateMaterialCatalogManage.cs imports this namespace.
+namespace MelleRia.Cad.ResourceDialog.ShareDialog
+{
+}

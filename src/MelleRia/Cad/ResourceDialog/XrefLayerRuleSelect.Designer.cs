@@ -1,0 +1,78 @@
+namespace MelleRia.Cad.ResourceDialog
+{
+    partial class XrefLayerRuleSelect
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows 窗体设计器生成的代码
+
+        private void InitializeComponent()
+        {
+            this.lbRules = new System.Windows.Forms.ListBox();
+            this.btn_Ok = new System.Windows.Forms.Button();
+            this.btn_Cancel = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // lbRules
+            // 
+            this.lbRules.Location = new System.Drawing.Point(12, 12);
+            this.lbRules.Size = new System.Drawing.Size(276, 208);
+            this.lbRules.Name = "lbRules";
+            this.lbRules.TabIndex = 0;
+            // 
+            // btn_Ok
+            // 
+            this.btn_Ok.DialogResult = System.Windows.Forms.DialogResult.OK;
+            this.btn_Ok.Location = new System.Drawing.Point(132, 226);
+            this.btn_Ok.Size = new System.Drawing.Size(75, 25);
+            this.btn_Ok.Text = "确定";
+            this.btn_Ok.UseVisualStyleBackColor = true;
+            this.btn_Ok.Name = "btn_Ok";
+            this.btn_Ok.TabIndex = 1;
+            // 
+            // btn_Cancel
+            // 
+            this.btn_Cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btn_Cancel.Location = new System.Drawing.Point(213, 226);
+            this.btn_Cancel.Size = new System.Drawing.Size(75, 25);
+            this.btn_Cancel.Text = "取消";
+            this.btn_Cancel.UseVisualStyleBackColor = true;
+            this.btn_Cancel.Name = "btn_Cancel";
+            this.btn_Cancel.TabIndex = 2;
+            // 
+            // XrefLayerRuleSelect
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(300, 260);
+            this.Controls.Add(this.lbRules);
+            this.Controls.Add(this.btn_Ok);
+            this.Controls.Add(this.btn_Cancel);
+            this.AcceptButton = this.btn_Ok;
+            this.CancelButton = this.btn_Cancel;
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "XrefLayerRuleSelect";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "选择引用图层规则";
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        #endregion
+
+        public System.Windows.Forms.ListBox lbRules;
+        public System.Windows.Forms.Button btn_Ok;
+        public System.Windows.Forms.Button btn_Cancel;
+    }
+}

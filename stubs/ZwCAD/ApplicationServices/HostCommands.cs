@@ -1,0 +1,50 @@
+// The host stand-in's own commands and how it starts a plug-in command: a command without
+// CommandFlags.UsePickSet starts with the pick set cleared; one without CommandFlags.Session runs
+// with its document locked.
+using System;
+using System.Linq;
+using System.Reflection;
+using ZwSoft.ZwCAD.ApplicationServices;
+using ZwSoft.ZwCAD.DatabaseServices;
+using ZwSoft.ZwCAD.Runtime;
+
+namespace ZwCadHost
+{
+    internal static class HostCommands
+    {
+        /// <summary>Prepares the active document for the command; gives the lock to release when it ends (or null).</summary>
+        internal static IDisposable Begin(MethodInfo method, string name)
+        {
+            CommandFlags flags = method.GetCustomAttributes(typeof(CommandMethodAttribute), false).Cast<CommandMethodAttribute>()
+                .First(a => a.GlobalName.Equals(name, StringComparison.OrdinalIgnoreCase)).Flags;
+            Document document = Application.DocumentManager.MdiActiveDocument;
+            if (document == null)
+                return null;
+            if ((flags & CommandFlags.UsePickSet) == 0)
+                document.Editor.SetImpliedSelection(new ObjectId[0]);
+            return (flags & CommandFlags.Session) == 0 ? document.LockDocument() : null;
+        }
+
+        /// <summary>Runs one of the stand-in's own commands: SELECT (the pick set for the next command), QSAVE, PURGE.</summary>
+        internal static bool TryRun(string name)
+        {
+            Document document = Application.DocumentManager.MdiActiveDocument;
+            if (document == null)
+                return false;
+            switch (name.ToUpperInvariant())
+            {
+                case "SELECT":
+                    document.Editor.SelectPickSet();
+                    return true;
+                case "QSAVE":
+                    new ZWCAD.ZcadDocument(document).Save();
+                    return true;
+                case "PURGE":
+                    new ZWCAD.ZcadDocument(document).PurgeAll();
+                    return true;
+                default:
+                    return false;
+            }
+        }
+    }
+}
