@@ -10,6 +10,7 @@ using ZwSoft.ZwCAD.EditorInput;
 using dbCommon = MelleRia.Cad.Common;
 using MelleRia.Cad.Common;
 using ZwSoft.ZwCAD.ApplicationServices;
+using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 using MelleRia.Common.Base;
 using MelleRia.Cad.DataInteraction;
 using net = System.Net;

@@ -36,29 +36,34 @@ namespace MelleRia
             Run(db, trans =>
             {
                 foreach (ObjectId blockId in (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForRead))
-                    foreach (ObjectId id in (BlockTableRecord)trans.GetObject(blockId, OpenMode.ForRead))
+                {
+                    var block = (BlockTableRecord)trans.GetObject(blockId, OpenMode.ForRead);
+                    if (block.IsFromExternalReference)
+                        continue;
+                    foreach (ObjectId id in block)
                         if (trans.GetObject(id, OpenMode.ForRead) is RasterImage image && image.ImageDefId.IsValid)
                             info[image.Handle.Value] = FullXrefPath(db, ((RasterImageDef)trans.GetObject(image.ImageDefId, OpenMode.ForRead)).SourceFileName);
+                }
             });
             return info;
         }
 
-        /// <summary>By block handle, the full paths of the drawing's external references whose files exist.</summary>
+        /// <summary>By handle, the full paths of the files the drawing references (external references and images) that exist.</summary>
         public static void GetAllXrefPaths(string filePath, ref Dictionary<Handle, string> paths)
         {
             bool isSide;
             Database db = ReadDrawing(filePath, out isSide);
-            foreach (BlockTableRecord block in XrefBlocks(db))
+            foreach (DBObject reference in References(db))
             {
-                string full = FullXrefPath(db, block.PathName);
+                string full = FullXrefPath(db, PathOf(reference));
                 if (File.Exists(full))
-                    paths[block.Handle] = full;
+                    paths[reference.Handle] = full;
             }
             if (isSide)
                 db.Dispose();
         }
 
-        /// <summary>The full paths of the drawing's external references whose files exist.</summary>
+        /// <summary>The full paths of the files the drawing references (external references and images) that exist.</summary>
         public static void GetAllXrefPaths(string filePath, ref List<string> paths)
         {
             var byHandle = new Dictionary<Handle, string>();
@@ -67,17 +72,17 @@ namespace MelleRia
         }
 
         /// <summary>
-        /// Repoints the drawing's external references that name one of the old files (same handle or
-        /// same file name): copied ones to the file name inside the folder beside the drawing (or beside
-        /// it when no folder is given), the others to the old full path. Saves the drawing.
+        /// Repoints the drawing's references that name one of the old files (same handle or same file
+        /// name): copied ones to the file name inside the folder beside the drawing (or beside it when no
+        /// folder is given), the others to the old full path. Saves the drawing when a path changed.
         /// </summary>
         public static void SetAllXrefPaths(string filePath, string folderName, Dictionary<Handle, string> oldPaths, bool isCopied)
         {
-            EditXrefPaths(filePath, block =>
+            EditXrefPaths(filePath, reference =>
             {
-                string fileName = Path.GetFileName(block.PathName);
+                string fileName = Path.GetFileName(PathOf(reference));
                 string old;
-                if (!oldPaths.TryGetValue(block.Handle, out old) || !string.Equals(Path.GetFileName(old), fileName, StringComparison.OrdinalIgnoreCase))
+                if (!oldPaths.TryGetValue(reference.Handle, out old) || !string.Equals(Path.GetFileName(old), fileName, StringComparison.OrdinalIgnoreCase))
                     old = oldPaths.Values.FirstOrDefault(p => string.Equals(Path.GetFileName(p), fileName, StringComparison.OrdinalIgnoreCase));
                 if (old == null)
                     return null;
@@ -87,29 +92,34 @@ namespace MelleRia
             });
         }
 
-        /// <summary>Repoints every external reference of the drawing to its file name, found beside the drawing. Saves it.</summary>
+        /// <summary>Repoints every reference of the drawing to its file name, found beside the drawing. Saves it.</summary>
         public static void SetAllXrefPaths(string filePath)
         {
-            EditXrefPaths(filePath, block => Path.GetFileName(block.PathName));
+            EditXrefPaths(filePath, reference => Path.GetFileName(PathOf(reference)));
         }
 
-        /// <summary>Sets each external reference's path to what the rule gives (null keeps it), then saves the drawing.</summary>
-        private static void EditXrefPaths(string filePath, Func<BlockTableRecord, string> newPath)
+        /// <summary>Sets each reference's path to what the rule gives (null keeps it), then saves the drawing if one changed.</summary>
+        private static void EditXrefPaths(string filePath, Func<DBObject, string> newPath)
         {
-            bool isSide;
+            bool isSide, changed = false;
             Database db = ReadDrawing(filePath, out isSide);
             Run(db, trans =>
             {
-                foreach (BlockTableRecord block in XrefBlocks(db))
+                foreach (DBObject reference in References(db))
                 {
-                    string path = newPath(block);
-                    if (path == null || path == block.PathName)
+                    string path = newPath(reference);
+                    if (path == null || path == PathOf(reference))
                         continue;
-                    trans.GetObject(block.ObjectId, OpenMode.ForWrite);
-                    block.PathName = path;
+                    trans.GetObject(reference.ObjectId, OpenMode.ForWrite);
+                    if (reference is BlockTableRecord block)
+                        block.PathName = path;
+                    else
+                        ((RasterImageDef)reference).SourceFileName = path;
+                    changed = true;
                 }
             });
-            db.SaveAs(isSide ? filePath : db.Filename, DwgVersion.Current);
+            if (changed)
+                db.SaveAs(isSide ? filePath : db.Filename, DwgVersion.Current);
             if (isSide)
                 db.Dispose();
         }
@@ -150,6 +160,24 @@ namespace MelleRia
             });
             return blocks;
         }
+
+        /// <summary>The external reference blocks and the raster image definitions of the drawing.</summary>
+        private static List<DBObject> References(Database db)
+        {
+            var references = new List<DBObject>(XrefBlocks(db));
+            ObjectId images = RasterImageDef.GetImageDictionary(db);
+            if (!images.IsNull)
+                Run(db, trans =>
+                {
+                    foreach (DBDictionaryEntry entry in (DBDictionary)trans.GetObject(images, OpenMode.ForRead))
+                        if (trans.GetObject(entry.Value, OpenMode.ForRead) is RasterImageDef image)
+                            references.Add(image);
+                });
+            return references;
+        }
+
+        private static string PathOf(DBObject reference) =>
+            reference is BlockTableRecord block ? block.PathName : ((RasterImageDef)reference).SourceFileName;
 
         /// <summary>The path made full against the drawing's folder when it is relative.</summary>
         private static string FullXrefPath(Database db, string path)

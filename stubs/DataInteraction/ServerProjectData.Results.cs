@@ -278,8 +278,14 @@ namespace MelleRia.Cad.DataInteraction
             if (string.IsNullOrEmpty(m.DrawingCode)) m.DrawingCode = r.Code;
             if (string.IsNullOrEmpty(m.DrawingName)) m.DrawingName = r.Name;
             var marks = GetResultRevises(resultID);
-            m.Index = marks.Count == 0 ? 1 : marks.Max(x => x.Index) + 1;
+            m.Index = (marks.Count == 0 ? 1 : marks.Max(IndexOf) + 1).ToString();
             return Store.Put("revises", m.ID, m);
+        }
+
+        static int IndexOf(AuditMarkInfoDTO mark)
+        {
+            int n;
+            return int.TryParse(mark.Index, out n) ? n : 0;
         }
 
         public static bool DeleteRevise(string ownerID, string markID)
@@ -304,14 +310,14 @@ namespace MelleRia.Cad.DataInteraction
 
         public static List<AuditMarkInfoDTO> GetResultRevises(string resultID)
         {
-            return Revises().Where(m => m.DrawingID == resultID).OrderBy(m => m.Index).ToList();
+            return Revises().Where(m => m.DrawingID == resultID).OrderBy(IndexOf).ToList();
         }
 
         /// <summary>The marks on the drawings of those codes (comma separated) in the major.</summary>
         public static List<AuditMarkInfoDTO> GetDrawingRevises(string majorID, string drawingCodes)
         {
             var codes = new HashSet<string>((drawingCodes ?? "").Split(','));
-            return Revises().Where(m => codes.Contains(m.DrawingCode)).OrderBy(m => m.Index).ToList();
+            return Revises().Where(m => codes.Contains(m.DrawingCode)).OrderBy(IndexOf).ToList();
         }
 
         #endregion

@@ -27,7 +27,7 @@ namespace MelleRiaExtent
 
         public ObjectId ID { get; }
         public string Guid { get; }
-        public int FlagIndex { get; set; }
+        public string FlagIndex { get; set; }
         public string AuditContent { get; set; }
         public string AuditContentResponse { get; set; }
         public string OpinionState { get; set; }

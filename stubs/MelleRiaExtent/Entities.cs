@@ -30,7 +30,7 @@ namespace MelleRiaExtent
         public string OpinionState { get; set; } = "";
         public string UserName { get; set; } = "";
         public string Date { get; set; } = "";
-        public int FlagIndex { get; set; }
+        public string FlagIndex { get; set; }
         public double Scale { get; set; } = 1;
         public bool IsLead { get; set; }
         public bool IsRect { get; set; }

@@ -33,7 +33,7 @@ namespace MelleRiaExtent
 
         /// <summary>A box mark (the rectangle of the two corners) on the user's mark layer, in the layout (empty: the current space).</summary>
         public static ObjectId AddMark(string markType, Point3d minPt, Point3d maxPt, double scale, string errorType, string content,
-            string userName, string date, int index, string opinionState, string guid, string layoutName)
+            string userName, string date, string index, string opinionState, string guid, string layoutName)
         {
             var mark = NewMark(markType, scale, errorType, content, userName, date, index, opinionState, guid);
             mark.InsertPt = mark.InsertExtentPt = minPt;
@@ -43,7 +43,7 @@ namespace MelleRiaExtent
 
         /// <summary>A leader mark from the start point (the point marked) to the end point (where the text sits).</summary>
         public static ObjectId AddLeaderMark(string markType, Point3d startPt, Point3d endPt, double scale, string errorType, string content,
-            string userName, string date, int index, string opinionState, string guid, string layoutName)
+            string userName, string date, string index, string opinionState, string guid, string layoutName)
         {
             var mark = NewMark(markType, scale, errorType, content, userName, date, index, opinionState, guid);
             mark.IsLead = true;
@@ -54,7 +54,7 @@ namespace MelleRiaExtent
 
         /// <summary>A box mark with a leader.</summary>
         public static ObjectId AddRectLeaderMark(string markType, Point3d minPt, Point3d maxPt, Point3d startPt, Point3d endPt, double scale,
-            string errorType, string content, string userName, string date, int index, string opinionState, string guid, string layoutName)
+            string errorType, string content, string userName, string date, string index, string opinionState, string guid, string layoutName)
         {
             var mark = NewMark(markType, scale, errorType, content, userName, date, index, opinionState, guid);
             mark.IsLead = mark.IsRect = true;
@@ -105,7 +105,7 @@ namespace MelleRiaExtent
         public static string GetFrameAttInfo(ObjectId id) => Get<FrameAttEntity>(id)?.AttInfo ?? string.Empty;
 
         private static AuditMarkEntity NewMark(string markType, double scale, string errorType, string content, string userName,
-            string date, int index, string opinionState, string guid) => new AuditMarkEntity
+            string date, string index, string opinionState, string guid) => new AuditMarkEntity
             {
                 MarkType = markType, Scale = scale, ErrorType = errorType, AuditContent = content, UserName = userName, Date = date,
                 FlagIndex = index, OpinionState = opinionState, Guid = guid

@@ -24,8 +24,6 @@ namespace ZwSoft.ZwCAD.EditorInput
             m_document = document;
         }
 
-        public Document Document => m_document;
-
         public Matrix3d CurrentUserCoordinateSystem { get; set; } = Matrix3d.Identity;
 
         public event PointMonitorEventHandler PointMonitor;
@@ -36,10 +34,6 @@ namespace ZwSoft.ZwCAD.EditorInput
 
         /// <summary>Nothing to redraw: the stand-in draws nothing.</summary>
         public void UpdateScreen()
-        {
-        }
-
-        public void Regen()
         {
         }
 
@@ -318,8 +312,6 @@ namespace ZwSoft.ZwCAD.EditorInput
             jig.CallUpdate();
             return new PromptResult(result.Status, result.StringResult);
         }
-
-        internal Point3d LastPoint => m_lastPoint;
     }
 
     public delegate void PointMonitorEventHandler(object sender, PointMonitorEventArgs e);

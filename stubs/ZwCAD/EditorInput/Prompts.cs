@@ -79,7 +79,6 @@ namespace ZwSoft.ZwCAD.EditorInput
     {
         public PromptStringOptions(string message) : base(message) { }
 
-        public bool AllowSpaces { get; set; }
         public string DefaultValue { get; set; } = "";
         public bool UseDefaultValue { get; set; }
     }
@@ -131,9 +130,6 @@ namespace ZwSoft.ZwCAD.EditorInput
     public class PromptSelectionOptions : PromptOptions
     {
         public PromptSelectionOptions() : base("Select objects:") { }
-
-        public string MessageForAdding { get => Message; set => Message = value; }
-        public bool SingleOnly { get; set; }
     }
 
     public class PromptResult

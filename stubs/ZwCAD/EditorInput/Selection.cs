@@ -29,8 +29,6 @@ namespace ZwSoft.ZwCAD.EditorInput
             m_ids = ids.Distinct().ToArray();
         }
 
-        public static SelectionSet FromObjectIds(ObjectId[] ids) => new SelectionSet(ids);
-
         public int Count => m_ids.Length;
 
         public SelectedObject this[int index] => new SelectedObject(m_ids[index]);
@@ -50,8 +48,6 @@ namespace ZwSoft.ZwCAD.EditorInput
         {
             m_values = value ?? new TypedValue[0];
         }
-
-        public TypedValue[] GetFilter() => (TypedValue[])m_values.Clone();
 
         /// <summary>True when the entity passes every condition of the filter.</summary>
         internal bool Admits(Entity entity)

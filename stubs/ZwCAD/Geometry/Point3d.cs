@@ -30,6 +30,14 @@ namespace ZwSoft.ZwCAD.Geometry
 
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
 
+        public static bool operator ==(Point3d a, Point3d b) => a.Equals(b);
+
+        public static bool operator !=(Point3d a, Point3d b) => !a.Equals(b);
+
+        public override bool Equals(object obj) => obj is Point3d p && p.X == X && p.Y == Y && p.Z == Z;
+
+        public override int GetHashCode() => X.GetHashCode() ^ Y.GetHashCode() * 31 ^ Z.GetHashCode() * 17;
+
         public override string ToString() => "(" + X + "," + Y + "," + Z + ")";
     }
 

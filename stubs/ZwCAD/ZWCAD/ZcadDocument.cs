@@ -16,10 +16,6 @@ namespace ZWCAD
             m_document = document;
         }
 
-        public string Name => System.IO.Path.GetFileName(m_document.Name);
-
-        public string FullName => m_document.Database.Filename;
-
         /// <summary>Saves the drawing to its file (a new drawing under its name in the working folder).</summary>
         public void Save()
         {

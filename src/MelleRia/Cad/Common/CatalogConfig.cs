@@ -198,3 +198,69 @@ namespace MelleRia.Cad.Common.Common
         }
     }
 }
+
+namespace MelleRia.Cad.Common.Common
+{
+    /// <summary>
+    /// 材料表图框的配置（插件目录下 Materialconfig.xml）：每个 &lt;Catalog Form="图框块名" Size="图幅" HaveCode="1|0" …&gt;
+    /// 给出材料表列与在图框中的排布（每页行数、位置、列高、列数、列距）
+    /// </summary>
+    public class CatalogConfigMaterialManager
+    {
+        static readonly Dictionary<bool, CatalogConfigMaterialManager> s_Instances = new Dictionary<bool, CatalogConfigMaterialManager>();
+        readonly Dictionary<string, XmlElement> m_Forms = new Dictionary<string, XmlElement>();
+        public List<string> FormNameList = new List<string>();
+        public List<string> SizeList = new List<string>();
+
+        /// <summary>最近一次 GetConfigByType 所取图框的排布</summary>
+        public static string SelectedType;
+        public static int OnePageLine, ColumnNumber;
+        public static double XIndex, YIndex, ColumnHeight, Distance;
+
+        /// <summary>haveCode：材料有无物料编码，两者用不同的图框</summary>
+        public static CatalogConfigMaterialManager GetInstance(bool haveCode)
+        {
+            CatalogConfigMaterialManager m;
+            if (!s_Instances.TryGetValue(haveCode, out m))
+            {
+                s_Instances[haveCode] = m = new CatalogConfigMaterialManager();
+                string path = GlobalData.RunEnviRootPath + "Materialconfig.xml";
+                if (File.Exists(path))
+                {
+                    var doc = new XmlDocument();
+                    doc.Load(path);
+                    foreach (XmlElement e in doc.GetElementsByTagName("Catalog"))
+                    {
+                        if ((e.GetAttribute("HaveCode") != "0") != haveCode) continue;
+                        string form = e.GetAttribute("Form");
+                        m.m_Forms[form] = e;
+                        m.FormNameList.Add(form);
+                        if (!m.SizeList.Contains(e.GetAttribute("Size"))) m.SizeList.Add(e.GetAttribute("Size"));
+                    }
+                }
+            }
+            return m;
+        }
+
+        static double Num(XmlElement e, string name)
+        {
+            double v;
+            return double.TryParse(e.GetAttribute(name), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0;
+        }
+
+        /// <summary>图框块名 form 的材料表格式；同时设置排布（SelectedType、OnePageLine…）</summary>
+        public DWGCatalogConfig GetConfigByType(string form)
+        {
+            XmlElement e;
+            if (form == null || !m_Forms.TryGetValue(form, out e)) return null;
+            SelectedType = e.GetAttribute("Type");
+            OnePageLine = (int)Num(e, "OnePageLine");
+            ColumnNumber = (int)Num(e, "ColumnNumber");
+            XIndex = Num(e, "XIndex");
+            YIndex = Num(e, "YIndex");
+            ColumnHeight = Num(e, "ColumnHeight");
+            Distance = Num(e, "Distance");
+            return DWGCatalogConfig.Read(e);
+        }
+    }
+}

@@ -19,7 +19,7 @@ namespace MelleRia.Cad.Common
         }
 
         /// <summary>服务器上记录的图纸路径（相对协同设计目录）的本地全路径</summary>
-        public static string GetSellaNixLocalPath(string filePath)
+        public static string GetSellaNixLocalPath(this string filePath)
         {
             return GetCoDesginLocalPath(filePath);
         }
@@ -31,7 +31,7 @@ namespace MelleRia.Cad.Common
         }
 
         /// <summary>建目录（已有时不动）；isFullPath 为 false 时 path 为协同设计目录下的相对路径</summary>
-        public static bool CreatFolder(string path, bool isFullPath = true)
+        public static bool CreatFolder(this string path, bool isFullPath = true)
         {
             try
             {

@@ -13,7 +13,8 @@ namespace MelleRia.Cad.Common
         CMC,
         Architecture,
         Electricity,
-        ProductType_HongXian
+        ProductType_HongXian,
+        MelleRiaGW
     }
 
     /// <summary>

@@ -35,7 +35,7 @@ namespace MelleRia.Cad.ResourceDialog
                 {
                     if (!audit.IsExecuting)
                         continue;
-                    ListViewItem item = new ListViewItem(audit.AuditType.ToString());
+                    ListViewItem item = new ListViewItem(audit.AuditType.GetDescription());
                     item.SubItems.Add(audit.ID);
                     item.SubItems.Add(audit.TaskExecID);
                     item.Tag = audit;

@@ -95,11 +95,16 @@ namespace MelleRia.Cad.ResourceDialog
                 if (folders.Exists(f => f.ID == folder.ParentID)) continue;
                 PrjDesignTree.Nodes.Add(AddFolderNodes(NewFolderNode(folder), folders));
             }
+            // 设计分区的专业：计数，并记下当前用户参与的专业
             int designMajors = 0;
+            CacheTool.m_UserAttendMajor.Clear();
             foreach (TreeNode node in AllNodes(PrjDesignTree.Nodes))
             {
                 BranchInfoDTO major = node.Tag as BranchInfoDTO;
-                if (major != null && major.BranchType == BranchTypes.Design) designMajors++;
+                if (major == null || major.BranchType != BranchTypes.Design) continue;
+                designMajors++;
+                if (ServerProjectData.GetUsersInMajor(project.ID, major.Code).Exists(m => m.ID == GlobalData.CurUserDTO.ID))
+                    CacheTool.m_UserAttendMajor.Add(major);
             }
             IsProjectOneMajor = designMajors == 1;
             if (PrjDesignTree.Nodes.Count > 0) PrjDesignTree.Nodes[0].Expand();

@@ -10,6 +10,9 @@ namespace MelleRia.Common.Base.DTO
         public string PrjId { get; set; }
         public string TaskExecID { get; set; }
         public AuditType AuditType { get; set; }
+        /// <summary>当前环节</summary>
+        public PackageStateTypes AuditCurrent { get; set; }
+        public string DesignerID { get; set; }
         public bool IsExecuting { get; set; }
     }
 
@@ -17,13 +20,15 @@ namespace MelleRia.Common.Base.DTO
     public class AuditMarkInfoDTO
     {
         public string ID { get; set; }
-        public int Index { get; set; }
+        /// <summary>序号（文字）</summary>
+        public string Index { get; set; }
         public string Code { get; set; }
         public string DrawingID { get; set; }
         public string DrawingCode { get; set; }
         public string DrawingName { get; set; }
         public string MarkType { get; set; }
-        public string AuditType { get; set; }
+        /// <summary>提出批注的审核环节</summary>
+        public PackageStateTypes AuditType { get; set; }
         public string AuditMistakeType { get; set; }
         public string AuditContent { get; set; }
         public string AuditContentResponse { get; set; }

@@ -7,6 +7,7 @@ namespace MelleRia.Common.Base.DTO
     public enum BranchTypes
     {
         NULL,
+        Trunk,
         A,
         Audit,
         B,
@@ -186,7 +187,13 @@ namespace MelleRia.Common.Base.DTO
         [Description("项目文件审核")] PrjFileAudit,
         [Description("设计变更通知单审核")] DesignChangeNoticeAudit,
         [Description("培训任务审核")] TrainTaskAudit,
-        [Description("提资审核")] FetchAudit
+        [Description("提资审核")] FetchAudit,
+        [Description("设计变更")] DesignChange,
+        [Description("设计变更")] DESIGN_CHANGE,
+        [Description("计划")] PLAN,
+        [Description("提资")] FETCH,
+        [Description("设计变更通知单")] DCN,
+        [Description("快速变更")] QUICKCHANGE
     }
 
     /// <summary>提到共享区的资料来源</summary>

@@ -45,6 +45,8 @@ namespace MelleRia.Common.Base.DTO
         public string FlowID { get; set; }
         public string AuditPathID { get; set; }
         public string QuickChangeID { get; set; }
+        /// <summary>拆分出的成果：主成果的版本</summary>
+        public string ParentVersion { get; set; }
         public string DesignDrawingId { get; set; }
         public string DesignDrawingCurrentVersionID { get; set; }
         public string DrawingCode { get; set; }
@@ -64,7 +66,7 @@ namespace MelleRia.Common.Base.DTO
     /// </summary>
     public class SplitDrawingInfo
     {
-        public int _Index;
+        public string _Index;
         public string _LayoutName;
         public string _DrawingCode;
         public string _DrawingName;

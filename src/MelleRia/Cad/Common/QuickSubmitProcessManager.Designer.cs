@@ -1,4 +1,4 @@
-namespace MelleRia.Cad.ResourceDialog
+namespace MelleRia.Cad.Common
 {
     partial class QuickSubmitProcessManager
     {

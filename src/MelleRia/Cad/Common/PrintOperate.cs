@@ -1,9 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using MelleRia.Cad.Common;
 
-namespace MelleRia.Cad.ResourceDialog
+namespace MelleRia.Cad.Common
 {
     /// <summary>
     /// 打印配置：编辑各配置的打印机和打印样式，选定打印时使用的一个（active 为“是”），保存回配置文件

@@ -2,11 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Windows.Forms;
-using MelleRia.Cad.Common;
+using MelleRia.Cad.ResourceDialog;
 using MelleRia.Common.Base.DTO;
 using ZwSoft.ZwCAD.ApplicationServices;
 
-namespace MelleRia.Cad.ResourceDialog
+namespace MelleRia.Cad.Common
 {
     /// <summary>
     /// 快捷流程：列出图纸对应的成品，发起时打开快捷变更的流程页面
