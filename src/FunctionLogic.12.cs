@@ -774,7 +774,7 @@ namespace MelleRia.Cad.PlugIn
         /// <param name="majorNode">专业节点</param>
         /// <param name="branchType">数据分支类型</param>
         /// <param name="IsExpandAll">是否全部展开</param>
-        public static void RefreshDrawingsAndFolders(TreeNode majorNode, BranchTypes branchType, bool IsExpandAll)
+        public static void RefreshDrawingsAndFolders(TreeNode majorNode, BranchTypes branchType, bool IsExpandAll = false)
         {
             // Rebuilds a major node after an edit-right change; the node's children are discarded
             // and loaded again through MajorNodeToExpand for the given branch.

@@ -29,7 +29,7 @@ namespace MelleRia.Cad.PlugIn
         /// <param name="IsReadOnly">是否以只读形式打开</param>
         /// <param name="IsViewVersion">是否查看文件版本（即以服务器命名规则下载该版本文件，然后将该文件打开，若文件存在直接打开）</param>
         /// <param name="IsDelLacal">是否强制刷新本地文件，即服务器上文件替换本地文件，然后打开！！！！！</param>
-        public static void OpenDrawing(ListViewItem currentItem, bool IsResult, bool IsReadOnly = false, bool IsViewVersion = false, bool IsDelLacal = false)
+        public static void OpenDrawing(ListViewItem currentItem, bool IsResult = false, bool IsReadOnly = false, bool IsViewVersion = false, bool IsDelLacal = false)
         {
             try
             {

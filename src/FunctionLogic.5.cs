@@ -126,7 +126,7 @@ namespace MelleRia.Cad.PlugIn
                             // A missing fetch-area reference is not an error yet: the fetch branch
                             // for its major is refreshed into the cache and the lookup is tried
                             // once more.
-                            RefreshDrawingsAndFolders(GetMajorNode(selectNode, BranchTypes.Fetch, xr.Major), BranchTypes.Fetch, isAutoFetchForMajor: false);
+                            RefreshDrawingsAndFolders(GetMajorNode(selectNode, BranchTypes.Fetch, xr.Major), BranchTypes.Fetch, false);
                             xrDrawing = CacheTool.DrawingGet(xr.ID);
                             if (xrDrawing == null)
                             {

@@ -10,7 +10,6 @@ namespace ZWCAD {
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.Guid("EC92306B-5A21-11E7-B72E-BC5FF42AC839")]
     [System.Reflection.DefaultMember("Item")]
-    [System.Runtime.InteropServices.TypeIdentifier]
     public interface IZcadToolbar : System.Collections.IEnumerable {
         /// <summary>
         /// DispId 0 makes Item the default member. Index is passed as a VARIANT, so either a
@@ -95,7 +94,6 @@ namespace ZWCAD {
     /// <summary>Define the orientation of the toolbar. The end user can dock the toolbar on the top, 
     ///bottom, left or right side of the workspace or move the toolbar around as a floating toolbar.</summary>
     [System.Runtime.InteropServices.Guid("EC9230CB-5A21-11E7-B72E-BC5FF42AC839")]
-    [System.Runtime.InteropServices.TypeIdentifier("2f671c10-669f-11e7-91b7-bc5ff42ac839", "ZWCAD.ZcToolbarDockStatus")]
     public enum ZcToolbarDockStatus {
         /// <summary>
         /// These integer values cross the COM boundary and must match the host enumeration: top 0,

@@ -43,7 +43,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void ShippedSettingsAreReadBesideThePlugIn()
         {
-            Assert.Equal(Path.GetDirectoryName(typeof(GlobalData).Assembly.Location) + Path.DirectorySeparatorChar, GlobalData.RunEnviRootPath);
+            Assert.True(File.Exists(GlobalData.RunEnviRootPath + GlobalData.ClientIniName));
             Assert.Equal("Store", GlobalData.SvrFile.IniReadValue("ServerInfo", "StorePath"));
             Assert.Equal("图号", GlobalData.FrameDefaultAttMge.GetStandardLabel("DrawingCode"));
             Assert.Contains("PDF", GlobalData.PlotFileTypes);

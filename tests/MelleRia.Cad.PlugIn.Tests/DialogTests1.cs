@@ -9,7 +9,6 @@ using Xunit;
 
 namespace MelleRia.Cad.PlugIn.Tests
 {
-    [Collection("GlobalData")]
     public class DialogTests1
     {
         static void Put(string store, string kind, string id, string json)
@@ -32,23 +31,26 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void SelectedFolderListsCurrentDrawingsWithLocalPathsAndOwnOnesInPersonList()
         {
-            string store = Path.Combine(Path.GetTempPath(), "store" + Guid.NewGuid().ToString("N"));
-            Put(store, "projects", "P1", "{\"ID\":\"P1\",\"Name\":\"P1\"}");
-            Put(store, "focus", "U1", "[\"P1\"]");
-            Put(store, "folders", "F0", "{\"ID\":\"F0\",\"PrjID\":\"P1\",\"Name\":\"P1\",\"StrDirPath\":\"P1\"}");
-            Put(store, "folders", "F1", "{\"$type\":\"MelleRia.Common.Base.DTO.BranchInfoDTO, MelleRia.Cad.PlugIn\",\"ID\":\"F1\",\"ParentID\":\"F0\",\"PrjID\":\"P1\",\"Name\":\"A\",\"BranchType\":\"Design\",\"StrDirPath\":\"P1\\\\A\"}");
-            Put(store, "folders", "F2", "{\"ID\":\"F2\",\"ParentID\":\"F1\",\"PrjID\":\"P1\",\"Name\":\"PM\",\"StrDirPath\":\"P1\\\\A\\\\PM\"}");
-            Put(store, "drawings", "D1", "{\"ID\":\"D1\",\"VersionID\":\"D1\",\"Name\":\"A-01\",\"FileType\":\"dwg\",\"SelfFolderID\":\"F2\",\"Designer\":\"Zhang\"}");
-            Put(store, "drawings", "D2", "{\"ID\":\"D2\",\"VersionID\":\"D2\",\"Name\":\"A-02\",\"FileType\":\"dwg\",\"SelfFolderID\":\"F2\",\"Designer\":\"Li\"}");
-            GlobalData.SvrFile.IniWriteValue("ServerInfo", "StorePath", store);
-            GlobalData.CurUserDTO = new UserDTO { ID = "U1", UserName = "Zhang" };
+            // Records go into the store the shipped server setting names, under ids of this test only.
+            string store = GlobalData.SvrFile.IniReadValue("ServerInfo", "StorePath");
+            store = Path.IsPathRooted(store) ? store : Path.Combine(GlobalData.RunEnviRootPath, store);
+            string n = Guid.NewGuid().ToString("N"), prj = "P" + n, user = "U" + n;
+            Put(store, "projects", prj, "{\"ID\":\"" + prj + "\",\"Name\":\"P1\"}");
+            Put(store, "focus", user, "[\"" + prj + "\"]");
+            Put(store, "folders", "F0" + n, "{\"ID\":\"F0" + n + "\",\"PrjID\":\"" + prj + "\",\"Name\":\"P1\",\"StrDirPath\":\"P1\"}");
+            Put(store, "folders", "F1" + n, "{\"$type\":\"MelleRia.Common.Base.DTO.BranchInfoDTO, MelleRia.Cad.PlugIn\",\"ID\":\"F1" + n + "\",\"ParentID\":\"F0" + n +
+                "\",\"PrjID\":\"" + prj + "\",\"Name\":\"A\",\"BranchType\":\"Design\",\"StrDirPath\":\"P1\\\\A\"}");
+            Put(store, "folders", "F2" + n, "{\"ID\":\"F2" + n + "\",\"ParentID\":\"F1" + n + "\",\"PrjID\":\"" + prj + "\",\"Name\":\"PM\",\"StrDirPath\":\"P1\\\\A\\\\PM\"}");
+            Put(store, "drawings", "D1" + n, "{\"ID\":\"D1" + n + "\",\"VersionID\":\"D1" + n + "\",\"Name\":\"A-01\",\"FileType\":\"dwg\",\"SelfFolderID\":\"F2" + n + "\",\"Designer\":\"Zhang\"}");
+            Put(store, "drawings", "D2" + n, "{\"ID\":\"D2" + n + "\",\"VersionID\":\"D2" + n + "\",\"Name\":\"A-02\",\"FileType\":\"dwg\",\"SelfFolderID\":\"F2" + n + "\",\"Designer\":\"Li\"}");
+            GlobalData.CurUserDTO = new UserDTO { ID = user, UserName = "Zhang" };
 
             using (var explorer = new PrjExplorer())
             {
                 explorer.PrjDesignTree.SelectedNode = explorer.PrjDesignTree.Nodes[0].Nodes[0].Nodes[0];
                 Assert.Equal(new[] { "P1\\A\\PM\\A-01.dwg", "P1\\A\\PM\\A-02.dwg" },
                     explorer.DesignWorkFileList.Items.Cast<ListViewItem>().Select(i => ((DrawingInfoDTO)i.Tag).FilePath));
-                Assert.Equal("D1", ((DrawingInfoDTO)explorer.PersonWorkFileList.Items.Cast<ListViewItem>().Single().Tag).ID);
+                Assert.Equal("D1" + n, ((DrawingInfoDTO)explorer.PersonWorkFileList.Items.Cast<ListViewItem>().Single().Tag).ID);
             }
         }
     }

@@ -1,7 +1,6 @@
 // Stand-in for the host's ZwSoft.ZwCAD.Windows.Window: its size and place in device-independent
-// units (WPF's System.Windows types, from WindowsBase; the csproj defines HOST_WINDOWSBASE when it
-// references WindowsBase). The stand-in's main window fills the screen's working area.
-#if HOST_WINDOWSBASE
+// units (WPF's System.Windows types, from WindowsBase). The stand-in's main window fills the
+// screen's working area.
 namespace ZwSoft.ZwCAD.Windows
 {
     public partial class Window
@@ -13,4 +12,3 @@ namespace ZwSoft.ZwCAD.Windows
             new System.Windows.Point(System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Left, System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Top);
     }
 }
-#endif

@@ -79,7 +79,8 @@ namespace MelleRia.Cad.Common
 
         static GlobalData()
         {
-            RunEnviRootPath = Path.GetDirectoryName(typeof(GlobalData).Assembly.Location) + Path.DirectorySeparatorChar;
+            // CodeBase: the dll's own folder even when the loader runs a shadow copy
+            RunEnviRootPath = Path.GetDirectoryName(new Uri(typeof(GlobalData).Assembly.CodeBase).LocalPath) + Path.DirectorySeparatorChar;
             Load();
         }
 

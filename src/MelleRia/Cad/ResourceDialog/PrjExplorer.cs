@@ -95,11 +95,12 @@ namespace MelleRia.Cad.ResourceDialog
                 if (folders.Exists(f => f.ID == folder.ParentID)) continue;
                 PrjDesignTree.Nodes.Add(AddFolderNodes(NewFolderNode(folder), folders));
             }
-            // 设计分区的专业：计数，并记下当前用户参与的专业
+            // 缓存各目录；设计分区的专业：计数，并记下当前用户参与的专业
             int designMajors = 0;
             CacheTool.m_UserAttendMajor.Clear();
             foreach (TreeNode node in AllNodes(PrjDesignTree.Nodes))
             {
+                CacheTool.FolderAdd(node.Tag as ProjectFolderDTO, GetCurBranchTypes(node));
                 BranchInfoDTO major = node.Tag as BranchInfoDTO;
                 if (major == null || major.BranchType != BranchTypes.Design) continue;
                 designMajors++;
@@ -371,6 +372,9 @@ namespace MelleRia.Cad.ResourceDialog
             label_AuditTitle.Text = audit.AuditType.GetDescription() + " " + audit.ID;
             foreach (ResultDrawingDTO drawing in drawings)
             {
+                // 审阅用的本地副本：成果目录下 Audit\校审单\编码.后缀
+                if (string.IsNullOrEmpty(drawing.FilePath))
+                    drawing.FilePath = "Audit\\" + audit.ID + "\\" + drawing.Code + "." + drawing.Suffix;
                 TreeNode node = TvAuditDrawing.Nodes.Add(drawing.Code + "." + drawing.Suffix);
                 node.Tag = drawing;
             }

@@ -196,6 +196,14 @@ namespace MelleRia.Cad.ResourceDialog
                 {
                     TreeNode node = root.Nodes.Add(audit.AuditType.GetDescription() + " " + audit.ID);
                     node.Tag = audit;
+                    foreach (ResultDrawingDTO drawing in ServerProjectData.GetAuditResultDrawings(audit.ID, audit.AuditType))
+                    {
+                        // 审阅用的本地副本：成果目录下 Audit\校审单\编码.后缀
+                        if (string.IsNullOrEmpty(drawing.FilePath))
+                            drawing.FilePath = GlobalData.g_strResultRootPath + "\\Audit\\" + audit.ID + "\\" + drawing.Code + "." + drawing.Suffix;
+                        drawing.FlowID = audit.ID;
+                        node.Nodes.Add(AddResultTreeNode(drawing, null));
+                    }
                 }
             }
             root.Expand();
