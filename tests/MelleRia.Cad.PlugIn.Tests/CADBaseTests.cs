@@ -4,10 +4,11 @@ using System.Linq;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
 using Xunit;
-using CAD = MelleRia.CADBase;
 
 namespace MelleRia.Cad.PlugIn.Tests
 {
+    using CAD = MelleRia.CADBase; // here, before the namespace MelleRia.CAD
+
     public class CADBaseTests
     {
         [Fact]

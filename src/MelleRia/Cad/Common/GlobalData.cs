@@ -155,6 +155,7 @@ namespace MelleRia.Cad.Common
         static string LocalPath(string key)
         {
             string path = IniFile.IniReadValue("Path", key);
+            if (path.Length == 0) return path; // unset: never the plug-in's own folder
             if (path.StartsWith("~"))
                 path = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + path.Substring(1);
             else if (!Path.IsPathRooted(path))
