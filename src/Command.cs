@@ -1296,7 +1296,7 @@ namespace MelleRia.Cad.PlugIn
             // cut off before file names are joined with "\\".
             var packagePath = folderDlg.Path.Substring(0, folderDlg.Path.Length - 1);
             var filePaths = new Dictionary<string, string>();
-            filePaths.Add(doc.Name, doc.Name);
+            filePaths.Add(dwgDTO.Code, doc.Name);
             var results = new List<DTO.SplitDrawingInfo>();
             var strGuid = string.Empty;
 

@@ -739,10 +739,10 @@ namespace MelleRia.Cad.PlugIn
         private static bool IsPathInsideFolder(string folder, string filePath)
         {
             // Resolves both sides to full paths and requires the file to start with the folder
-            // plus a trailing backslash, so "..\" segments in a drawing name cannot escape the
+            // plus a trailing separator, so "..\" segments in a drawing name cannot escape the
             // folder, and a sibling such as "Work2" does not match a base of "Work". A null folder
             // becomes an empty string and resolves against the current directory.
-            string baseDir = Path.GetFullPath((folder ?? string.Empty) + "\\").TrimEnd('\\', '/') + "\\";
+            string baseDir = Path.GetFullPath((folder ?? string.Empty) + "\\").TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(filePath);
             // Comparison ignores case because Windows paths do; a plain StartsWith would reject a
             // path that differs only in drive-letter or folder case.

@@ -33,11 +33,11 @@ namespace MelleRia.Cad.PlugIn
                 // which loads it; the lookup is then repeated.
                 PrjExploreHelper.m_prjExplorer.MajorNodeToExpand(GetMajorNode(PrjExploreHelper.m_prjExplorer.PrjDesignTree.SelectedNode, curDrawingDTO.Branch, curDrawingDTO.Major), curDrawingDTO.Branch);
                 folderDTO = CacheTool.FolderGet(curDrawingDTO.SelfFolderID, curDrawingDTO.Branch);
-                if (folderDTO != null)
-                {
-                    curDrawingDTO.FilePath = folderDTO.StrDirPath + "\\" + curDrawingDTO.Name + ".dwg";
-                    CacheTool.DrawingAdd(curDrawingDTO);
-                }
+            }
+            if (folderDTO != null)
+            {
+                curDrawingDTO.FilePath = folderDTO.StrDirPath + "\\" + curDrawingDTO.Name + ".dwg";
+                CacheTool.DrawingAdd(curDrawingDTO);
             }
             return curDrawingDTO;
         }

@@ -614,7 +614,7 @@ namespace MelleRia.Cad.PlugIn
             {
                 TreeNode tnCurrentNode = PrjExploreHelper.m_prjExplorer.PrjDesignTree.SelectedNode;
 
-                if (curDrawingDTO.Branch != BranchTypes.设计区)
+                if (curDrawingDTO.Branch != BranchTypes.Design)
                 {
                     return false;
                 }

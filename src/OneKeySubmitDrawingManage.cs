@@ -169,6 +169,7 @@ namespace MelleRia.Cad.PlugIn
                     }
 
                     SelectResultPackage frmSelResultPackage = new SelectResultPackage(treeNodeLimitPackageList);
+                    frmSelResultPackage.IsOneKey = true;
 
                     frmSelResultPackage.ShowDialog();
                     if (frmSelResultPackage.DialogResult != System.Windows.Forms.DialogResult.OK)

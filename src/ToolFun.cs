@@ -53,8 +53,7 @@ namespace MelleRia.Cad.PlugIn
         /// <returns></returns>
         public static string GetAssemblyPath()
         {
-            string path = Assembly.GetExecutingAssembly().CodeBase;
-            path = path.Substring(8, path.Length - 8);
+            string path = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath.Replace('\\', '/');
             string[] folders = path.Split('/');
             string retPath = "";
             for (int i = 0; i < folders.Length - 1; i++)

@@ -19,7 +19,11 @@ namespace MelleRia.Cad.DataInteraction
         static DrawingInfoDTO Drawing(string id)
         {
             var d = Store.Get<DrawingInfoDTO>("drawings", id);
-            if (d != null) d.IsComplete = true;
+            if (d == null) return null;
+            d.IsComplete = true;
+            // the drawing's path in the project tree: its folder's path and its file name
+            ProjectFolderDTO folder = Folder(d.SelfFolderID);
+            if (string.IsNullOrEmpty(d.FilePath) && folder != null) d.FilePath = folder.StrDirPath + "\\" + d.Name + ".dwg";
             return d;
         }
 

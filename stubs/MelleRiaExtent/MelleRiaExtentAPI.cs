@@ -31,6 +31,8 @@ namespace MelleRiaExtent
 
         public static void UnloadArx(string path) => s_loaded.Remove(path);
 
+        public static bool IsLoaded(string path) => s_loaded.Contains(path);
+
         /// <summary>A box mark (the rectangle of the two corners) on the user's mark layer, in the layout (empty: the current space).</summary>
         public static ObjectId AddMark(string markType, Point3d minPt, Point3d maxPt, double scale, string errorType, string content,
             string userName, string date, string index, string opinionState, string guid, string layoutName)

@@ -94,10 +94,10 @@ namespace MelleRia.Cad.PlugIn.Tests
             new PdfOperate().MergePDFFilesToMultiple(new List<string> { a, b }, merged);
             Assert.Equal(3, PdfReader.Open(merged, PdfDocumentOpenMode.Import).PageCount);
 
-            string png = Path.Combine(dir, "sign.png");
-            using (var bmp = new System.Drawing.Bitmap(20, 10)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            string bmpPath = Path.Combine(dir, "sign.bmp");
+            using (var bmp = new System.Drawing.Bitmap(20, 10)) bmp.Save(bmpPath, System.Drawing.Imaging.ImageFormat.Bmp);
             string signed = Path.Combine(dir, "a_sign.pdf");
-            new PdfOperate(420, 297).PdfSign(a, signed, new List<PdfImage> { new PdfImage(png, 16.5f, 7, 300, 20, 0) },
+            new PdfOperate(420, 297).PdfSign(a, signed, new List<PdfImage> { new PdfImage(bmpPath, 16.5f, 7, 300, 20, 0) },
                 new List<PdfText> { new PdfText("2024/01/01", "simhei.ttf", 3, 0, 300, 10, 0) });
             PdfDocument doc = PdfReader.Open(signed, PdfDocumentOpenMode.Import);
             Assert.Equal(1, doc.PageCount);

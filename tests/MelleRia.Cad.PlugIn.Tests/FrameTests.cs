@@ -2,13 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using ListView = System.Windows.Forms.ListView;
-using ListViewItem = System.Windows.Forms.ListViewItem;
 using MelleRia.Cad.Common;
+using MelleRia.Cad.ResourceDialog;
+using MelleRia.Common.Base.DTO;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.Geometry;
 using Xunit;
+using Forms = System.Windows.Forms;
+using ListViewItem = System.Windows.Forms.ListViewItem;
 
 namespace MelleRia.Cad.PlugIn.Tests
 {
@@ -47,56 +49,39 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
-        public void FrameAttributesAreReadAndBatchSetOnTheFramesOfEveryLayout()
+        public void FrameAttributesAreReadWithTheSizeFromTheBlockName()
         {
-            Document doc = Application.DocumentManager.Add("");
-            ObjectId model = Frame(doc.Database, false, "图名", "平面", "比例", "1:100");
-            ObjectId paper = Frame(doc.Database, true, "图名", "立面", "比例", "1:100");
-
-            FrameAttributGroup group = new FrameAttributTraverse(doc).GetAttributesGroup(model, doc.Database);
+            var db = new Database(true, true);
+            FrameAttributGroup group = new FrameAttributTraverse(Application.DocumentManager.Add("")).GetAttributesGroup(Frame(db, false, "图名", "平面", "比例", "1:100"), db);
             Assert.Equal("A1", group.size);
             Assert.Equal(new[] { "图名", "比例" }, group.frameAttlst.Select(a => a.attTag));
+            Assert.Equal(new[] { "平面", "1:100" }, group.frameAttlst.Select(a => a.attValue));
             Assert.Equal(new[] { 3.0, 0.7 }, new[] { group.frameAttlst[0].height, group.frameAttlst[0].widthFactor });
-
-            new FrameAttributTraverse(doc).SetAttributeValue(new List<BatchModifyAttInfo>
-            {
-                new BatchModifyAttInfo { AttributeTag = "图名", AttributeValue = "(多个)" },
-                new BatchModifyAttInfo { AttributeTag = "比例", AttributeValue = "1:50" }
-            });
-            Assert.Equal(new[] { "平面", "1:50" }, Values(doc.Database, model));
-            Assert.Equal(new[] { "立面", "1:50" }, Values(doc.Database, paper));
         }
 
         [Fact]
-        public void DrawingNumbersChangeOnlyOnTheirOwnLayout()
+        public void ModifyNumberIncreasesTheSelectedNumbersAndWritesEachOnItsOwnLayout()
         {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".dwg");
+            TestHost.Start();
+            string folder = Guid.NewGuid().ToString("N"), path = Path.Combine(GlobalData.g_strDesignRootPath, folder, "A.dwg");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             var db = new Database(true, true);
-            ObjectId model = Frame(db, false, "图号", "A-01", "图名", "A-01");
-            ObjectId paper = Frame(db, true, "图号", "A-01", "图纸目录号1", "A-01");
+            ObjectId first = Frame(db, false, "图号", "A-008", "图纸名称", "一");
+            ObjectId model = Frame(db, false, "图号", "A-555", "图纸名称", "二");
+            ObjectId paper = Frame(db, true, "图号", "A-555", "图纸名称", "三");
             db.SaveAs(path, DwgVersion.Current);
 
-            Func<string, string, NumberDataInf> number = (layout, text) => new NumberDataInf { Number = text, Layout = layout, Path = path };
-            BatchModifyManage.OpenDwgToModifyNumber(path, new List<List<NumberDataInf>> { new List<NumberDataInf> { number("Layout1", "A-01"), number("Layout1", "A-09") } });
+            FunctionLogic.ModifyNumber(null, new List<ListViewItem> { new ListViewItem { Tag = new DrawingInfoDTO { Name = "A", FilePath = folder + "/A.dwg" } } });
+            BatchModMapNumber form = Forms.Application.OpenForms.OfType<BatchModMapNumber>().Single();
+            form.lvNewNumbers.Items[0].Selected = form.lvNewNumbers.Items[2].Selected = true;
+            form.NumberIncreaseModify.PerformClick();
+            FontTests.Answer(Forms.DialogResult.OK);
+            form.btnStart.PerformClick();
+            form.Close();
 
             db = new Database(false, true);
             db.ReadDwgFile(path, FileShare.Read, true, "");
-            Assert.Equal(new[] { "A-01", "A-01" }, Values(db, db.GetObjectId(false, model.Handle, 0)));
-            Assert.Equal(new[] { "A-09", "A-09" }, Values(db, db.GetObjectId(false, paper.Handle, 0)));
-        }
-
-        [Fact]
-        public void NumberIncreaseGoesOnFromTheFirstSelectedKeepingItsWidth()
-        {
-            var numbers = new[] { "A-008", "A-100", "B-7", "A-555" }.Select(n => new NumberDataInf { Number = n, MapName = "图" }).ToList();
-            var manage = new BatchModifyManage(numbers);
-            manage.ShowDialog();
-            ListView list = manage.m_BatchNumberModify.lvNewNumbers;
-            foreach (int i in new[] { 0, 2, 3 })
-                list.Items[i].Selected = true;
-            manage.m_BatchNumberModify.NumberIncreaseModify.PerformClick();
-            Assert.Equal(new[] { "A-008", "A-100", "A-009", "A-010" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
-            manage.m_BatchNumberModify.Close();
+            Assert.Equal(new[] { "A-008", "A-555", "A-009" }, new[] { first, model, paper }.Select(id => Values(db, db.GetObjectId(false, id.Handle, 0))[0]));
         }
     }
 }

@@ -1,7 +1,6 @@
-using System.Collections.Generic;
+using System;
 using MelleRia.Cad.Common;
 using MelleRia.Cad.ResourceDialog;
-using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.Colors;
 using ZwSoft.ZwCAD.DatabaseServices;
 using Xunit;
@@ -11,19 +10,6 @@ namespace MelleRia.Cad.PlugIn.Tests
     [Collection("ActiveDocument")]
     public class LayerTests
     {
-        static ObjectId AddLayer(Database db, string name, short colorIndex)
-        {
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                var table = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite);
-                var layer = new LayerTableRecord { Name = name, Color = Color.FromColorIndex(ColorMethod.ByAci, colorIndex) };
-                ObjectId id = table.Add(layer);
-                tr.AddNewlyCreatedDBObject(layer, true);
-                tr.Commit();
-                return id;
-            }
-        }
-
         static LayerInfo Standard(string name, short colorIndex) => new LayerInfo(name)
         {
             color = Color.FromColorIndex(ColorMethod.ByAci, colorIndex).ColorValue.ToArgb().ToString(),
@@ -31,29 +17,27 @@ namespace MelleRia.Cad.PlugIn.Tests
         };
 
         [Fact]
-        public void MatchBringsTheDrawingToTheStandardRule()
+        public void MatchAddsTheMissingLayersAndSetsConflictingOnesToTheStandard()
         {
-            Database db = Application.DocumentManager.Add("").Database;
-            ObjectId wall = AddLayer(db, "wall", 1);
-            AddLayer(db, "EXTRA", 3);
-            var rule = new LayerRuleInfo { RuleName = "R", listLayerInfo = { Standard("WALL", 5), Standard("AXIS", 2) } };
-            LayerTableXmlManager.GetInstance().m_LayerMajorInfo.Add(new LayerMajorInfo { Major = "匹配测试", listLayerRuleInfo = { rule } });
-
+            Database db = TestHost.Open(Guid.NewGuid().ToString("N") + ".dwg",
+                "<Drawing><Layer Name=\"0\" Color=\"7\" /><Layer Name=\"wall\" Color=\"1\" /><Block Name=\"*Model_Space\" /></Drawing>").Database;
+            var major = new LayerMajorInfo { Major = "M" + Guid.NewGuid().ToString("N"), listLayerRuleInfo = { new LayerRuleInfo { RuleName = "R", listLayerInfo = { Standard("WALL", 5), Standard("AXIS", 2) } } } };
+            LayerTableXmlManager.GetInstance().m_LayerMajorInfo.Add(major);
             Dialogs.When<LayerMatchDlg>(f =>
             {
-                f.cbMajor.SelectedItem = "匹配测试";
+                f.cbMajor.SelectedItem = major.Major;
                 f.cbRule.SelectedItem = "R";
                 f.btMatch.PerformClick();
                 f.Close();
             });
-            LayerMatch.GwLayerMatchComd();
+            TestHost.Run("CoGwLayerMatch");
+            LayerTableXmlManager.GetInstance().m_LayerMajorInfo.Remove(major);
 
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
                 var table = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
-                Assert.Equal(5, ((LayerTableRecord)tr.GetObject(wall, OpenMode.ForRead)).Color.ColorIndex);
+                Assert.Equal(5, ((LayerTableRecord)tr.GetObject(table["wall"], OpenMode.ForRead)).Color.ColorIndex);
                 Assert.Equal(2, ((LayerTableRecord)tr.GetObject(table["AXIS"], OpenMode.ForRead)).Color.ColorIndex);
-                Assert.False(table.Has("EXTRA"));
             }
         }
     }

@@ -20,17 +20,18 @@ namespace MelleRia.Cad.PlugIn.Tests
         /// <summary>A folder of this test run's own.</summary>
         public static readonly string Folder = Path.Combine(Path.GetTempPath(), "mrtest-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>The server's store: a fresh copy of the sample store.</summary>
-        public static readonly string Store = Path.Combine(Folder, "Store");
+        /// <summary>The server's store, where the shipped server setting names it: a fresh copy of the sample store.</summary>
+        public static readonly string Store = Path.Combine(GlobalData.RunEnviRootPath, "Store");
 
-        /// <summary>Points the server setting at a copy of the sample store, opens a drawing and loads the plug-in (Initialize), once.</summary>
+        /// <summary>Puts a fresh copy of the sample store in place, opens a drawing and loads the plug-in (Initialize), once.</summary>
         public static void Start()
         {
             if (s_started)
                 return;
             s_started = true;
+            if (Directory.Exists(Store))
+                Directory.Delete(Store, true);
             Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleStore"), Store);
-            GlobalData.SvrFile.IniWriteValue("ServerInfo", "StorePath", Store);
             Application.DocumentManager.Add("");
             Host.LoadPlugIn(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Host.PlugInFileName));
         }

@@ -24,6 +24,18 @@ namespace ZwSoft.ZwCAD.ApplicationServices
         };
         private static ZWCAD.ZcadApplication s_com;
 
+        /// <summary>The host's font folders: its support folder with its SHX fonts, and the Windows font folder (%windir%\fonts).</summary>
+        static Application()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(dir, "fonts"));
+            foreach (var font in new[] { new[] { "txt.shx", "shapes" }, new[] { "gbcbig.shx", "bigfont" } })
+                if (!File.Exists(Path.Combine(dir, font[0])))
+                    File.WriteAllText(Path.Combine(dir, font[0]), "AutoCAD-86 " + font[1] + " 1.0\r\n");
+            if (Environment.GetEnvironmentVariable("windir") == null)
+                Environment.SetEnvironmentVariable("windir", dir);
+        }
+
         public static DocumentCollection DocumentManager { get; } = new DocumentCollection();
 
         public static Window MainWindow { get; } = new Window();

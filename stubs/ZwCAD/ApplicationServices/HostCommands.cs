@@ -25,7 +25,8 @@ namespace ZwCadHost
             return (flags & CommandFlags.Session) == 0 ? document.LockDocument() : null;
         }
 
-        /// <summary>Runs one of the stand-in's own commands: SELECT (the pick set for the next command), QSAVE, PURGE.</summary>
+        /// <summary>Runs one of the stand-in's own commands: SELECT (the pick set for the next command), QSAVE, PURGE, REGEN (nothing is drawn), UCS (its World option),
+        /// or a system variable's name, which sets it to the next line (Enter keeps it).</summary>
         internal static bool TryRun(string name)
         {
             Document document = Application.DocumentManager.MdiActiveDocument;
@@ -42,8 +43,25 @@ namespace ZwCadHost
                 case "PURGE":
                     new ZWCAD.ZcadDocument(document).PurgeAll();
                     return true;
+                case "REGEN":
+                    return true;
+                case "UCS":
+                    if (Host.NextLine()?.TrimStart('_').ToUpperInvariant() == "W")
+                        document.Editor.CurrentUserCoordinateSystem = ZwSoft.ZwCAD.Geometry.Matrix3d.Identity;
+                    return true;
                 default:
-                    return false;
+                    try
+                    {
+                        Application.GetSystemVariable(name);
+                    }
+                    catch (ArgumentException)
+                    {
+                        return false;
+                    }
+                    string value = Host.NextLine();
+                    if (!string.IsNullOrEmpty(value))
+                        Application.SetSystemVariable(name, value);
+                    return true;
             }
         }
     }

@@ -52,8 +52,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                 new XAttribute("Clayer", ((SymbolTableRecord)m_db.Clayer.Target).Name),
                 new XAttribute("Textstyle", ((SymbolTableRecord)m_db.Textstyle.Target).Name),
                 new XAttribute("TileMode", m_db.TileMode ? 1 : 0), new XAttribute("CurrentLayout", m_db.CurrentLayoutName));
+            // An external reference's layers ("NAME|LAYER") keep their settings in the drawing; its other records come from its file.
             foreach (ObjectId table in new[] { m_db.LinetypeTableId, m_db.LayerTableId, m_db.TextStyleTableId, m_db.RegAppTableId, m_db.ViewTableId, m_db.BlockTableId })
-                foreach (SymbolTableRecord record in ((SymbolTable)table.Target).Records.Where(r => !r.IsDependent))
+                foreach (SymbolTableRecord record in ((SymbolTable)table.Target).Records.Where(r => !r.IsDependent || r is LayerTableRecord))
                     root.Add(Write(record));
             foreach (DBDictionaryEntry entry in m_db.NamedObjects)
                 if (entry.Value == m_db.LayoutDictionaryId)
@@ -249,7 +250,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
         internal static object Parse(Type type, string text)
         {
-            double[] n = type == typeof(string) || type == typeof(Color) || type == typeof(bool) ? null
+            double[] n = type == typeof(string) || type == typeof(Color) || type == typeof(bool) || type == typeof(FontDescriptor) || type.IsEnum ? null
                 : text.Split(',', ';').Select(t => double.Parse(t.Trim(), s_invariant)).ToArray();
             if (type == typeof(string)) return text;
             if (type == typeof(bool)) return text == "1" || text.Equals("true", StringComparison.OrdinalIgnoreCase);

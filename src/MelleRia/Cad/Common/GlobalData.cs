@@ -34,7 +34,8 @@ namespace MelleRia.Cad.Common
         public static MelleRia.Cad.PlugIn.Common.IniFile SvrFile;
 
         public static UserDTO CurUserDTO;
-        public static bool FirstLogin = true;
+        /// <summary>本次运行中已登录过</summary>
+        public static bool FirstLogin;
         public static ProductType CoSignProductType;
 
         public static string g_strDesignRootPath;

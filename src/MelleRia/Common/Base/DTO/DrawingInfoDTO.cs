@@ -23,7 +23,6 @@ namespace MelleRia.Common.Base.DTO
         public string FileID { get; set; }
         public string FilePath { get; set; }
         public string FileType { get; set; }
-        public string Suffix { get; set; }
         public long Size { get; set; }
         public string Creator { get; set; }
         public string Designer { get; set; }
@@ -63,9 +62,7 @@ namespace MelleRia.Common.Base.DTO
         public string Major { get; set; }
         public string MajorCode { get; set; }
         public string MajorID { get; set; }
-        public string FilePath { get; set; }
         public DateTime UpdateTime { get; set; }
-        public string _MappingFetchDrawingPath { get; set; }
     }
 }
 

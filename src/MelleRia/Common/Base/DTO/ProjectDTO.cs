@@ -72,16 +72,12 @@ namespace MelleRia.Common.Base.DTO
     /// <summary>资料库目录</summary>
     public class DocResFolderDTO
     {
-        public string ID { get; set; }
-        public string Name { get; set; }
         public NodeTypes NodeType { get; set; }
     }
 
     /// <summary>资料库文件</summary>
     public class DocResItemDTO
     {
-        public string ID { get; set; }
-        public string Name { get; set; }
         public string FileID { get; set; }
         public string FilePath { get; set; }
         public string Suffix { get; set; }
@@ -104,21 +100,16 @@ namespace MelleRia.Common.Base.DTO
     /// <summary>通用表的一行</summary>
     public class CommonDTO
     {
-        public string ID { get; set; }
         public string Code { get; set; }
         public string Name { get; set; }
         public string Version { get; set; }
-        public string FrameSize { get; set; }
         public string Remark { get; set; }
     }
 
     /// <summary>操作日志</summary>
     public class LoggerDTO
     {
-        public string ID { get; set; }
         public string Code { get; set; }
         public string FileID { get; set; }
-        public string Message { get; set; }
-        public DateTime Time { get; set; }
     }
 }

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace MelleRia.Common.Base.DTO
 {
     /// <summary>
@@ -13,32 +10,24 @@ namespace MelleRia.Common.Base.DTO
         public string Name { get; set; }
         public string Code { get; set; }
         public string Version { get; set; }
-        public string VersionID { get; set; }
         public string PrjID { get; set; }
         public string PrjNodeID { get; set; }
         public string MajorCode { get; set; }
         public string Suffix { get; set; }
-        public string FileType { get; set; }
         public string FilePath { get; set; }
         public long FileLength { get; set; }
-        public long Size { get; set; }
-        public string FileID { get; set; }
         public string MainFileID { get; set; }
         public string XrefsFileID { get; set; }
         public string FontFileID { get; set; }
         public string PDFFileID { get; set; }
-        public string Creator { get; set; }
         public string Designer { get; set; }
         public string DesignerID { get; set; }
-        public DateTime CreateDate { get; set; }
-        public DateTime UpdateTime { get; set; }
         public string Remark { get; set; }
         public PackageStateTypes State { get; set; }
         public CoSignStateTypes CoSignState { get; set; }
         public bool IsCosign { get; set; }
         public string CosignInfo { get; set; }
         public bool IsNew { get; set; }
-        public bool IsComplete { get; set; } = true;
         public bool IsAuditTodo { get; set; }
         public bool IsCurrentExecuting { get; set; }
         /// <summary>所在审核流程</summary>
@@ -57,8 +46,6 @@ namespace MelleRia.Common.Base.DTO
         public string PDFSignPositionInfo { get; set; }
         public string MonomerInfo { get; set; }
         public string PhaseValue { get; set; }
-        public List<XrefDrawingDTO> XRefs { get; set; } = new List<XrefDrawingDTO>();
-        public List<XrefDrawingDTO> Useds { get; set; } = new List<XrefDrawingDTO>();
     }
 
     /// <summary>
