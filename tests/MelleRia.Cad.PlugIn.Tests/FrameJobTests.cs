@@ -116,8 +116,6 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void FileCloseClosesTheDrawingAndFreesTheNextQueuedFile()
         {
-            FrameManageTypeInfoDTO type;
-            FrameManageDlg dlg = ShowFrameManage(out type);
             Document doc = Open("a.dwg");
             PrjExploreHelper.m_FrameFiles.AddRange(new[] { doc.Name, "b.dwg" });
             PrjExploreHelper.isLock = true;
@@ -131,7 +129,6 @@ namespace MelleRia.Cad.PlugIn.Tests
             finally
             {
                 PrjExploreHelper.m_FrameFiles.Clear();
-                dlg.Close();
             }
         }
 

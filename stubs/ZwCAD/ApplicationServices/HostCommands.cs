@@ -25,7 +25,7 @@ namespace ZwCadHost
             return (flags & CommandFlags.Session) == 0 ? document.LockDocument() : null;
         }
 
-        /// <summary>Runs one of the stand-in's own commands: SELECT (the pick set for the next command), QSAVE, PURGE, REGEN (nothing is drawn), UCS (its World option),
+        /// <summary>Runs one of the stand-in's own commands: SELECT (the pick set for the next command), QSAVE, SAVEAS (to the path on the next line), PURGE, REGEN (nothing is drawn), UCS (its World option),
         /// or a system variable's name, which sets it to the next line (Enter keeps it).</summary>
         internal static bool TryRun(string name)
         {
@@ -39,6 +39,11 @@ namespace ZwCadHost
                     return true;
                 case "QSAVE":
                     new ZWCAD.ZcadDocument(document).Save();
+                    return true;
+                case "SAVEAS":
+                    string path = Host.NextLine();
+                    if (!string.IsNullOrEmpty(path))
+                        document.Database.SaveAs(path, DwgVersion.Current);
                     return true;
                 case "PURGE":
                     new ZWCAD.ZcadDocument(document).PurgeAll();
