@@ -45,31 +45,8 @@ namespace MelleRia.Cad.PlugIn.Tests
             }
         }
 
-        /// <summary>Acts on the next shown form of the (host library's own) type named.</summary>
-        static void When(string type, Action<Forms.Form> act)
-        {
-            var timer = new Forms.Timer { Interval = 50 };
-            timer.Tick += (o, e) =>
-            {
-                Forms.Form form = Forms.Application.OpenForms.Cast<Forms.Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == type);
-                if (form == null) return;
-                timer.Dispose();
-                act(form);
-            };
-            timer.Start();
-        }
-
         /// <summary>Answers the next message box.</summary>
-        static void Box(Forms.DialogResult answer, Action then = null) => When("MessageBoxForm", f => { f.DialogResult = answer; then?.Invoke(); });
-
-        /// <summary>Picks the file in the next open-file dialog.</summary>
-        static void PickFile(string path) => When("DialogForm", f =>
-        {
-            const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-            object dialog = typeof(Forms.CommonDialog).Assembly.GetType("System.Windows.Forms.CommonDialog+DialogForm").GetField("owner", flags).GetValue(f);
-            ((Forms.ComboBox)typeof(Forms.FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = path;
-            ((Forms.Button)typeof(Forms.FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
-        });
+        static void Box(Forms.DialogResult answer, Action then = null) => Dialogs.When("MessageBoxForm", f => { f.DialogResult = answer; then?.Invoke(); });
 
         static void WaitFor(Func<bool> done)
         {
@@ -136,7 +113,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             File.WriteAllText(path, Xml(Frame("B1", "0", "平面", "1:100") + Frame("B2", "1000", "剖面", "1:100"), Frame("B3", "0", "立面", "1:100")));
             TestHost.Run("CoGwBatchEdit");
             BatchAttburiteModefiy form = PrjExploreHelper.m_BatchAttburiteModefiyManage.m_BatchAttModefiy;
-            PickFile(path);
+            Dialogs.PickFile(path);
             form.bt_AddLocal.PerformClick();
             Assert.Equal(new[] { "Model", "Model", "Layout1" }, form.lv_Frames.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
             form.lv_Frames.Items[1].Checked = false;

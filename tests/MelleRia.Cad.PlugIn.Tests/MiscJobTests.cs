@@ -28,20 +28,6 @@ namespace MelleRia.Cad.PlugIn.Tests
 
         static string SignKey(Entity e) => e.XData?.AsArray().Where(v => v.TypeCode == 1000).Select(v => (string)v.Value).SingleOrDefault();
 
-        /// <summary>Acts on the next shown form of the (host library's own) type named.</summary>
-        static void When(string type, Action<Forms.Form> act)
-        {
-            var timer = new Forms.Timer { Interval = 50 };
-            timer.Tick += (o, e) =>
-            {
-                Forms.Form form = Forms.Application.OpenForms.Cast<Forms.Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == type);
-                if (form == null) return;
-                timer.Dispose();
-                act(form);
-            };
-            timer.Start();
-        }
-
         [Fact]
         public void InsertByLayerBringsTheFileInWithTheUncheckedLayersFrozenLockedAndOff()
         {
@@ -52,12 +38,8 @@ namespace MelleRia.Cad.PlugIn.Tests
                 "<Line Layer=\"KEEP\" StartPoint=\"0,0,0\" EndPoint=\"5,0,0\" /><Circle Layer=\"DROP\" Center=\"0,0,0\" Radius=\"2\" />");
             File.WriteAllText(source, xml);
             Database db = Drawing("", "");
-            When("DialogForm", f =>
+            Dialogs.PickFile(source, () =>
             {
-                const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Instance;
-                object dialog = typeof(Forms.CommonDialog).Assembly.GetType("System.Windows.Forms.CommonDialog+DialogForm").GetField("owner", flags).GetValue(f);
-                ((Forms.ComboBox)typeof(Forms.FileDialog).GetField("fileNameComboBox", flags).GetValue(dialog)).Text = source;
-                ((Forms.Button)typeof(Forms.FileDialog).GetField("openSaveButton", flags).GetValue(dialog)).PerformClick();
                 Dialogs.When<LayerSelectDlg>(d =>
                 {
                     d.clbLayers.SetItemChecked(d.clbLayers.Items.IndexOf("DROP"), false);
@@ -130,7 +112,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             File.Copy("F:/test.dwg", "made");
             File.Move("made", path);
             string report = null;
-            When("MessageBoxForm", f =>
+            Dialogs.When("MessageBoxForm", f =>
             {
                 report = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
                 f.DialogResult = Forms.DialogResult.OK;

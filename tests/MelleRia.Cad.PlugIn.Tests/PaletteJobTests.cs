@@ -14,22 +14,6 @@ namespace MelleRia.Cad.PlugIn.Tests
 {
     public class PaletteJobTests
     {
-        /// <summary>Closes every message box shown until disposed, keeping their texts.</summary>
-        static Forms.Timer AnswerBoxes(List<string> texts)
-        {
-            var timer = new Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Forms.Form box = Forms.Application.OpenForms.Cast<Forms.Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box == null)
-                    return;
-                texts.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
-                box.Close();
-            };
-            timer.Start();
-            return timer;
-        }
-
         /// <summary>Signs in, opens the palette and selects the folder with the given name in the design tree.</summary>
         static PrjExplorer SelectFolder(string name)
         {
@@ -78,7 +62,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             string stored = Path.Combine(TestHost.Folder, Guid.NewGuid().ToString("N") + ".dwg");
             Assert.True(ServerProjectData.DownloadFile(((DrawingInfoDTO)item.Tag).FileID, stored));
             var boxes = new List<string>();
-            using (AnswerBoxes(boxes))
+            using (Dialogs.AnswerBoxes(boxes))
                 DoubleClick(explorer.DesignWorkFileList, item);
             Assert.Empty(boxes);
             Assert.Equal(File.ReadAllBytes(stored), File.ReadAllBytes(Local("一层平面图")));
@@ -98,7 +82,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 f.tb_ChooseFile.Text = source;
                 f.btn_Ok.PerformClick();
             });
-            using (AnswerBoxes(boxes))
+            using (Dialogs.AnswerBoxes(boxes))
                 PrjExploreHelper.DesignListMenu_onCreateFile(null, EventArgs.Empty);
             return name;
         }
@@ -130,7 +114,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             });
             string fetchArea = GlobalData.IsFetchArea;
             GlobalData.IsFetchArea = "否";
-            using (AnswerBoxes(boxes))
+            using (Dialogs.AnswerBoxes(boxes))
                 try
                 {
                     PrjExploreHelper.DesignListMenu_Upload(null, EventArgs.Empty);
@@ -157,7 +141,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(local));
             File.WriteAllText(local, "stale");
             var boxes = new List<string>();
-            using (AnswerBoxes(boxes))
+            using (Dialogs.AnswerBoxes(boxes))
                 PrjExploreHelper.DesignListMenu_Download(null, EventArgs.Empty);
             Assert.Equal(new[] { "本次下载/更新：成功1张，失败0张！" }, boxes);
             Assert.True(ServerProjectData.DownloadFile(drawing.FileID, stored));

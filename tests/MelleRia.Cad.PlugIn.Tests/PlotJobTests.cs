@@ -44,27 +44,8 @@ namespace MelleRia.Cad.PlugIn.Tests
             using (PdfDocument doc = PdfReader.Open(path, PdfDocumentOpenMode.Import)) return doc.PageCount;
         }
 
-        /// <summary>Acts on the next visible form of a type named so (Mono's own dialogs are not public types).</summary>
-        static void When(string typeName, Action<Form> act)
-        {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == typeName);
-                if (form == null) return;
-                timer.Dispose();
-                act(form);
-            };
-            timer.Start();
-        }
-
         /// <summary>Picks files in the file dialog the command opens (its name box takes quoted names).</summary>
-        static void PickFiles(params string[] paths) => When("DialogForm", f =>
-        {
-            object dialog = Field(f, "owner");
-            ((ComboBox)Field(dialog, "fileNameComboBox")).Text = string.Join(" ", paths.Select(p => "\"" + p + "\""));
-            ((Button)Field(dialog, "openSaveButton")).PerformClick();
-        });
+        static void PickFiles(params string[] paths) => Dialogs.PickFile(string.Join(" ", paths.Select(p => "\"" + p + "\"")));
 
         static object Field(object o, string name)
         {

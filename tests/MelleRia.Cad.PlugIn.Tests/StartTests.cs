@@ -26,22 +26,6 @@ namespace MelleRia.Cad.PlugIn.Tests
         static string Unknown(IEnumerable<string> macros) =>
             string.Join(",", macros.Select(m => m.Trim()).Where(m => m.Length > 0 && !Host.CommandNames.Contains(m, StringComparer.OrdinalIgnoreCase) && m != "Purge"));
 
-        /// <summary>Closes every message box shown until disposed, keeping their texts.</summary>
-        static Forms.Timer AnswerBoxes(List<string> texts)
-        {
-            var timer = new Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Forms.Form box = Forms.Application.OpenForms.Cast<Forms.Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box == null)
-                    return;
-                texts.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
-                box.Close();
-            };
-            timer.Start();
-            return timer;
-        }
-
         [Fact]
         public void StartAddsMenuToolbarReactorsAndExtensionAndTerminateUndoesThem()
         {
@@ -105,7 +89,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 f.checkBox_RememberPd.Checked = true;
                 f.btn_Ok.PerformClick();
             });
-            using (AnswerBoxes(boxes))
+            using (Dialogs.AnswerBoxes(boxes))
                 TestHost.Run("CoGwLogin");
 
             Assert.Equal(new[] { "用户名或密码错误！" }, boxes);
@@ -119,7 +103,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         {
             TestHost.SignIn("lisi", "654321");
             var boxes = new List<string>();
-            using (AnswerBoxes(boxes))
+            using (Dialogs.AnswerBoxes(boxes))
                 TestHost.Run("CoGwPalette");
             try
             {
@@ -234,7 +218,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             try
             {
                 setup.IniWriteValue("Version", "DownloadUrl", url);
-                using (AnswerBoxes(boxes))
+                using (Dialogs.AnswerBoxes(boxes))
                     TestHost.Run("CoGwUpdate");
                 Assert.Equal("9.9.9", new IniFile(Path.GetTempPath() + "setup.inf").IniReadValue("Version", "AdvancedINF"));
                 Assert.Equal(new[] { "即将启动更新，更新会自动关闭CAD，确定没有需要保存的图档？" }, boxes);
