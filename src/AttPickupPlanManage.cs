@@ -283,6 +283,7 @@ namespace MelleRia.Cad.PlugIn
                     m_AttPickupPlanDlg.lv_Templates.BeginUpdate();
                     ListViewItem item = new ListViewItem();
                     item.Text = templateName;
+                    item.Name = templateName;
                     item.SubItems.Add(GlobalData.CurUserDTO.UserName);
                     item.Tag = newDto;
                     m_AttPickupPlanDlg.lv_Templates.Items.Add(item);
@@ -399,6 +400,7 @@ namespace MelleRia.Cad.PlugIn
                     m_AttPickupPlanDlg.lv_Templates.BeginUpdate();
                     ListViewItem item = new ListViewItem();
                     item.Text = templateName;
+                    item.Name = templateName;
                     item.SubItems.Add(GlobalData.CurUserDTO.UserName);
                     item.Tag = newDto2;
                     m_AttPickupPlanDlg.lv_Templates.Items.Add(item);

@@ -498,7 +498,7 @@ namespace MelleRia.Cad.PlugIn
             try
             {
                 m_BatchReplaceFrame.m_UseFrames.Clear();
-                string path = GlobalData.g_strDrawingTemplatePath + "local\\图框目录\\" + m_BatchReplaceFrame.cb_FrameType.Text + "\\block\\";
+                string path = GlobalData.g_strDrawingTemplatePath + "local\\图框目录\\" + m_BatchReplaceFrame.cb_FrameType.Text + "\\Block\\";
                 if (Directory.Exists(path))
                 {
                     DirectoryInfo dir = new DirectoryInfo(path);
@@ -1709,7 +1709,7 @@ namespace MelleRia.Cad.PlugIn
         {
             try
             {
-                string filePath = GlobalData.g_strDrawingTemplatePath + "local\\图框目录\\" + m_BatchReplaceFrame.cb_FrameType.Text + "\\block\\" + frInfo.ReplaceType;
+                string filePath = GlobalData.g_strDrawingTemplatePath + "local\\图框目录\\" + m_BatchReplaceFrame.cb_FrameType.Text + "\\Block\\" + frInfo.ReplaceType;
                 Document curDoc = Application.DocumentManager.MdiActiveDocument;
                 using (Transaction curTran = curDoc.Database.TransactionManager.StartTransaction())
                 {

@@ -826,7 +826,7 @@ namespace MelleRia.Cad.PlugIn
                         return;
                     }
                     var iniPathCode = mdiDoc.Name;
-                    if (!iniPathCode.Contains(":"))
+                    if (!Path.IsPathRooted(iniPathCode))
                     {
                         throw new Exception("请先保存当前图纸！");
                     }
@@ -903,7 +903,7 @@ namespace MelleRia.Cad.PlugIn
             {
 
                 var iniPathCode = mdiDoc.Name;
-                if (!iniPathCode.Contains(":"))
+                if (!Path.IsPathRooted(iniPathCode))
                 {
                     throw new Exception("请先保存当前图纸！");
                 }

@@ -95,7 +95,7 @@ namespace MelleRia.Cad.PlugIn
 
                 formTip.ShowProcess(80, "计算完毕,开始替换...", doc.Name);
 
-                string templateRoot = string.Empty;
+                string templateRoot = GlobalData.g_strDrawingTemplatePath + "local\\图框目录\\" + GlobalData.FrameType.Split(',')[0] + "\\Block\\";
 
                 DirectoryInfo TheFolder = new DirectoryInfo(templateRoot);
                 FileInfo[] fiList = TheFolder.GetFiles("*.dwg");

@@ -28,14 +28,13 @@ namespace MelleRia
 
         /// <summary>
         /// The frames of the drawing: of every layout (model and paper spaces) when asked, else of
-        /// model space alone.
+        /// the current layout alone.
         /// </summary>
         public static List<ObjectId> GetLayoutFrameID(Database db, bool isAllLayout)
         {
             if (isAllLayout)
                 return GetAllLayoutFrameID(db).SelectMany(p => p.Value).ToList();
-            Layout model = Layouts(db).FirstOrDefault(l => l.ModelType);
-            return model == null ? new List<ObjectId>() : Frames(db, model.BlockTableRecordId);
+            return Frames(db, db.CurrentSpaceId);
         }
 
         /// <summary>By layout name, in tab order, the frames of each layout that has any.</summary>

@@ -28,10 +28,10 @@ namespace MelleRia.Cad.Common
             };
         }
 
-        /// <summary>选中的目录</summary>
+        /// <summary>选中的目录，以分隔符结尾</summary>
         public string Path
         {
-            get { return tb_Path.Text; }
+            get { return tb_Path.Text.Length == 0 ? tb_Path.Text : tb_Path.Text.TrimEnd('\\', '/') + "\\"; }
             set { tb_Path.Text = value; }
         }
 

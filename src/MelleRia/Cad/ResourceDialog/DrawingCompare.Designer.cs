@@ -51,7 +51,6 @@ namespace MelleRia.Cad.ResourceDialog
             // 
             // bt_Ok
             // 
-            this.bt_Ok.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.bt_Ok.Location = new System.Drawing.Point(252, 262);
             this.bt_Ok.Name = "bt_Ok";
             this.bt_Ok.Size = new System.Drawing.Size(75, 25);

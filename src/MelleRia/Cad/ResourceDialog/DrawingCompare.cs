@@ -35,10 +35,10 @@ namespace MelleRia.Cad.ResourceDialog
             if (lv_Versions.SelectedItems.Count == 0)
             {
                 MessageBox.Show("请选择一个版本！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                DialogResult = DialogResult.None;
                 return;
             }
             SelectDrawing = lv_Versions.SelectedItems[0].Tag as DrawingInfoDTO;
+            DialogResult = DialogResult.OK;
         }
     }
 }

@@ -113,7 +113,6 @@ namespace MelleRia.Cad.ResourceDialog
             // 
             // btn_Ok
             // 
-            this.btn_Ok.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btn_Ok.Location = new System.Drawing.Point(129, 172);
             this.btn_Ok.Size = new System.Drawing.Size(75, 25);
             this.btn_Ok.Text = "确定";

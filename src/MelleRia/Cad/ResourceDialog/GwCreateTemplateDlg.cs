@@ -78,7 +78,6 @@ namespace MelleRia.Cad.ResourceDialog
             if (cbTuqian.SelectedIndex < 0 || !double.TryParse(cbScale.Text, out scale) || scale <= 0)
             {
                 MessageBox.Show("请选择图框并填写比例！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                DialogResult = DialogResult.None;
                 return;
             }
             frameType = cbFrameType.Text;
@@ -87,6 +86,7 @@ namespace MelleRia.Cad.ResourceDialog
             tuqianName = cbTuqian.Text;
             scaleFactor = scale;
             strOneToScale = "1:" + cbScale.Text;
+            DialogResult = DialogResult.OK;
         }
     }
 }

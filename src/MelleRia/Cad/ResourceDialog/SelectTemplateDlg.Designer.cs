@@ -46,7 +46,6 @@ namespace MelleRia.Cad.ResourceDialog
             // 
             // btn_Ok
             // 
-            this.btn_Ok.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btn_Ok.Location = new System.Drawing.Point(132, 266);
             this.btn_Ok.Size = new System.Drawing.Size(75, 25);
             this.btn_Ok.Text = "确定";

@@ -35,7 +35,6 @@ namespace MelleRia.Cad.ResourceDialog
         {
             if (lv_Sizes.SelectedItems.Count == 0)
             {
-                DialogResult = DialogResult.None;
                 return;
             }
             string[] hw = lv_Sizes.SelectedItems[0].SubItems[1].Text.Split('*');
@@ -47,6 +46,7 @@ namespace MelleRia.Cad.ResourceDialog
             info.insertPtX = m_insertPtX;
             info.insertPtY = m_insertPtY;
             m_SelInfo = info;
+            DialogResult = DialogResult.OK;
         }
     }
 }
