@@ -62,6 +62,7 @@ namespace MelleRia.Cad.PlugIn
                 try
                 {
                     //先删除文件后创建文件至本地cogo目录
+                    FunctionTools.CreatFolder((currentNode.Tag as ProjectFolderDTO).StrDirPath, false);
                     System.IO.File.Delete(strLocalPath);
                     switch (dlg.CreateType)
                     {

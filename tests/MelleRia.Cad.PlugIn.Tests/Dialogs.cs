@@ -4,8 +4,17 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
+[assembly: MelleRia.Cad.PlugIn.Tests.DialogsChecked]
+
 namespace MelleRia.Cad.PlugIn.Tests
 {
+    /// <summary>Checks after each test that the dialogs it expected showed and closed.</summary>
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public sealed class DialogsCheckedAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+    {
+        public override void After(MethodInfo methodUnderTest) => Dialogs.Finish();
+    }
+
     /// <summary>Answers a dialog that a command opens: acts on the form once it shows, inside its modal loop.</summary>
     public static class Dialogs
     {
@@ -15,19 +24,82 @@ namespace MelleRia.Cad.PlugIn.Tests
         /// ("MessageBoxForm") and file dialog ("DialogForm") are not public types.</summary>
         public static void When(string typeName, Action<Form> act) => When(f => f.GetType().Name == typeName, act);
 
+        /// <summary>How long a dialog may take to show, and to close once answered.</summary>
+        const double BoundSeconds = 10;
+
+        static readonly List<Timer> s_waiting = new List<Timer>();
+        static readonly List<Form> s_answered = new List<Form>();
+        static readonly List<string> s_faults = new List<string>();
+
         private static void When(Func<Form, bool> match, Action<Form> act)
         {
+            DateTime until = DateTime.Now.AddSeconds(BoundSeconds);
             var timer = new Timer { Interval = 50 };
             timer.Tick += (sender, e) =>
             {
                 Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && match(f));
-                if (form == null)
+                if (form == null && DateTime.Now <= until)
                     return;
                 timer.Stop();
+                s_waiting.Remove(timer);
+                if (form == null)
+                {
+                    s_faults.Add("an expected dialog did not show");
+                    return;
+                }
+                s_answered.Add(form);
+                try
+                {
+                    act(form);
+                }
+                catch (Exception ex)
+                {
+                    s_faults.Add("answering " + form.Text + " failed: " + ex);
+                }
+                CloseIfOpenAfter(form, BoundSeconds);
+            };
+            s_waiting.Add(timer);
+            timer.Start();
+        }
+
+        /// <summary>Closes the dialog, as a fault, if it is still open after the time given.</summary>
+        static void CloseIfOpenAfter(Form form, double seconds)
+        {
+            var timer = new Timer { Interval = (int)(seconds * 1000) };
+            timer.Tick += (sender, e) =>
+            {
                 timer.Dispose();
-                act(form);
+                if (IsOpen(form))
+                    Close(form);
             };
             timer.Start();
+        }
+
+        static bool IsOpen(Form form) => !form.IsDisposed && form.Visible;
+
+        static void Close(Form form)
+        {
+            s_faults.Add(form.Text + " did not close");
+            form.DialogResult = DialogResult.Cancel;
+            form.Close();
+        }
+
+        /// <summary>After each test: fails it for each dialog expected that did not show or did not close, and closes those.</summary>
+        public static void Finish()
+        {
+            foreach (Timer timer in s_waiting)
+            {
+                timer.Dispose();
+                s_faults.Add("an expected dialog did not show");
+            }
+            s_waiting.Clear();
+            foreach (Form form in s_answered.Where(IsOpen).ToList())
+                Close(form);
+            s_answered.Clear();
+            string[] faults = s_faults.ToArray();
+            s_faults.Clear();
+            if (faults.Length > 0)
+                throw new Xunit.Sdk.XunitException(string.Join("; ", faults));
         }
 
         /// <summary>Types the name into the next file dialog and presses its open (or save) button, then runs what follows.</summary>

@@ -99,6 +99,7 @@ namespace MelleRia.Cad.Common
             g_strSignImageRootPath = LocalPath("SignImageRootPath").TrimEnd('\\', '/');
             g_strDrawingTemplatePath = WithSeparator(LocalPath("DrawingTemplatePath"));
             g_strProgramResourcePath = WithSeparator(LocalPath("ProgramResourcePath"));
+            Directory.CreateDirectory(Path.Combine(g_strDrawingTemplatePath, "local", "图框目录"));
 
             FrameDefaultAttMge = new FrameDefaultAttManager(RunEnviRootPath + "FrameDefaultAtt.xml");
 
@@ -152,7 +153,7 @@ namespace MelleRia.Cad.Common
             return dic;
         }
 
-        /// <summary>[Path] 中的目录：~ 开头为用户主目录下，相对路径为插件目录下</summary>
+        /// <summary>[Path] 中的目录：~ 开头为用户主目录下，相对路径为插件目录下；不存在时建立</summary>
         static string LocalPath(string key)
         {
             string path = IniFile.IniReadValue("Path", key);
@@ -161,6 +162,7 @@ namespace MelleRia.Cad.Common
                 path = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + path.Substring(1);
             else if (!Path.IsPathRooted(path))
                 path = RunEnviRootPath + path;
+            Directory.CreateDirectory(path);
             return path;
         }
 
