@@ -21,10 +21,10 @@ namespace MelleRia.Cad.PlugIn.Tests
         const string Frame = "<Block Name=\"{0}\"><Polyline Closed=\"1\"><Vertex Point=\"0,0\"/><Vertex Point=\"420,0\"/><Vertex Point=\"420,297\"/><Vertex Point=\"0,297\"/></Polyline>"
             + "<AttributeDefinition Tag=\"图号\" Position=\"380,10,0\" Height=\"3.5\"/><AttributeDefinition Tag=\"图名\" Position=\"380,20,0\" Height=\"3.5\"/></Block>";
 
-        /// <summary>A saved drawing (its path with a drive-like part, as the commands expect of a saved one).</summary>
+        /// <summary>A saved drawing in a folder of its own under the local design folder.</summary>
         static Document Open(string name, string body = "")
         {
-            return TestHost.Open(Path.Combine("C:", Guid.NewGuid().ToString("N"), name),
+            return TestHost.Open(Path.Combine(GlobalData.g_strDesignRootPath, Guid.NewGuid().ToString("N"), name),
                 "<Drawing><Layer Name=\"0\"/>" + body + "<Block Name=\"*Paper_Space\"/><Layout Name=\"Layout1\" Block=\"*Paper_Space\" TabOrder=\"1\"/></Drawing>");
         }
 
@@ -52,6 +52,29 @@ namespace MelleRia.Cad.PlugIn.Tests
             string id = type.ID;
             dlg.lv_FrameType.Items.Cast<ListViewItem>().Single(i => ((FrameManageTypeInfoDTO)i.Tag).ID == id).Selected = true;
             return dlg;
+        }
+
+        /// <summary>Puts the template drawing on the server under the first frame type of the settings, and
+        /// brings that type into the local frame folder with the frame manager's 同步到本地.</summary>
+        static void SyncFrameType(string template, string xml)
+        {
+            TestHost.SignIn();
+            string file = Path.Combine(TestHost.Folder, Guid.NewGuid().ToString("N") + ".dwg");
+            Directory.CreateDirectory(TestHost.Folder);
+            File.WriteAllText(file, xml);
+            FrameManageTypeInfoDTO type = ServerProjectData.AddFrameManageTypeInfo(new FrameManageTypeInfoDTO { FrameTypeName = GlobalData.FrameType.Split(',')[0] });
+            ServerProjectData.AddFrameManageInfo(type.ID, new FrameManageInfoDTO { TemplateName = template, FileID = DTOInfoMethod.UploadFileToFileStore(file) });
+            TestHost.Run("CoGwFrameManage");
+            FrameManageDlg dlg = PrjExploreHelper.m_FrameManage;
+            try
+            {
+                dlg.lv_FrameType.Items.Cast<ListViewItem>().Single(i => ((FrameManageTypeInfoDTO)i.Tag).ID == type.ID).Selected = true;
+                dlg.mi_DownToLocal.PerformClick();
+            }
+            finally
+            {
+                dlg.Close();
+            }
         }
 
         [Fact]
@@ -174,21 +197,52 @@ namespace MelleRia.Cad.PlugIn.Tests
             }
         }
 
+        [Fact]
+        public void AutoInsertTemplatePutsTheLocalTemplateBesideEachDetectedFrameWithThePlansValues()
+        {
+            string name = GlobalData.FrameType.Split(',')[0] + "_H_A3_TQ";
+            SyncFrameType(name, "<Drawing>" + string.Format(Frame, name + "_GW") + "<Block Name=\"*Model_Space\"><BlockReference Name=\"" + name + "_GW\" Position=\"0,0,0\"/></Block></Drawing>");
+            string plan = "方案" + Guid.NewGuid().ToString("N");
+            ServerProjectData.AddBackstageTemplate(new BackstageTemplateDTO { Name = plan, Info = DTOInfoMethod.GetJsonString(new[] {
+                new BackstageTemplateAttDTO { Name = "图名", PositionX = -40, PositionY = 0, Width = 40, Height = 10 } }) });
+            Document doc = Open("auto.dwg", "<Block Name=\"*Model_Space\"><Polyline Closed=\"1\"><Vertex Point=\"100,50\"/><Vertex Point=\"520,50\"/>"
+                + "<Vertex Point=\"520,347\"/><Vertex Point=\"100,347\"/></Polyline><DBText Position=\"482,52,0\" Height=\"3\" TextString=\"平面图\"/></Block>");
+            TestHost.Run("CoGwAttPickupPlan");
+            AttPickupPlan form = System.Windows.Forms.Application.OpenForms.OfType<AttPickupPlan>().Single();
+            var texts = new System.Collections.Generic.List<string>();
+            try
+            {
+                form.lv_Templates.Items.Cast<ListViewItem>().Single(i => i.Text == plan).Checked = true;
+                using (Dialogs.AnswerBoxes(texts))
+                    TestHost.Run("CoGwAutoInsertTemplte");
+                using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+                {
+                    var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                    var frame = model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().Single();
+                    Assert.Equal(name + "_GW|520,50|平面图", frame.Name + "|" + frame.Position.X + "," + frame.Position.Y + "|"
+                        + frame.AttributeCollection.Cast<ObjectId>().Select(a => (AttributeReference)tr.GetObject(a, OpenMode.ForRead)).Single(a => a.Tag == "图名").TextString);
+                }
+                Assert.Empty(texts);
+            }
+            finally
+            {
+                form.Close();
+                doc.CloseAndDiscard();
+            }
+        }
+
         const string OldFrames = "<Block Name=\"*Model_Space\"><BlockReference Name=\"TK_H_A3_GW\" Position=\"100,50,0\" ScaleFactors=\"2,2,1\">"
             + "<AttributeReference Tag=\"图号\" TextString=\"A-01\"/><AttributeReference Tag=\"图名\" TextString=\"平面\"/></BlockReference></Block>"
             + "<Block Name=\"*Paper_Space\"><BlockReference Name=\"TK_H_A3_GW\" Position=\"0,0,0\"><AttributeReference Tag=\"图号\" TextString=\"A-02\"/></BlockReference></Block>";
 
-        /// <summary>Opens a drawing with old frames in model space and on Layout1, puts the new frame file G_H_A3 in the local
-        /// frame folder of the first frame type, runs the frame replace and adds the drawing to its list.</summary>
+        /// <summary>Opens a drawing with old frames in model space and on Layout1, syncs the first frame type with the new
+        /// frame G_H_A3 to the local frame folder, runs the frame replace and adds the drawing to its list.</summary>
         static BatchReplaceFrame ShowFrameReplace(out string path)
         {
-            string dir = Path.Combine(GlobalData.g_strDrawingTemplatePath, "local", "图框目录", GlobalData.FrameType.Split(',')[0], "block");
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "G_H_A3.dwg"), "<Drawing>" + string.Format(Frame, "G_H_A3_GW").Replace("</Block>",
+            SyncFrameType("G_H_A3", "<Drawing>" + string.Format(Frame, "G_H_A3_GW").Replace("</Block>",
                 "<AttributeDefinition Tag=\"比例\" TextString=\"1:1\" Position=\"380,30,0\" Height=\"3.5\"/></Block>")
                 + "<Block Name=\"*Model_Space\"><BlockReference Name=\"G_H_A3_GW\" Position=\"0,0,0\"/></Block></Drawing>");
-            TestHost.SignIn();
-            Document doc = TestHost.Open(Path.Combine("C:", Guid.NewGuid().ToString("N"), "old.dwg"), "<Drawing><Layer Name=\"0\"/>"
+            Document doc = TestHost.Open(Path.Combine(GlobalData.g_strDesignRootPath, Guid.NewGuid().ToString("N"), "old.dwg"), "<Drawing><Layer Name=\"0\"/>"
                 + string.Format(Frame, "TK_H_A3_GW") + OldFrames + "<Layout Name=\"Layout1\" Block=\"*Paper_Space\" TabOrder=\"1\"/></Drawing>");
             path = doc.Name;
             TestHost.Run("CoGwFrameReplace");

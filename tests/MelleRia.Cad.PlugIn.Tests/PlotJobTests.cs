@@ -207,7 +207,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             Document doc = TestHost.Open(Guid.NewGuid().ToString("N") + "/e.dwg", Drawing("E-01"));
             CacheTool.DrawingAdd(new DrawingInfoDTO { ID = Guid.NewGuid().ToString("N"), Code = "E", FilePath = doc.Name });
             var texts = new List<string>();
-            Dialogs.When<FolderDialog>(f => { f.Path = dir + Path.DirectorySeparatorChar; Dialogs.When<SplitDrawing>(s => s.bt_Ok.PerformClick()); f.btn_Ok.PerformClick(); });
+            Dialogs.When<FolderDialog>(f => { f.Path = dir; Dialogs.When<SplitDrawing>(s => s.bt_Ok.PerformClick()); f.btn_Ok.PerformClick(); });
             using (Messages(texts)) TestHost.Run("CoGwSplit");
             Assert.Equal("拆分成功！", texts.Last());
             Assert.Contains("TK_H_A1_GW", File.ReadAllText(Path.Combine(dir, "E-01(E).dwg")));
