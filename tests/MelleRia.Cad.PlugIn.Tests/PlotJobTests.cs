@@ -214,6 +214,20 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
+        public void SplitOnALayoutWritesTheFramesOfThatLayout()
+        {
+            string dir = NewFolder();
+            Document doc = TestHost.Open(Guid.NewGuid().ToString("N") + "/g.dwg", Drawing("G-01").Replace("<Drawing>", "<Drawing TileMode=\"0\" CurrentLayout=\"Layout1\">"));
+            CacheTool.DrawingAdd(new DrawingInfoDTO { ID = Guid.NewGuid().ToString("N"), Code = "G", FilePath = doc.Name });
+            var texts = new List<string>();
+            Dialogs.When<FolderDialog>(f => { f.Path = dir; Dialogs.When<SplitDrawing>(s => s.bt_Ok.PerformClick()); f.btn_Ok.PerformClick(); });
+            using (Messages(texts)) TestHost.Run("CoGwSplit");
+            Assert.Equal("拆分成功！", texts.Last());
+            Assert.Equal(new[] { "G-01-L(G).dwg" }, Directory.GetFiles(dir).Select(Path.GetFileName));
+            Assert.Contains("立面图", File.ReadAllText(Path.Combine(dir, "G-01-L(G).dwg")));
+        }
+
+        [Fact]
         public void UploadDwgStoresTheSelectedResultWithItsFile()
         {
             TestHost.SignIn();
