@@ -49,13 +49,14 @@ namespace ZwSoft.ZwCAD.ApplicationServices
 
         public static event BeginDoubleClickEventHandler BeginDoubleClick;
 
-        /// <summary>A system variable: the drawing's own (CTAB, DBMOD, CVPORT) or the application's.</summary>
+        /// <summary>A system variable: the drawing's own (CTAB, CLAYER, DBMOD, CVPORT) or the application's.</summary>
         public static object GetSystemVariable(string name)
         {
             Database db = DocumentManager.MdiActiveDocument?.Database;
             switch (name.ToUpperInvariant())
             {
                 case "CTAB": return db.CurrentLayoutName;
+                case "CLAYER": return ((SymbolTableRecord)db.Clayer.Target).Name;
                 case "DBMOD": return (short)(db.Modified ? 1 : 0);
                 case "CVPORT": return (short)(db.TileMode ? 2 : 1);
             }
@@ -70,6 +71,11 @@ namespace ZwSoft.ZwCAD.ApplicationServices
             if (name.Equals("CTAB", StringComparison.OrdinalIgnoreCase))
             {
                 LayoutManager.Current.CurrentLayout = (string)value;
+                return;
+            }
+            if (name.Equals("CLAYER", StringComparison.OrdinalIgnoreCase))
+            {
+                DocumentManager.MdiActiveDocument.Database.Clayer = DocumentManager.MdiActiveDocument.Database.Layers[(string)value];
                 return;
             }
             object old;
@@ -195,7 +201,7 @@ namespace ZwSoft.ZwCAD.ApplicationServices
         public Database Database { get; }
 
         /// <summary>The full path of an opened drawing; "DrawingN.dwg" for a new one.</summary>
-        public string Name { get; private set; }
+        public string Name { get; internal set; }
 
         public Editor Editor { get; }
 

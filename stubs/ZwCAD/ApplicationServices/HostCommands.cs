@@ -20,12 +20,13 @@ namespace ZwCadHost
             Document document = Application.DocumentManager.MdiActiveDocument;
             if (document == null)
                 return null;
-            if ((flags & CommandFlags.UsePickSet) == 0)
+            if ((flags & CommandFlags.UsePickSet) == 0 || document.Editor.PickSetRead)
                 document.Editor.SetImpliedSelection(new ObjectId[0]);
             return (flags & CommandFlags.Session) == 0 ? document.LockDocument() : null;
         }
 
-        /// <summary>Runs one of the stand-in's own commands: SELECT (the pick set for the next command), QSAVE, SAVEAS (to the path on the next line), PURGE, REGEN (nothing is drawn), UCS (its World option),
+        /// <summary>Runs one of the stand-in's own commands: SELECT (the pick set for the next command), QSAVE, SAVEAS (to the path on the next line, which becomes the document's name), PURGE,
+        /// REGEN, ZOOM (its option, and a window's corners) and AUDIT (its answer) (nothing is drawn or damaged), UCS (its World option),
         /// or a system variable's name, which sets it to the next line (Enter keeps it).</summary>
         internal static bool TryRun(string name)
         {
@@ -43,12 +44,25 @@ namespace ZwCadHost
                 case "SAVEAS":
                     string path = Host.NextLine();
                     if (!string.IsNullOrEmpty(path))
+                    {
                         document.Database.SaveAs(path, DwgVersion.Current);
+                        document.Name = document.Database.Filename;
+                    }
                     return true;
                 case "PURGE":
                     new ZWCAD.ZcadDocument(document).PurgeAll();
                     return true;
                 case "REGEN":
+                    return true;
+                case "ZOOM":
+                    string option = Host.NextLine()?.TrimStart('_').ToUpperInvariant();
+                    if (option == "W" || option == "WINDOW")
+                        Host.NextLine();
+                    if (option == "W" || option == "WINDOW" || option != null && option.Contains(","))
+                        Host.NextLine();
+                    return true;
+                case "AUDIT":
+                    Host.NextLine();
                     return true;
                 case "UCS":
                     if (Host.NextLine()?.TrimStart('_').ToUpperInvariant() == "W")

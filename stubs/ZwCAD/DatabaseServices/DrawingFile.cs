@@ -71,7 +71,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         /// <summary>Reads the drawing from the file (the drawing's own path is the one given at construction).</summary>
         public void Load(string readFrom)
         {
-            XElement root = XDocument.Load(readFrom).Root;
+            XElement root;
+            using (FileStream stream = File.OpenRead(readFrom))
+                root = XDocument.Load(stream).Root;
             if (root == null || root.Name != "Drawing")
                 throw new InvalidDataException(readFrom + " is not a drawing.");
             long last = root.Descendants().Select(e => (string)e.Attribute("Handle")).Where(h => h != null)

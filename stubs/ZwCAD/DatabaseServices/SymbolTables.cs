@@ -26,6 +26,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             UpgradeOpen();
             ObjectId id = record.ObjectId.IsNull ? Database.AddObject(record, ObjectId) : record.ObjectId;
             m_records.Add(id);
+            (record as BlockTableRecord)?.AppendPending();
             return id;
         }
 
@@ -59,7 +60,26 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
     public abstract class SymbolTableRecord : DBObject
     {
-        public string Name { get; set; } = "";
+        private string m_name = "";
+
+        /// <summary>The record's name; a text style renamed in a drawing stays the style of its texts.</summary>
+        public string Name
+        {
+            get { return m_name; }
+            set
+            {
+                if (this is TextStyleTableRecord && Database != null && m_name.Length > 0)
+                    foreach (DBObject text in Database.Objects.Where(o => (o as DBText)?.TextStyleName == m_name || (o as MText)?.TextStyleName == m_name).ToList())
+                    {
+                        text.UpgradeOpen();
+                        if (text is DBText dbText)
+                            dbText.TextStyleName = value;
+                        else
+                            ((MText)text).TextStyleName = value;
+                    }
+                m_name = value;
+            }
+        }
         public bool IsDependent => Name.Contains("|");
     }
 
@@ -79,6 +99,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public const string ModelSpace = "*Model_Space";
         public const string PaperSpace = "*Paper_Space";
         private List<ObjectId> m_entities = new List<ObjectId>();
+        private List<Entity> m_pending = new List<Entity>();
         private XrefStatus m_xrefStatus;
 
         public Point3d Origin { get; set; }
@@ -95,12 +116,25 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             internal set { m_xrefStatus = value; }
         }
 
+        /// <summary>Adds the entity to the block; to a block not yet in a drawing, once it is added.</summary>
         public ObjectId AppendEntity(Entity entity)
         {
+            if (Database == null)
+            {
+                m_pending.Add(entity);
+                return ObjectId.Null;
+            }
             UpgradeOpen();
             ObjectId id = Database.AddObject(entity, ObjectId);
             m_entities.Add(id);
             return id;
+        }
+
+        internal void AppendPending()
+        {
+            foreach (Entity entity in m_pending)
+                AppendEntity(entity);
+            m_pending.Clear();
         }
 
         /// <summary>The block references (not erased) that insert this block.</summary>

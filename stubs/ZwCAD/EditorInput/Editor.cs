@@ -32,6 +32,9 @@ namespace ZwSoft.ZwCAD.EditorInput
 
         public void WriteMessage(string message, params object[] parameter) => Console.Write(message, parameter);
 
+        /// <summary>Runs a command now, before returning: the first value is the command, the others answer its prompts.</summary>
+        public void Command(params object[] parameter) => ZwCadHost.Host.RunNow(parameter.Select(p => Convert.ToString(p, CultureInfo.InvariantCulture)));
+
         /// <summary>Nothing to redraw: the stand-in draws nothing.</summary>
         public void UpdateScreen()
         {
@@ -255,21 +258,29 @@ namespace ZwSoft.ZwCAD.EditorInput
             }
         }
 
+        /// <summary>True once the pick set has been read; the next command starts with it cleared.</summary>
+        internal bool PickSetRead { get; private set; }
+
         /// <summary>The pick set: the entities selected before the command.</summary>
         public PromptSelectionResult SelectImplied()
         {
+            PickSetRead = true;
             ObjectId[] ids = m_implied.Where(id => id.Target is Entity && !id.Target.IsErased).ToArray();
             return ids.Length == 0 ? new PromptSelectionResult(PromptStatus.Error, null) : new PromptSelectionResult(PromptStatus.OK, new SelectionSet(ids));
         }
 
-        public void SetImpliedSelection(ObjectId[] selectedObjects) => m_implied = (ObjectId[])(selectedObjects ?? new ObjectId[0]).Clone();
+        public void SetImpliedSelection(ObjectId[] selectedObjects)
+        {
+            m_implied = (ObjectId[])(selectedObjects ?? new ObjectId[0]).Clone();
+            PickSetRead = false;
+        }
 
         public void SetImpliedSelection(SelectionSet selectionSet) => SetImpliedSelection(selectionSet?.GetObjectIds());
 
         /// <summary>Asks for a selection and makes it the pick set (the host's SELECT before a command).</summary>
         internal void SelectPickSet()
         {
-            m_implied = new ObjectId[0];
+            SetImpliedSelection(new ObjectId[0]);
             PromptSelectionResult result = GetSelection();
             if (result.Status == PromptStatus.OK)
                 m_implied = result.Value.GetObjectIds();

@@ -155,8 +155,9 @@ namespace ZwSoft.ZwCAD.PlottingServices
                 foreach (PlotSettings page in m_pages)
                 {
                     PdfPage pdfPage = pdf.AddPage();
-                    pdfPage.Width = XUnit.FromMillimeter(page.PlotPaperSize.X);
-                    pdfPage.Height = XUnit.FromMillimeter(page.PlotPaperSize.Y);
+                    bool turned = page.PlotRotation == PlotRotation.Degrees090 || page.PlotRotation == PlotRotation.Degrees270;
+                    pdfPage.Width = XUnit.FromMillimeter(turned ? page.PlotPaperSize.Y : page.PlotPaperSize.X);
+                    pdfPage.Height = XUnit.FromMillimeter(turned ? page.PlotPaperSize.X : page.PlotPaperSize.Y);
                 }
                 pdf.Save(m_fileName);
             }

@@ -20,13 +20,12 @@ namespace MelleRia.Cad.Common
             DCS
         }
 
-        /// <summary>在当前图纸上执行命令（结果缓冲中的各项依次为命令及其应答）</summary>
+        /// <summary>在当前图纸上立即执行命令，执行完才返回（结果缓冲中的各项依次为命令及其应答）</summary>
         public static void AcedCmd(ResultBuffer rb)
         {
             Document doc = Application.DocumentManager.MdiActiveDocument;
             if (doc == null || rb == null) return;
-            string line = string.Join(" ", rb.Cast<TypedValue>().Select(v => Convert.ToString(v.Value)));
-            doc.SendStringToExecute(line + "\n", true, false, false);
+            doc.Editor.Command(rb.Cast<TypedValue>().Select(v => v.Value).ToArray());
         }
 
         /// <summary>把向量从一个坐标系换到另一个坐标系（DCS 视同 WCS）</summary>
