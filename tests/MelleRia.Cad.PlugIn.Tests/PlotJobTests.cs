@@ -188,13 +188,15 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
-        public void PretreatmentPurgesAndSavesTheDrawing()
+        public void PretreatmentPurgesSetsTheWorldUcsThroughItsQueuedCommandsAndSaves()
         {
             string name = Guid.NewGuid().ToString("N") + "/d.dwg";
-            Document doc = TestHost.Open(name, Drawing("D-01").Replace("<Block Name=\"*Model_Space\">", "<Block Name=\"UNUSED\"><Line StartPoint=\"0,0,0\" EndPoint=\"1,1,0\" /></Block><Block Name=\"*Model_Space\">"));
+            Document doc = TestHost.Open(name, Drawing("D-01").Replace("<Block Name=\"*Model_Space\">", "<Layer Name=\"UNUSEDLAYER\" /><Block Name=\"UNUSED\"><Line StartPoint=\"0,0,0\" EndPoint=\"1,1,0\" /></Block><Block Name=\"*Model_Space\">"));
+            doc.Editor.CurrentUserCoordinateSystem = ZwSoft.ZwCAD.Geometry.Matrix3d.Displacement(new ZwSoft.ZwCAD.Geometry.Vector3d(5, 5, 0));
             var texts = new List<string>();
             using (Messages(texts)) TestHost.Run("CoGwPretreatmentDWG");
             Assert.Empty(texts);
+            Assert.Equal(0.0, doc.Editor.CurrentUserCoordinateSystem[0, 3]);
             string saved = File.ReadAllText(doc.Name);
             Assert.DoesNotContain("UNUSED", saved);
             Assert.Contains("TK_H_A1_GW", saved);
