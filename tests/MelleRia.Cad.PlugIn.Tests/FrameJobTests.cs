@@ -54,7 +54,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             return dlg;
         }
 
-        /// <summary>Puts the template drawing on the server under the first frame type of the settings, and
+        /// <summary>Puts the template drawing on the server as the one template of the first frame type of the settings, and
         /// brings that type into the local frame folder with the frame manager's 同步到本地.</summary>
         static void SyncFrameType(string template, string xml)
         {
@@ -62,7 +62,11 @@ namespace MelleRia.Cad.PlugIn.Tests
             string file = Path.Combine(TestHost.Folder, Guid.NewGuid().ToString("N") + ".dwg");
             Directory.CreateDirectory(TestHost.Folder);
             File.WriteAllText(file, xml);
-            FrameManageTypeInfoDTO type = ServerProjectData.AddFrameManageTypeInfo(new FrameManageTypeInfoDTO { FrameTypeName = GlobalData.FrameType.Split(',')[0] });
+            string name = GlobalData.FrameType.Split(',')[0];
+            FrameManageTypeInfoDTO type = ServerProjectData.GetFrameManageTypeInfos().FirstOrDefault(t => t.FrameTypeName == name)
+                ?? ServerProjectData.AddFrameManageTypeInfo(new FrameManageTypeInfoDTO { FrameTypeName = name });
+            foreach (FrameManageInfoDTO old in ServerProjectData.GetFrameManageInfos(type.ID))
+                ServerProjectData.DelFrameManageInfo(old.ID);
             ServerProjectData.AddFrameManageInfo(type.ID, new FrameManageInfoDTO { TemplateName = template, FileID = DTOInfoMethod.UploadFileToFileStore(file) });
             TestHost.Run("CoGwFrameManage");
             FrameManageDlg dlg = PrjExploreHelper.m_FrameManage;
