@@ -2970,7 +2970,7 @@ namespace MelleRia.Cad.PlugIn
         public static void TTT()
         {
             var path = @"d:\setup.inf";
-            var remotePath = "http://203.0.113.10:8012/cadupdate-nj/setup.inf";
+            var remotePath = new MelleRia.Cad.Common.IniFile(ToolFun.GetAssemblyPath() + "setup.inf").IniReadValue("Version", "DownloadUrl") + "/setup.inf";
 
             using (var client = new System.Net.WebClient())
                 client.DownloadFile(remotePath, path);

@@ -46,6 +46,7 @@ namespace MelleRia.Cad.DataInteraction
                 return null;
             }
             user.JWTToken = Store.NewId();
+            user.JWTTokenKey = "JWTToken";
             user.FileStoreUrl = Store.Root;
             GlobalData.CurUserDTO = user;
             return user;

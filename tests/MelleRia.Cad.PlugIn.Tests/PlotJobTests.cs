@@ -165,6 +165,16 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.False(File.Exists(dir + "b.pdf"));
         }
 
+        [Fact]
+        public void BatchTempPlotToPltOnlyKeepsEarlierPdfsAndClosesTheDrawing()
+        {
+            string earlier = null;
+            string dir = BatchPlot(f => { f.ck_PDF.Checked = false; f.ck_PLT.Checked = true; earlier = Pdf(f.tb_Folder.Text, "b.pdf", 2); });
+            Assert.Equal(2, Pages(earlier));
+            Assert.True(File.Exists(dir + "B-01_平面图_A1(b).plt"));
+            Assert.Null(CADBase.IsDwgOpen(dir + "b.dwg"));
+        }
+
         static string[] Texts(Document doc, string layer)
         {
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
@@ -251,6 +261,20 @@ namespace MelleRia.Cad.PlugIn.Tests
             Dialogs.When<QuickSubmitProcessManager>(f => { listed = f.lv_Results.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray(); f.Close(); });
             TestHost.Run("CoGwQuickSubmitProcess");
             Assert.Equal(new[] { code }, listed);
+        }
+
+        [Fact]
+        public void QuickSubmitProcessOpensTheQuickChangePageWithTheTokenNamed()
+        {
+            DesignDrawingWithResult(TestHost.SignIn().ID, PackageStateTypes.Finished);
+            string opened = null;
+            Dialogs.When<QuickSubmitProcessManager>(f =>
+            {
+                Dialogs.When<webhtp>(w => { opened = w.tb_Address.Text; w.Close(); });
+                f.bt_Submit.PerformClick();
+            });
+            TestHost.Run("CoGwQuickSubmitProcess");
+            Assert.Matches(@"^http://localhost/MelleRia/QuickChange\?&DrawingID=\w+&ResultID=\w+&IsDomain=False&JWTToken=\w+&T=", opened);
         }
 
         [Fact]

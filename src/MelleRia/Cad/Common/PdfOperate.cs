@@ -65,6 +65,7 @@ namespace MelleRia.Cad.Common
         /// <summary>把各 PDF 的全部页面依次合成一个多页 PDF</summary>
         public void MergePDFFilesToMultiple(List<string> files, string outPath)
         {
+            if (files.Count == 0) return;
             using (var output = new PdfDocument())
             {
                 foreach (string file in files)

@@ -165,6 +165,7 @@ namespace MelleRia.Cad.ResourceDialog
             this.rbYes.Location = new System.Drawing.Point(72, 420);
             this.rbYes.Name = "rbYes";
             this.rbYes.AutoSize = true;
+            this.rbYes.Size = new System.Drawing.Size(44, 24);
             this.rbYes.TabIndex = 11;
             this.rbYes.Text = "是";
             this.rbYes.UseVisualStyleBackColor = true;

@@ -18,6 +18,7 @@ namespace MelleRia.Cad.ResourceDialog
         private void InitializeComponent()
         {
             this.webBrowser1 = new System.Windows.Forms.WebBrowser();
+            this.tb_Address = new System.Windows.Forms.TextBox();
             this.panel1 = new System.Windows.Forms.Panel();
             this.bt_Ok = new System.Windows.Forms.Button();
             this.bt_Close = new System.Windows.Forms.Button();
@@ -29,6 +30,12 @@ namespace MelleRia.Cad.ResourceDialog
             this.webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.webBrowser1.Name = "webBrowser1";
             this.webBrowser1.ScriptErrorsSuppressed = true;
+            // 
+            // tb_Address
+            // 
+            this.tb_Address.Dock = System.Windows.Forms.DockStyle.Top;
+            this.tb_Address.Name = "tb_Address";
+            this.tb_Address.ReadOnly = true;
             // 
             // panel1
             // 
@@ -66,6 +73,7 @@ namespace MelleRia.Cad.ResourceDialog
             this.ClientSize = new System.Drawing.Size(900, 640);
             this.Controls.Add(this.webBrowser1);
             this.Controls.Add(this.panel1);
+            this.Controls.Add(this.tb_Address);
             this.Name = "webhtp";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "webhtp";
@@ -76,6 +84,7 @@ namespace MelleRia.Cad.ResourceDialog
         #endregion
 
         private System.Windows.Forms.WebBrowser webBrowser1;
+        public System.Windows.Forms.TextBox tb_Address;
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Button bt_Ok;
         private System.Windows.Forms.Button bt_Close;
