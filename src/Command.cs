@@ -2969,7 +2969,7 @@ namespace MelleRia.Cad.PlugIn
         [CommandMethod("STT", CommandFlags.Session)]
         public static void TTT()
         {
-            var path = @"d:\setup.inf";
+            var path = System.IO.Path.GetTempPath() + "setup.inf";
             var remotePath = new MelleRia.Cad.Common.IniFile(ToolFun.GetAssemblyPath() + "setup.inf").IniReadValue("Version", "DownloadUrl") + "/setup.inf";
 
             using (var client = new System.Net.WebClient())
