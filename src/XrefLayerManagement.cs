@@ -43,14 +43,16 @@ namespace MelleRia.Cad.PlugIn
             {
                 subjectItems.Add(temp.Major);
             }
-            // Only rule names of the XrefedByHost type go into the rule-name combo.
+            // Rule names of both types go into the rule-name combo, each name once.
             List<string> ruleItems = LayerXrefXmlManager.GetInstance().GetRuleName(MelleRia.Cad.Common.RuleType.XrefedByHost);
+            ruleItems.AddRange(LayerXrefXmlManager.GetInstance().GetRuleName(MelleRia.Cad.Common.RuleType.Extracted).FindAll(n => !ruleItems.Contains(n)));
 
             m_layerXrefManager = new LayerXrefManagerDlg(subjectItems, ruleItems);
 
             // The grid is filled before the handlers are attached and before ShowDialog, because
             // ShowDialog blocks until the dialog closes.
             InitLayerRules(MelleRia.Cad.Common.RuleType.XrefedByHost);
+            InitLayerRules(MelleRia.Cad.Common.RuleType.Extracted);
 
             m_layerXrefManager.SearchXrefLayerBt.Click += new EventHandler(SearchXrefLayerBt_Click);
             m_layerXrefManager.ImportXrefLayerBt.Click += new EventHandler(ImportXrefLayerBt_Click);
@@ -68,13 +70,14 @@ namespace MelleRia.Cad.PlugIn
         }
 
         /// <summary>
-        /// Filtered fill that always searches the XrefedByHost map; an empty filter value matches
-        /// everything.
+        /// Filtered fill that searches the XrefedByHost map, then the Extracted map; an empty filter
+        /// value matches everything.
         /// </summary>
         public void UpdateLayerRules(string hostMajor, string xrefMajor, string xrefRule)
         {
                 Dictionary<string, List<MelleRia.Cad.Common.LayerTableInfo>> dicXrefInfo = LayerXrefXmlManager.GetInstance().GetLayerRuleMap(MelleRia.Cad.Common.RuleType.XrefedByHost);
             UpdateLayerRules(MelleRia.Cad.Common.RuleType.XrefedByHost, hostMajor, xrefMajor, xrefRule, dicXrefInfo);
+            UpdateLayerRules(MelleRia.Cad.Common.RuleType.Extracted, hostMajor, xrefMajor, xrefRule, LayerXrefXmlManager.GetInstance().GetLayerRuleMap(MelleRia.Cad.Common.RuleType.Extracted));
         }
         public void UpdateLayerRules(MelleRia.Cad.Common.RuleType Type, string hostMajor, string xrefMajor, string xrefRule,
                         Dictionary<string, List<MelleRia.Cad.Common.LayerTableInfo>> dicXrefInfo)
@@ -206,6 +209,7 @@ namespace MelleRia.Cad.PlugIn
                 //如果都为空，初始化为全查询
                 m_layerXrefManager.XreftView.Rows.Clear();
                 InitLayerRules(MelleRia.Cad.Common.RuleType.XrefedByHost);
+                InitLayerRules(MelleRia.Cad.Common.RuleType.Extracted);
             }
             else
             {
@@ -251,6 +255,7 @@ namespace MelleRia.Cad.PlugIn
                 m_layerXrefManager.XreftView.Update();
 
                 InitLayerRules(MelleRia.Cad.Common.RuleType.XrefedByHost);//更新datagridView的显示
+                InitLayerRules(MelleRia.Cad.Common.RuleType.Extracted);
             }
 
         }
@@ -480,9 +485,10 @@ namespace MelleRia.Cad.PlugIn
             }
             //更新表格
             m_layerXrefManager.XreftView.Rows.Clear();
-            // After deleting, the full XrefedByHost list is shown and the search filters are
+            // After deleting, the full list of both types is shown and the search filters are
             // ignored.
             InitLayerRules(MelleRia.Cad.Common.RuleType.XrefedByHost);
+            InitLayerRules(MelleRia.Cad.Common.RuleType.Extracted);
             m_layerXrefManager.XreftView.Update();
         }
 

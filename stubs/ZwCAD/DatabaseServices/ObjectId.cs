@@ -176,7 +176,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
     public enum LineWeight
     {
-        ByLayerDefault = -4, ByLineWeightDefault = -3, ByBlock = -2, ByLayer = -1,
+        ByLayerDefault = -3, ByLineWeightDefault = -3, ByBlock = -2, ByLayer = -1,
         LineWeight000 = 0, LineWeight005 = 5, LineWeight009 = 9, LineWeight013 = 13, LineWeight015 = 15,
         LineWeight018 = 18, LineWeight020 = 20, LineWeight025 = 25, LineWeight030 = 30, LineWeight035 = 35,
         LineWeight040 = 40, LineWeight050 = 50, LineWeight053 = 53, LineWeight060 = 60, LineWeight070 = 70,

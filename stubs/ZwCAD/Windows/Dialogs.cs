@@ -74,7 +74,7 @@ namespace ZwSoft.ZwCAD.Windows
     {
         public LineWeightDialog() : base("Lineweight")
         {
-            foreach (LineWeight weight in Enum.GetValues(typeof(LineWeight)).Cast<LineWeight>().Where(w => w != LineWeight.ByLayerDefault).Distinct())
+            foreach (LineWeight weight in Enum.GetValues(typeof(LineWeight)).Cast<LineWeight>().Distinct())
                 List.Items.Add(weight);
             List.SelectedItem = LineWeight.ByLayer;
         }

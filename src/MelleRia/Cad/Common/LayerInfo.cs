@@ -14,7 +14,7 @@ namespace MelleRia.Cad.Common
         /// <summary>颜色（ARGB 整数的文字）</summary>
         public string color = string.Empty;
         public string strLinetypeName = string.Empty;
-        /// <summary>线宽（LineWeight 的值名，"-3" 为默认）</summary>
+        /// <summary>线宽（毫米数，如 "0.3"；"-1" 随层，"-2" 随块，"-3" 默认）</summary>
         public string strLineWeight = string.Empty;
         public string strPlotStyleName = string.Empty;
         public string strDescription = string.Empty;
@@ -25,9 +25,12 @@ namespace MelleRia.Cad.Common
 
         public LayerInfo() { }
 
+        /// <summary>新的标准图层：Continuous 线型，默认线宽</summary>
         public LayerInfo(string layerName)
         {
             strLayerName = layerName;
+            strLinetypeName = "Continuous";
+            strLineWeight = "-3";
         }
 
         public void Read(XmlNode node)
