@@ -20,15 +20,18 @@ namespace MelleRia.Cad.PlugIn.Tests
     {
         const string Space = "<Block Name=\"*Paper_Space\" /><Layout Name=\"Layout1\" Block=\"*Paper_Space\" TabOrder=\"1\" /></Drawing>";
 
-        /// <summary>A drawing (its layers and model space) opened from a folder of its own, beside x.dwg (a WALL layer with a line) when xref is set.</summary>
-        static Document Drawing(string layers, string model, bool xref = false)
+        /// <summary>A drawing (its layers and model space) opened from a folder of its own, beside x.dwg (a WALL layer of 0.25 mm with a line)
+        /// when xref is set, and y.dwg (a WALL layer of the default lineweight with a line) too when both is set.</summary>
+        static Document Drawing(string layers, string model, bool xref = false, bool both = false)
         {
             string dir = Guid.NewGuid().ToString("N");
             Directory.CreateDirectory(Path.Combine(TestHost.Folder, dir));
-            File.WriteAllText(Path.Combine(TestHost.Folder, dir, "x.dwg"), "<Drawing><Layer Name=\"WALL\" Color=\"1\" LineWeight=\"25\" />"
-                + "<Block Name=\"*Model_Space\"><Line Layer=\"WALL\" StartPoint=\"0,0,0\" EndPoint=\"9,0,0\" /></Block>" + Space);
+            foreach (string name in new[] { "x", "y" })
+                File.WriteAllText(Path.Combine(TestHost.Folder, dir, name + ".dwg"), "<Drawing><Layer Name=\"WALL\" Color=\"1\"" + (name == "x" ? " LineWeight=\"25\"" : "") + " />"
+                    + "<Block Name=\"*Model_Space\"><Line Layer=\"WALL\" StartPoint=\"0,0,0\" EndPoint=\"9,0,0\" /></Block>" + Space);
             return TestHost.Open(dir + "/h.dwg", "<Drawing><Layer Name=\"0\" Color=\"7\" />" + layers + (xref ? "<Block Name=\"X\" PathName=\"x.dwg\" />" : "")
-                + "<Block Name=\"*Model_Space\">" + model + (xref ? "<BlockReference Name=\"X\" Position=\"0,0,0\" />" : "") + "</Block>" + Space);
+                + (both ? "<Block Name=\"Y\" PathName=\"y.dwg\" />" : "") + "<Block Name=\"*Model_Space\">" + model
+                + (xref ? "<BlockReference Name=\"X\" Position=\"0,0,0\" />" : "") + (both ? "<BlockReference Name=\"Y\" Position=\"0,0,0\" />" : "") + "</Block>" + Space);
         }
 
         static LayerTableRecord Layer(Database db, string name)
@@ -149,6 +152,32 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
+        public void MatchAllAddsAndFixesLayersWithTheStandardLineweight()
+        {
+            LayerInfo wall = Std("WALL", 1), window = Std("WINDOW", 4);
+            wall.strLineWeight = window.strLineWeight = "0.3";
+            string major = Standard(wall, window);
+            try
+            {
+                Database db = Drawing("<Layer Name=\"WALL\" Color=\"1\" />", "").Database;
+                LayerTableXmlManager.GetInstance().Refresh();
+                string[] results = null;
+                Dialogs.When<LayerMatchDlg>(f =>
+                {
+                    f.cbMajor.SelectedItem = major;
+                    f.cbRule.SelectedItem = "R";
+                    f.btMatch.PerformClick();
+                    results = f.listLayerGridView.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[12].Value.ToString()).ToArray();
+                    f.Close();
+                });
+                TestHost.Run("CoGwLayerMatch");
+                Assert.Equal(new[] { "一致", "一致" }, results);
+                Assert.Equal(new[] { LineWeight.LineWeight030, LineWeight.LineWeight030 }, new[] { Layer(db, "WALL").LineWeight, Layer(db, "WINDOW").LineWeight });
+            }
+            finally { DropStandard(major); }
+        }
+
+        [Fact]
         public void ManagerSavesANewStandardLayerToTheFile()
         {
             string major = Standard(Std("WALL", 1));
@@ -205,6 +234,43 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
+        public void XrefManagerListsAnExtractedRuleAndAppliesIt()
+        {
+            string major = Standard(Std("WALL", 3));
+            string saved = File.Exists(LayerXrefXmlManager.XmlPath) ? File.ReadAllText(LayerXrefXmlManager.XmlPath) : null;
+            try
+            {
+                LayerXrefXmlManager.GetInstance().Refresh();
+                LayerXrefXmlManager.GetInstance().AddLayerTable(RuleType.Extracted, major, new LayerTableInfo { m_Subject = major, m_RuleName = "EX1", m_LayerInfos = { Std("WALL", 3) } });
+                LayerXrefXmlManager.GetInstance().Save();
+                Database db = Drawing("<Layer Name=\"WALL\" Color=\"1\" />", "", true).Database;
+                string[] listed = null;
+                Dialogs.When<LayerXrefManagerDlg>(f =>
+                {
+                    f.HostCb.Text = major;
+                    f.SearchXrefLayerBt.PerformClick();
+                    listed = f.XreftView.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value + " " + r.Cells[3].Value).ToArray();
+                    f.XreftView.ClearSelection();
+                    foreach (DataGridViewRow row in f.XreftView.Rows)
+                    {
+                        row.Selected = true;
+                        f.ApplyRuleXrefLayerBt.PerformClick();
+                    }
+                    f.OkXrefLayerBt.PerformClick();
+                });
+                TestHost.Run("CoGwLayerXrefManager");
+                Assert.Equal(new[] { "提资 EX1" }, listed);
+                Assert.Equal(3, Layer(db, "X|WALL").Color.ColorIndex);
+            }
+            finally
+            {
+                DropStandard(major);
+                if (saved != null) File.WriteAllText(LayerXrefXmlManager.XmlPath, saved);
+                LayerXrefXmlManager.GetInstance().Refresh();
+            }
+        }
+
+        [Fact]
         public void XrefHideLayerShowOpensACopyWithOwnLayersOffAndXrefLayersToggled()
         {
             Document doc = Drawing("<Layer Name=\"TK\" Color=\"7\" />", "<Line Layer=\"TK\" StartPoint=\"0,0,0\" EndPoint=\"1,0,0\" />", true);
@@ -222,19 +288,20 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void BatchOperationWritesTheEditedXrefLayerBack()
         {
-            Database db = Drawing("", "", true).Database;
+            Database db = Drawing("", "", true, true).Database;
             Dialogs.When<LayerBatchOperationDlg>(f =>
             {
                 f.bt_textSearch.Text = "WAL";
-                Click(f.bt_dataGridView, "OnCellMouseDown", 1, 0);
+                int row = f.bt_dataGridView.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "Y|WALL").Index;
+                Click(f.bt_dataGridView, "OnCellMouseDown", 1, row);
                 using (Box(DialogResult.OK))
                     f.bt_button.PerformClick();
                 f.Close();
             });
             TestHost.Run("CoGwlayerBatchOperation");
-            LayerTableRecord wall = Layer(db, "X|WALL");
-            Assert.True(wall.IsOff);
-            Assert.Equal(LineWeight.LineWeight025, wall.LineWeight);
+            LayerTableRecord x = Layer(db, "X|WALL"), y = Layer(db, "Y|WALL");
+            Assert.Equal(new[] { false, true }, new[] { x.IsOff, y.IsOff });
+            Assert.Equal(new[] { LineWeight.LineWeight025, LineWeight.ByLineWeightDefault }, new[] { x.LineWeight, y.LineWeight });
             Assert.Equal((short)0, Convert.ToInt16(CadApp.GetSystemVariable("NOMUTT")));
         }
 
