@@ -172,9 +172,9 @@ namespace MelleRia.Cad.PlugIn
                             // Only referenced-drawing layers are written; local layers of the same
                             // name are never touched.
                             if (layer.Name.IndexOf('|') == -1) continue;
-                            // An entry named "X|WALL" matches that full name; an entry named "WALL"
-                            // matches the text after the last "|", so "A|WALL" and "B|WALL" both
-                            // match it, but only the first layer found is changed because of the break.
+                            // An entry named "X|WALL" matches that full name; one named "WALL" matches
+                            // the text after the last "|", so "A|WALL" and "B|WALL" both match it,
+                            // but only the first layer found is changed because of the break.
                             string layerName = layer.Name.Substring(layer.Name.LastIndexOf("|") + 1);
                             string layerInfoName = layerInfo.strLayerName;
                             if (layerInfoName.IndexOf('|') != -1) layerName = layer.Name;

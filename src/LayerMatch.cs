@@ -386,8 +386,8 @@ namespace MelleRia.Cad.PlugIn
                     // it, so no layer is added.
                     ZSColor strColor = ZSColor.FromColor(DColor.FromArgb(int.Parse(info.color)));
                     layerData.Color = ZSColor.FromColorIndex(ColorMethod.ByColor, strColor.ColorIndex);
-                    // Lineweight is matched by its text in the standard, millimetres ("0.3") or
-                    // "-3" for the default; if none matches, the new layer keeps its default lineweight.
+                    // Lineweight is matched by its text in the standard ("0.3" mm, "-3" default);
+                    // if none matches, the new layer keeps its default lineweight.
                     foreach (LineWeight lwData in Enum.GetValues(typeof(LineWeight)))
                     {
                         if(string.Compare(((int)lwData < 0 ? (int)lwData : (int)lwData / 100.0).ToString(), info.strLineWeight, true) == 0)
