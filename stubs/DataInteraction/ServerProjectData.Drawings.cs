@@ -16,15 +16,30 @@ namespace MelleRia.Cad.DataInteraction
             return Store.All<DrawingInfoDTO>("drawings");
         }
 
+        /// <summary>The drawing's current version, or the earlier version of that id.</summary>
         static DrawingInfoDTO Drawing(string id)
         {
-            var d = Store.Get<DrawingInfoDTO>("drawings", id);
+            var d = Store.Get<DrawingInfoDTO>("drawings", id) ?? Store.Get<DrawingInfoDTO>("drawingversions", id);
             if (d == null) return null;
             d.IsComplete = true;
-            // the drawing's path in the project tree: its folder's path and its file name
-            ProjectFolderDTO folder = Folder(d.SelfFolderID);
-            if (string.IsNullOrEmpty(d.FilePath) && folder != null) d.FilePath = folder.StrDirPath + "\\" + d.Name + ".dwg";
+            if (string.IsNullOrEmpty(d.FilePath)) d.FilePath = VersionPath(d);
             return d;
+        }
+
+        /// <summary>The drawing's path in the project tree: its folder's path and its file name, an earlier version's name ending in _version.</summary>
+        static string VersionPath(DrawingInfoDTO d)
+        {
+            ProjectFolderDTO folder = Folder(d.SelfFolderID);
+            if (folder == null) return null;
+            return folder.StrDirPath + "\\" + d.Name + (d.ID == d.VersionID ? "" : "_" + d.Version) + ".dwg";
+        }
+
+        /// <summary>The branch of the area (the nearest BranchInfoDTO) that holds the folder.</summary>
+        static BranchTypes AreaOf(string folderID)
+        {
+            for (var f = Folder(folderID); f != null; f = Folder(f.ParentID))
+                if (f is BranchInfoDTO) return ((BranchInfoDTO)f).BranchType;
+            return BranchTypes.NULL;
         }
 
         static DrawingInfoDTO PutDrawing(DrawingInfoDTO d)
@@ -76,6 +91,7 @@ namespace MelleRia.Cad.DataInteraction
             var d = Copy(dto);
             d.ID = d.VersionID = Store.NewId();
             d.SelfFolderID = folderID;
+            d.Branch = AreaOf(folderID);
             if (string.IsNullOrEmpty(d.PrjID)) d.PrjID = folder.PrjID;
             if (string.IsNullOrEmpty(d.Creator)) d.Creator = CurUserName;
             if (string.IsNullOrEmpty(d.DesignerID)) { d.DesignerID = CurUserID; d.Designer = CurUserName; }
@@ -96,9 +112,12 @@ namespace MelleRia.Cad.DataInteraction
                 var old = Copy(d);
                 old.ID = Store.NewId();
                 old.VersionID = d.ID;
+                old.FilePath = VersionPath(old);
+                old.IsComplete = true;
                 Store.Put("drawingversions", old.ID, old);
                 d.Version++;
             }
+            else d.Version = 1;
             d.FileID = fileID;
             d.Size = Store.FileSize(fileID);
             d.UpdateTime = DateTime.Now;

@@ -36,7 +36,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             return item;
         }
 
-        static string Local(string name) => FunctionTools.GetSellaNixLocalPath("示例项目\\建筑\\设计区\\平面图\\" + name + ".dwg");
+        static string Local(string name) => FunctionTools.GetSellaNixLocalPath("示例项目\\1#楼\\设计区\\建筑\\设计\\建筑\\施工图\\平面图\\" + name + ".dwg");
 
         /// <summary>Double-clicks an item of a list as the mouse does.</summary>
         static void DoubleClick(Forms.ListView list, Forms.ListViewItem item)

@@ -95,14 +95,14 @@ namespace MelleRia.Cad.ResourceDialog
                 if (folders.Exists(f => f.ID == folder.ParentID)) continue;
                 PrjDesignTree.Nodes.Add(AddFolderNodes(NewFolderNode(folder), folders));
             }
-            // 缓存各目录；设计分区的专业：计数，并记下当前用户参与的专业
+            // 缓存各目录；设计分区下的专业节点（Major）：计数，并记下当前用户参与的专业
             int designMajors = 0;
             CacheTool.m_UserAttendMajor.Clear();
             foreach (TreeNode node in AllNodes(PrjDesignTree.Nodes))
             {
                 CacheTool.FolderAdd(node.Tag as ProjectFolderDTO, GetCurBranchTypes(node));
                 BranchInfoDTO major = node.Tag as BranchInfoDTO;
-                if (major == null || major.BranchType != BranchTypes.Design) continue;
+                if (major == null || major.NodeType != NodeTypes.Major || major.BranchType != BranchTypes.Design) continue;
                 designMajors++;
                 if (ServerProjectData.GetUsersInMajor(project.ID, major.Code).Exists(m => m.ID == GlobalData.CurUserDTO.ID))
                     CacheTool.m_UserAttendMajor.Add(major);

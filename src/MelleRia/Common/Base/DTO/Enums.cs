@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace MelleRia.Common.Base.DTO
 {
-    /// <summary>数据分区（设计区、提资区、成果区…）</summary>
+    /// <summary>数据分区（设计区、提资区、成果区…）。一个分区的各个名称取同一个值，全称在前</summary>
     public enum BranchTypes
     {
         NULL,
@@ -13,28 +13,28 @@ namespace MelleRia.Common.Base.DTO
         B,
         BRANCH,
         Backstage,
-        C,
-        Design,
-        DesignBranch,
+        设计区,
+        设计 = 设计区,
+        Design = 设计区,
+        DesignBranch = 设计区,
         Doc,
         Drafting,
-        FectchBranch,
-        Fetch,
+        提资区,
+        提资 = 提资区,
+        Fetch = 提资区,
+        FectchBranch = 提资区,
         MAIN,
         Major,
         MelleRia,
         Researching,
         Result,
+        Submittal = Result,
+        C = Result,
         Share,
-        Submittal,
         Version,
         WORK,
         Work,
-        提资,
-        提资区,
         自建,
-        设计,
-        设计区,
         送提资
     }
 
