@@ -193,8 +193,8 @@ namespace MelleRia.Cad.PlugIn
             // A trailing separator is added to the base before the prefix test, so "C:\A" does not
             // match "C:\AB\x.dwg". GetFullPath resolves ".." first, and the test ignores case. A
             // null folder is treated as empty.
-            string strBase = Path.GetFullPath((strFolderPath ?? string.Empty).TrimEnd('\\') + "\\");
-            return Path.GetFullPath(strFilePath).StartsWith(strBase, StringComparison.OrdinalIgnoreCase);
+            string strBase = Path.GetFullPath(((strFolderPath ?? string.Empty).TrimEnd('\\') + "\\").Replace('\\', Path.DirectorySeparatorChar));
+            return Path.GetFullPath(strFilePath.Replace('\\', Path.DirectorySeparatorChar)).StartsWith(strBase, StringComparison.OrdinalIgnoreCase);
         }
 
         #endregion

@@ -435,7 +435,7 @@ namespace MelleRia.Cad.PlugIn
                 foreach (Document doc in docMgr)
                 {
                     string dirpath = doc.Database.Filename.Replace(MelleRia.Cad.Common.GlobalData.g_strDesignRootPath + "\\", "");
-                    dirpath = dirpath.Substring(0, dirpath.LastIndexOf("\\"));
+                    dirpath = dirpath.Substring(0, Math.Max(0, dirpath.LastIndexOfAny(new[] { '\\', '/' })));
                     if (dirpath.Equals(node.StrDirPath))
                     {
                         if (docMgr.MdiActiveDocument != doc)
