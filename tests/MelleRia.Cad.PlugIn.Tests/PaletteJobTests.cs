@@ -36,7 +36,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             return item;
         }
 
-        static string Local(string name) => FunctionTools.GetSellaNixLocalPath("示例项目\\1#楼\\设计区\\建筑\\设计\\建筑\\施工图\\平面图\\" + name + ".dwg");
+        static string Local(string name) => FunctionTools.GetSellaNixLocalPath("示例项目\\1#楼\\设计区\\建筑\\设计\\建筑\\设计图\\施工图\\图纸\\平面图\\" + name + ".dwg");
 
         /// <summary>Double-clicks an item of a list as the mouse does.</summary>
         static void DoubleClick(Forms.ListView list, Forms.ListViewItem item)
@@ -146,6 +146,363 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.Equal(new[] { "本次下载/更新：成功1张，失败0张！" }, boxes);
             Assert.True(ServerProjectData.DownloadFile(drawing.FileID, stored));
             Assert.Equal(File.ReadAllBytes(stored), File.ReadAllBytes(local));
+        }
+
+        /// <summary>Runs a palette handler, closing its message boxes (pressing OK or Yes where asked) and keeping their texts.</summary>
+        static List<string> Click(EventHandler handler, bool ok = true)
+        {
+            var boxes = new List<string>();
+            var timer = new Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Forms.Form box = Forms.Application.OpenForms.Cast<Forms.Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
+                if (box == null)
+                    return;
+                boxes.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
+                Forms.Button yes = ok ? AllControls(box).OfType<Forms.Button>().FirstOrDefault(b => b.Text == "OK" || b.Text == "Yes") : null;
+                if (yes != null) yes.PerformClick(); else box.Close();
+            };
+            timer.Start();
+            try
+            {
+                handler(null, EventArgs.Empty);
+                ZwCadHost.Host.Run("");
+            }
+            finally
+            {
+                timer.Dispose();
+            }
+            return boxes;
+        }
+
+        static IEnumerable<Forms.Control> AllControls(Forms.Control c) =>
+            c.Controls.Cast<Forms.Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
+
+        /// <summary>Pumps messages until the condition holds, for at most ten seconds.</summary>
+        static bool Pump(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
+            {
+                Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return done();
+        }
+
+        static void CheckAll(PrjExplorer explorer, params string[] files)
+        {
+            foreach (Forms.ListViewItem item in explorer.DesignWorkFileList.Items)
+                item.Checked = files.Contains(item.SubItems[2].Text);
+        }
+
+        static List<ProjectFolderDTO> Folders() => ServerProjectData.GetSubProjectInfoList("p001");
+
+        static IEnumerable<string> Listed(PrjExplorer explorer) => explorer.DesignWorkFileList.Items.Cast<Forms.ListViewItem>().Select(i => i.SubItems[2].Text);
+
+        /// <summary>Answers the next folder dialog with the folder given.</summary>
+        static void PickFolder(string path) => Dialogs.When<FolderDialog>(f =>
+        {
+            f.tb_Path.Text = path;
+            f.btn_Ok.PerformClick();
+        });
+
+        static string NewFolder(string name)
+        {
+            string dir = Path.Combine(TestHost.Folder, name + Guid.NewGuid().ToString("N").Substring(0, 6));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        [Fact]
+        public void RightClicksOnTheDesignTreeAndListGiveTheDesignAreasMenus()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            Forms.TreeNode node = explorer.PrjDesignTree.SelectedNode;
+            PrjExploreHelper.Tree_MouseDown(explorer.PrjDesignTree, new Forms.MouseEventArgs(Forms.MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+            Assert.Contains("新建文件夹", explorer.TreeContextMenu.Items.Cast<Forms.ToolStripItem>().Select(i => i.Text));
+            Forms.ListViewItem item = Check(explorer, "一层平面图.dwg");
+            PrjExploreHelper.ListDesign_MouseDown(explorer.DesignWorkFileList, new Forms.MouseEventArgs(Forms.MouseButtons.Right, 1, item.Bounds.X + 2, item.Bounds.Y + 2, 0));
+            Assert.True(explorer.DesignListContextMenu.Items.Cast<Forms.ToolStripItem>().Single(i => i.Text == "提出资料(审批)").Enabled);
+        }
+
+        [Fact]
+        public void TreeRefreshListsADrawingNewOnTheServer()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            string name = "服务器新图" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            ServerProjectData.NewDrawingInfoToUri("arc-design-plan", new DrawingInfoDTO { Name = name, Code = name, FileType = "dwg" });
+            Assert.Empty(Click(PrjExploreHelper.TreeMenu_onRefresh));
+            Assert.Contains(name + ".dwg", Listed(explorer));
+        }
+
+        [Fact]
+        public void TreeDownloadFetchesTheFoldersDrawings()
+        {
+            SelectFolder("平面图");
+            File.Delete(Local("二层平面图"));
+            Assert.Contains("本次下载/更新：成功", Assert.Single(Click(PrjExploreHelper.TreeMenu_Download)));
+            Assert.True(File.Exists(Local("二层平面图")));
+        }
+
+        [Fact]
+        public void TreeBindingDownloadWritesTheFoldersDrawingsToTheFolderChosen()
+        {
+            SelectFolder("平面图");
+            string dir = NewFolder("绑定");
+            PickFolder(dir);
+            Click(PrjExploreHelper.TreeMenu_onBindingDownload);
+            Assert.Contains("二层平面图.dwg", Directory.GetFiles(dir, "*.dwg", SearchOption.AllDirectories).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void TreeImportFolderRecordsTheDrawingsOfTheFolderChosen()
+        {
+            SelectFolder("平面图");
+            string dir = NewFolder("导入"), name = "导入图" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            File.WriteAllText(Path.Combine(dir, name + ".dwg"), "<Drawing><Block Name=\"*Model_Space\"/></Drawing>");
+            Directory.CreateDirectory(Path.GetDirectoryName(Local(name)));
+            PickFolder(dir);
+            Click(PrjExploreHelper.TreeMenu_onLeadInFolder);
+            DrawingInfoDTO drawing = ServerProjectData.GetDesignDrawingInfoList("arc-design-plan").Single(d => d.Name == name);
+            Assert.Equal(1, drawing.Version);
+            Assert.True(File.Exists(Local(name)));
+        }
+
+        /// <summary>Makes a folder under 图纸 through the tree's "新建文件夹"; returns its record.</summary>
+        static ProjectFolderDTO MakeFolder(PrjExplorer explorer)
+        {
+            var before = Folders().Select(f => f.ID).ToList();
+            Assert.Empty(Click(PrjExploreHelper.TreeMenu_onNewFolder));
+            return Folders().Single(f => !before.Contains(f.ID));
+        }
+
+        [Fact]
+        public void TreeNewFolderRecordsAndMakesTheFolder()
+        {
+            PrjExplorer explorer = SelectFolder("图纸");
+            ProjectFolderDTO folder = MakeFolder(explorer);
+            Assert.Equal("arc-sheets", folder.ParentID);
+            Assert.StartsWith("新建文件夹", folder.Name);
+            Assert.True(Directory.Exists(FunctionTools.GetSellaNixLocalPath(folder.StrDirPath)));
+        }
+
+        [Fact]
+        public void TreeRenameGivesTheFolderItsNewName()
+        {
+            PrjExplorer explorer = SelectFolder("图纸");
+            ProjectFolderDTO folder = MakeFolder(explorer);
+            Forms.TreeNode node = Nodes(explorer.PrjDesignTree.Nodes).Single(n => (n.Tag as ProjectFolderDTO)?.ID == folder.ID);
+            explorer.PrjDesignTree.SelectedNode = node;
+            string name = "立面图" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Click((s, e) =>
+            {
+                PrjExploreHelper.TreeMenu_onRenameFolder(s, e);
+                typeof(Forms.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(explorer.PrjDesignTree, new object[] { new Forms.NodeLabelEditEventArgs(node, name) });
+            });
+            Assert.Equal(name, Folders().Single(f => f.ID == folder.ID).Name);
+        }
+
+        [Fact]
+        public void TreeDeleteRemovesTheFolder()
+        {
+            PrjExplorer explorer = SelectFolder("图纸");
+            ProjectFolderDTO folder = MakeFolder(explorer);
+            explorer.PrjDesignTree.SelectedNode = Nodes(explorer.PrjDesignTree.Nodes).Single(n => (n.Tag as ProjectFolderDTO)?.ID == folder.ID);
+            Assert.Equal(new[] { "自定义目录删除成功！" }, Click(PrjExploreHelper.TreeMenu_onDeleteFolder));
+            Assert.DoesNotContain(Folders(), f => f.ID == folder.ID);
+        }
+
+        [Fact]
+        public void NewFileFromTheTemplateRecordsTheDrawingAndOpensIt()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            string name = "模板图" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Dialogs.When<CreateDwgFile>(f =>
+            {
+                f.tb_FileName.Text = name;
+                f.btn_Ok.PerformClick();
+            });
+            Assert.Empty(Click(PrjExploreHelper.DesignListMenu_onCreateFile));
+            Assert.Single(ServerProjectData.GetDesignDrawingInfoList("arc-design-plan"), d => d.Name == name);
+            Assert.Equal(File.ReadAllText(CreateDwgFile.TemplateFolder + "空白图纸.dwg"), File.ReadAllText(Local(name)));
+        }
+
+        [Fact]
+        public void OpenRefusesTwoDrawingsAndOpensOne()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            CheckAll(explorer, "一层平面图.dwg", "二层平面图.dwg");
+            Assert.Equal(new[] { "请确认选择一条记录！" }, Click(PrjExploreHelper.DesignListMenu_onOpen));
+            Check(explorer, "二层平面图.dwg");
+            Click(PrjExploreHelper.DesignListMenu_onOpen);
+            Assert.Equal(Local("二层平面图").Replace('\\', '/'), Application.DocumentManager.MdiActiveDocument.Name.Replace('\\', '/'));
+        }
+
+        [Fact]
+        public void DeleteRemovesTheDrawingFromTheServer()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            string name = NewDrawing(new List<string>());
+            Check(explorer, name + ".dwg");
+            Click(PrjExploreHelper.DesignListMenu_onDelete);
+            Assert.DoesNotContain(ServerProjectData.GetDesignDrawingInfoList("arc-design-plan"), d => d.Name == name);
+        }
+
+        [Fact]
+        public void RenameGivesTheDrawingItsNewNameAndCode()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            string name = NewDrawing(new List<string>()), newName = name + "改";
+            Check(explorer, name + ".dwg");
+            Dialogs.When<ModifyDwgNameForm>(f =>
+            {
+                f.tb_Name.Text = newName;
+                f.tb_Code.Text = newName;
+                f.btn_Ok.PerformClick();
+            });
+            Click(PrjExploreHelper.DesignListMenu_onReName);
+            DrawingInfoDTO drawing = ServerProjectData.GetDesignDrawingInfoList("arc-design-plan").Single(d => d.Name == newName);
+            Assert.Equal(newName, drawing.Code);
+        }
+
+        [Fact]
+        public void UploadWithTheFetchAreaOnPutsTheDrawingInTheFetchArea()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            string name = NewDrawing(new List<string>());
+            Check(explorer, name + ".dwg");
+            Dialogs.When<RemarkDialog>(f => f.bt_Ok.PerformClick());
+            string fetchArea = GlobalData.IsFetchArea;
+            GlobalData.IsFetchArea = "是";
+            try
+            {
+                Click(PrjExploreHelper.DesignListMenu_Upload);
+            }
+            finally
+            {
+                GlobalData.IsFetchArea = fetchArea;
+            }
+            DrawingInfoDTO drawing = ServerProjectData.GetDesignDrawingInfoList("arc-design-plan").Single(d => d.Name == name);
+            Assert.Equal(1, drawing.Version);
+            Assert.False(string.IsNullOrEmpty(drawing.FileID));
+        }
+
+        [Fact]
+        public void SubmitAllLayoutsMakesAResult()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, "二层平面图.dwg").Tag;
+            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local("二层平面图")));
+            Dialogs.When<SelectResultPackage>(f =>
+            {
+                f.ck_Mian.Checked = true;
+                f.bt_Ok.PerformClick();
+            });
+            Click(PrjExploreHelper.DesignListMenu_onAllSubmit);
+            Assert.Contains(ServerProjectData.GetResultDrawingInfoList("arc-dir-result-sg"), r => r.DesignDrawingId == "d002");
+        }
+
+        [Fact]
+        public void SubmitTheCurrentLayoutMakesAResult()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, "二层平面图.dwg").Tag;
+            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local("二层平面图")));
+            Dialogs.When<SelectResultPackage>(f =>
+            {
+                f.ck_Mian.Checked = true;
+                f.bt_Ok.PerformClick();
+            });
+            Click(PrjExploreHelper.DesignListMenu_onSubmit);
+            Assert.Contains(ServerProjectData.GetResultDrawingInfoList("arc-dir-result-sg"), r => r.DesignDrawingId == "d002");
+        }
+
+        [Fact]
+        public void CompareWithAnEarlierVersionDownloadsThatVersion()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, "一层平面图.dwg").Tag;
+            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local("一层平面图")));
+            Dialogs.When<DrawingCompare>(f =>
+            {
+                f.lv_Versions.Items[0].Selected = true;
+                f.bt_Ok.PerformClick();
+            });
+            Click(PrjExploreHelper.DesignListMenu_DrawingCompare);
+            Assert.True(File.Exists(Local("一层平面图_1")));
+        }
+
+        [Fact]
+        public void ViewVersionListsTheEarlierVersionAndOpensIt()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            Check(explorer, "一层平面图.dwg");
+            var versions = new List<string>();
+            Dialogs.When<HistoryVersion>(f =>
+            {
+                versions.AddRange(f.HistoryTreeListView.Items.Cast<Forms.ListViewItem>().Select(i => i.SubItems[2].Text));
+                f.HistoryTreeListView.Items[0].Checked = true;
+                f.Btn_View.PerformClick();
+                f.Close();
+            });
+            Click(PrjExploreHelper.DesignListMenu_onViewVersion);
+            Assert.Equal(new[] { "1" }, versions);
+            Assert.EndsWith("一层平面图_1.dwg", Application.DocumentManager.MdiActiveDocument.Name.Replace('\\', '/'));
+        }
+
+        [Fact]
+        public void ReleaseEditHandsTheDrawingToTheChosenMember()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            string name = NewDrawing(new List<string>());
+            Check(explorer, name + ".dwg");
+            Dialogs.When<SelectDesigner>(f =>
+            {
+                f.lv_Users.Items.Cast<Forms.ListViewItem>().First(i => i.Text == "李四").Selected = true;
+                f.bt_Ok.PerformClick();
+            });
+            Click(PrjExploreHelper.DesignListMenu_onReleaseEdit);
+            Assert.Equal("u002", ServerProjectData.GetDesignDrawingInfoList("arc-design-plan").Single(d => d.Name == name).DesignerID);
+        }
+
+        [Fact]
+        public void GetNewVersionReplacesTheLocalFile()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            Check(explorer, "二层平面图.dwg");
+            Directory.CreateDirectory(Path.GetDirectoryName(Local("二层平面图")));
+            File.WriteAllText(Local("二层平面图"), "stale");
+            Click(PrjExploreHelper.DesignListMenu_onGetNewVersion);
+            Assert.NotEqual("stale", File.ReadAllText(Local("二层平面图")));
+        }
+
+        [Fact]
+        public void UpVersionUploadsTheFileChosenAsANewVersion()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            string name = NewDrawing(new List<string>());
+            Check(explorer, name + ".dwg");
+            string file = Path.Combine(TestHost.Folder, name + "-v.dwg");
+            File.WriteAllText(file, "<Drawing><Layer Name=\"新版\"/><Block Name=\"*Model_Space\"/></Drawing>");
+            Dialogs.PickFile(file);
+            Click(PrjExploreHelper.DesignListMenu_onUpVersion);
+            DrawingInfoDTO drawing = ServerProjectData.GetDesignDrawingInfoList("arc-design-plan").Single(d => d.Name == name);
+            string stored = file + ".stored";
+            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, stored));
+            Assert.Equal(File.ReadAllText(file), File.ReadAllText(stored));
+        }
+
+        [Fact]
+        public void BindingDownloadWritesTheDrawingToTheFolderChosen()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            Check(explorer, "一层平面图.dwg");
+            string dir = NewFolder("绑定");
+            PickFolder(dir);
+            Click(PrjExploreHelper.DesignListMenu_onBindingDownload);
+            Assert.Contains("一层平面图.dwg", Directory.GetFiles(dir, "*.dwg", SearchOption.AllDirectories).Select(Path.GetFileName));
         }
     }
 }
