@@ -104,6 +104,12 @@ namespace MelleRia.Cad.DataInteraction
         /// <summary>Copies the file into the store as the drawing's file; an earlier file is kept as a version.</summary>
         public static DrawingInfoDTO UploadDrawingInfoToUri(string id, string localPath)
         {
+            return Upload(id, localPath, 1);
+        }
+
+        /// <summary>The upload: the first file of a drawing is the version given, each later one the next.</summary>
+        static DrawingInfoDTO Upload(string id, string localPath, int firstVersion)
+        {
             var d = Drawing(id);
             string fileID = d == null ? null : Store.PutFile(localPath);
             if (fileID == null) return null;
@@ -117,7 +123,7 @@ namespace MelleRia.Cad.DataInteraction
                 Store.Put("drawingversions", old.ID, old);
                 d.Version++;
             }
-            else d.Version = 1;
+            else d.Version = firstVersion;
             d.FileID = fileID;
             d.Size = Store.FileSize(fileID);
             d.UpdateTime = DateTime.Now;
@@ -147,7 +153,8 @@ namespace MelleRia.Cad.DataInteraction
             if (!string.IsNullOrEmpty(remark)) d.Remark = remark;
             if (!string.IsNullOrEmpty(xrefInfoJson)) d.XrefInfoJson = xrefInfoJson;
             PutDrawing(d);
-            return UploadDrawingInfoToUri(d.ID, localPath);
+            // fetch copies count from 0: the palette names the first local copy <name>_0.dwg
+            return Upload(d.ID, localPath, 0);
         }
 
         public static bool UpdateDrawingInfoToUri(string id, DrawingInfoDTO dto)

@@ -167,6 +167,7 @@ namespace MelleRia.Cad.DataInteraction
             folder = Copy(folder);
             folder.ID = Store.NewId();
             folder.ParentID = parentID;
+            folder.StrDirPath = parent.StrDirPath + "\\" + folder.Name;
             if (string.IsNullOrEmpty(folder.PrjID)) folder.PrjID = parent.PrjID;
             Store.Put<ProjectFolderDTO>("folders", folder.ID, folder);
             return folder;

@@ -7,6 +7,7 @@ using MelleRia.Cad.DataInteraction;
 using MelleRia.Cad.ResourceDialog;
 using MelleRia.Common.Base.DTO;
 using Xunit;
+using ZwSoft.ZwCAD.DatabaseServices;
 using Forms = System.Windows.Forms;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 
@@ -503,6 +504,134 @@ namespace MelleRia.Cad.PlugIn.Tests
             PickFolder(dir);
             Click(PrjExploreHelper.DesignListMenu_onBindingDownload);
             Assert.Contains("一层平面图.dwg", Directory.GetFiles(dir, "*.dwg", SearchOption.AllDirectories).Select(Path.GetFileName));
+        }
+
+        /// <summary>Checks the drawing, puts the store's file in its local place and runs a fetch item, pressing OK in its form.</summary>
+        static void Fetch(EventHandler handler, string file)
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, file + ".dwg").Tag;
+            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local(file)));
+            Dialogs.When<SelectFetchMajor>(f => f.bt_Ok.PerformClick());
+            Dialogs.When<webhtp>(f => f.Close());
+            Click(handler);
+        }
+
+        static int Shares() => Directory.GetFiles(Path.Combine(TestHost.Store, "shares")).Length;
+
+        [Fact]
+        public void FetchPutsACopyOfTheDrawingInTheFetchArea()
+        {
+            Fetch(PrjExploreHelper.DesignListMenu_onFetch, "一层平面图");
+            ProjectFolderDTO folder = Folders().Single(f => f.ParentID == "arc-fetch" && f.Name == "平面图");
+            DrawingInfoDTO copy = ServerProjectData.GetDesignDrawingInfoList(folder.ID).Single(d => d.Name == "一层平面图");
+            Assert.Equal(BranchTypes.Fetch, copy.Branch);
+        }
+
+        [Fact]
+        public void FetchForApprovalHandsTheDrawingToTheShareArea()
+        {
+            TestHost.SignIn();
+            Directory.CreateDirectory(Path.Combine(TestHost.Store, "shares"));
+            int shares = Shares();
+            Fetch(PrjExploreHelper.DesignListMenu_onFetchAudit, "二层平面图");
+            Assert.Equal(shares + 1, Shares());
+        }
+
+        [Fact]
+        public void FetchForSharingHandsTheDrawingToTheShareArea()
+        {
+            TestHost.SignIn();
+            Directory.CreateDirectory(Path.Combine(TestHost.Store, "shares"));
+            int shares = Shares();
+            Fetch(PrjExploreHelper.DesignListMenu_onFetchShare, "二层平面图");
+            Assert.Equal(shares + 1, Shares());
+        }
+
+        [Fact]
+        public void ModifyAttributeListsTheCheckedDrawingForTheBatchChange()
+        {
+            PrjExplorer explorer = SelectFolder("平面图");
+            Check(explorer, "一层平面图.dwg");
+            var files = new List<string>();
+            Dialogs.When<BatchAttburiteModefiy>(f =>
+            {
+                files.AddRange(f.lv_Files.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
+                f.Close();
+            });
+            Click(PrjExploreHelper.DesignListMenu_onModifyAttribute);
+            Pump(() => files.Count > 0);
+            Assert.Contains(files, t => t.Contains("一层平面图"));
+        }
+
+        [Fact]
+        public void BuildCatalogListsTheFoldersDrawings()
+        {
+            SelectFolder("平面图");
+            var files = new List<string>();
+            Dialogs.When<BatchCreateCatalog>(f =>
+            {
+                files.AddRange(f.lvDwgInfo.Items.Cast<Forms.ListViewItem>().SelectMany(i => i.SubItems.Cast<Forms.ListViewItem.ListViewSubItem>()).Select(i => i.Text));
+                f.Close();
+            });
+            Click(PrjExploreHelper.TreeMenu_onBulidDWGCatalog);
+            Pump(() => files.Count > 0);
+            Assert.Contains(files, t => t.Contains("一层平面图"));
+        }
+
+        /// <summary>Syncs the sample store's frame type to the local frame folder through the frame manager, opens 一层平面图
+        /// from the list and runs a material table item of the tree, placing the first frame at 0,0; returns the drawing's texts.</summary>
+        static List<string> MaterialTable(EventHandler handler)
+        {
+            TestHost.SignIn();
+            TestHost.Run("CoGwFrameManage");
+            FrameManageDlg frames = PrjExploreHelper.m_FrameManage;
+            frames.lv_FrameType.Items[0].Selected = true;
+            Click(PrjExploreHelper.mi_DownToLocal_Click);
+            frames.Close();
+            PrjExplorer explorer = SelectFolder("平面图");
+            Check(explorer, "一层平面图.dwg");
+            Click(PrjExploreHelper.DesignListMenu_onOpen);
+            SelectFolder("平面图");
+            Dialogs.When<BatchCreateMaterialCatalog>(f =>
+            {
+                ZwCadHost.Host.Feed(new[] { "0,0" });
+                f.bt_Ok.PerformClick();
+            });
+            List<ObjectId> before = ModelSpace().ToList();
+            Click(handler);
+            Pump(() => !Forms.Application.OpenForms.OfType<BatchCreateMaterialCatalog>().Any(f => f.Visible));
+            var texts = new List<string>();
+            Database db = Application.DocumentManager.MdiActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                foreach (ObjectId id in ModelSpace().Except(before))
+                {
+                    DBObject o = tr.GetObject(id, OpenMode.ForRead);
+                    if (o is DBText) texts.Add(((DBText)o).TextString);
+                }
+            return texts;
+        }
+
+        static IEnumerable<ObjectId> ModelSpace()
+        {
+            Database db = Application.DocumentManager.MdiActiveDocument.Database;
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+                return ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead)).Cast<ObjectId>().ToList();
+        }
+
+        [Fact]
+        public void MaterialTableWithCodesIsDrawnInAFrame()
+        {
+            List<string> texts = MaterialTable(PrjExploreHelper.TreeMenu_onBulidMaterialCatalog);
+            Assert.Contains("M-0001", texts);
+        }
+
+        [Fact]
+        public void MaterialTableWithoutCodesListsTheUncodedMaterials()
+        {
+            List<string> texts = MaterialTable(PrjExploreHelper.TreeMenu_onBulidMaterialCatalogNoCode);
+            Assert.Contains("防水卷材", texts);
+            Assert.DoesNotContain("钢筋", texts);
         }
     }
 }

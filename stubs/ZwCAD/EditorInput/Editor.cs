@@ -310,7 +310,9 @@ namespace ZwSoft.ZwCAD.EditorInput
             if (status == SamplerStatus.Cancel || result.Status == PromptStatus.Cancel)
                 return new PromptResult(PromptStatus.Cancel, "");
             jig.CallUpdate();
-            return new PromptResult(result.Status, result.StringResult);
+            // a point drag answers with its point, as the callers read it (PromptPointResult)
+            PromptPointResult point = result as PromptPointResult;
+            return point != null ? new PromptPointResult(point.Status, point.StringResult, point.Value) : new PromptResult(result.Status, result.StringResult);
         }
     }
 
