@@ -692,6 +692,7 @@ namespace MelleRia.Cad.PlugIn
                 switch (curbranch)
                 {
                     case BranchTypes.Design:
+                    case BranchTypes.Fetch:
                     case BranchTypes.Audit:
                         drawingdtos = FunctionLogic.RefreshDrawings(tn, curbranch);
                         if (drawingdtos == null)

@@ -168,6 +168,7 @@ namespace MelleRia.Cad.DataInteraction
             folder.ID = Store.NewId();
             folder.ParentID = parentID;
             folder.StrDirPath = parent.StrDirPath + "\\" + folder.Name;
+            folder.BranchType = AreaOf(parentID);
             if (string.IsNullOrEmpty(folder.PrjID)) folder.PrjID = parent.PrjID;
             Store.Put<ProjectFolderDTO>("folders", folder.ID, folder);
             return folder;

@@ -369,7 +369,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
-        public void UploadWithTheFetchAreaOnPutsTheDrawingInTheFetchArea()
+        public void UploadWithTheFetchAreaOnFindsTheResultAreaByItsSubmittalName()
         {
             PrjExplorer explorer = SelectFolder("平面图");
             string name = NewDrawing(new List<string>());
@@ -526,6 +526,22 @@ namespace MelleRia.Cad.PlugIn.Tests
             ProjectFolderDTO folder = Folders().Single(f => f.ParentID == "arc-fetch" && f.Name == "平面图");
             DrawingInfoDTO copy = ServerProjectData.GetDesignDrawingInfoList(folder.ID).Single(d => d.Name == "一层平面图");
             Assert.Equal(BranchTypes.Fetch, copy.Branch);
+        }
+
+        [Fact]
+        public void FetchTreeBindingDownloadWritesTheFetchCopy()
+        {
+            Fetch(PrjExploreHelper.DesignListMenu_onFetch, "一层平面图");
+            PrjExplorer explorer = PrjExploreHelper.m_prjExplorer;
+            PrjExploreHelper.TreeMenu_onRefresh(null, EventArgs.Empty);
+            Forms.TreeNode node = Nodes(explorer.PrjDesignTree.Nodes).Single(n => n.Parent != null && (n.Parent.Tag as ProjectFolderDTO)?.ID == "arc-fetch" && n.Text == "平面图");
+            node.EnsureVisible();
+            PrjExploreHelper.Tree_MouseDown(explorer.PrjDesignTree, new Forms.MouseEventArgs(Forms.MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0));
+            Forms.ToolStripItem item = explorer.TreeContextMenu.Items.Cast<Forms.ToolStripItem>().Single(i => i.Text == "绑定下载(本层)");
+            string dir = NewFolder("提资绑定");
+            PickFolder(dir);
+            Click((s, e) => item.PerformClick());
+            Assert.Contains("一层平面图.dwg", Directory.GetFiles(dir, "*.dwg", SearchOption.AllDirectories).Select(Path.GetFileName));
         }
 
         [Fact]

@@ -41,8 +41,8 @@ namespace MelleRia.Common.Base.DTO
         public string CoopPlanID { get; set; }
     }
 
-    /// <summary>个人（自建）目录</summary>
-    public class CoFolderDTO : ProjectFolderDTO
+    /// <summary>个人（自建）目录；其所在数据分区为 BranchType</summary>
+    public class CoFolderDTO : BranchInfoDTO
     {
         public string Major { get; set; }
         public string MajorCode { get; set; }
