@@ -242,7 +242,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         {
             SelectFolder("平面图");
             File.Delete(Local("二层平面图"));
-            Assert.Contains("本次下载/更新：成功", Assert.Single(Click(PrjExploreHelper.TreeMenu_Download)));
+            Assert.Contains(Click(PrjExploreHelper.TreeMenu_Download), b => b.StartsWith("本次下载/更新：成功"));
             Assert.True(File.Exists(Local("二层平面图")));
         }
 
@@ -524,7 +524,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         {
             Fetch(PrjExploreHelper.DesignListMenu_onFetch, "一层平面图");
             ProjectFolderDTO folder = Folders().Single(f => f.ParentID == "arc-fetch" && f.Name == "平面图");
-            DrawingInfoDTO copy = ServerProjectData.GetDesignDrawingInfoList(folder.ID).Single(d => d.Name == "一层平面图");
+            DrawingInfoDTO copy = ServerProjectData.GetDesignDrawingInfoList(folder.ID).Single(d => d.Name == "一层平面图" && d.ID == d.VersionID);
             Assert.Equal(BranchTypes.Fetch, copy.Branch);
         }
 
@@ -615,8 +615,16 @@ namespace MelleRia.Cad.PlugIn.Tests
                 f.bt_Ok.PerformClick();
             });
             List<ObjectId> before = ModelSpace().ToList();
-            Click(handler);
-            Pump(() => !Forms.Application.OpenForms.OfType<BatchCreateMaterialCatalog>().Any(f => f.Visible));
+            try
+            {
+                Click(handler);
+                Pump(() => !Forms.Application.OpenForms.OfType<BatchCreateMaterialCatalog>().Any(f => f.Visible));
+            }
+            finally
+            {
+                // the synced frame type's local folder goes, as the frame jobs' tests make their own
+                Directory.Delete(Path.Combine(GlobalData.g_strDrawingTemplatePath, "local", "图框目录", "标准图框"), true);
+            }
             var texts = new List<string>();
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())

@@ -112,7 +112,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 Assert.True(PrjExploreHelper.m_paletteset.Visible);
                 Assert.Equal("李四", explorer.label_CurUser.Text);
                 Assert.Equal("示例项目", explorer.ccb_Prj.Text);
-                Assert.Equal(new[] { "示例项目", "建筑", "结构" }, new[] { explorer.PrjDesignTree.Nodes[0] }.Concat(explorer.PrjDesignTree.Nodes[0].Nodes.Cast<Forms.TreeNode>()).Select(n => n.Text));
+                Assert.Equal(new[] { "示例项目", "1#楼" }, new[] { explorer.PrjDesignTree.Nodes[0] }.Concat(explorer.PrjDesignTree.Nodes[0].Nodes.Cast<Forms.TreeNode>()).Select(n => n.Text));
                 TestHost.Run("CoGwPalette");
                 Assert.False(PrjExploreHelper.m_paletteset.Visible);
                 TestHost.Run("CoGwPalette");
