@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -55,7 +56,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         /// <summary>Puts the template drawing on the server as the one template of the first frame type of the settings, and
-        /// brings that type into the local frame folder with the frame manager's 同步到本地.</summary>
+        /// brings that type into the local frame folder with the frame manager's 同步到本地; then gives the store its own templates back.</summary>
         static void SyncFrameType(string template, string xml)
         {
             TestHost.SignIn();
@@ -65,9 +66,10 @@ namespace MelleRia.Cad.PlugIn.Tests
             string name = GlobalData.FrameType.Split(',')[0];
             FrameManageTypeInfoDTO type = ServerProjectData.GetFrameManageTypeInfos().FirstOrDefault(t => t.FrameTypeName == name)
                 ?? ServerProjectData.AddFrameManageTypeInfo(new FrameManageTypeInfoDTO { FrameTypeName = name });
-            foreach (FrameManageInfoDTO old in ServerProjectData.GetFrameManageInfos(type.ID))
+            List<FrameManageInfoDTO> olds = ServerProjectData.GetFrameManageInfos(type.ID);
+            foreach (FrameManageInfoDTO old in olds)
                 ServerProjectData.DelFrameManageInfo(old.ID);
-            ServerProjectData.AddFrameManageInfo(type.ID, new FrameManageInfoDTO { TemplateName = template, FileID = DTOInfoMethod.UploadFileToFileStore(file) });
+            FrameManageInfoDTO added = ServerProjectData.AddFrameManageInfo(type.ID, new FrameManageInfoDTO { TemplateName = template, FileID = DTOInfoMethod.UploadFileToFileStore(file) });
             TestHost.Run("CoGwFrameManage");
             FrameManageDlg dlg = PrjExploreHelper.m_FrameManage;
             try
@@ -78,6 +80,10 @@ namespace MelleRia.Cad.PlugIn.Tests
             finally
             {
                 dlg.Close();
+                // the store's own templates of the type come back for the other jobs
+                ServerProjectData.DelFrameManageInfo(added.ID);
+                foreach (FrameManageInfoDTO old in olds)
+                    ServerProjectData.AddFrameManageInfo(type.ID, old);
             }
         }
 

@@ -506,14 +506,16 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.Contains("一层平面图.dwg", Directory.GetFiles(dir, "*.dwg", SearchOption.AllDirectories).Select(Path.GetFileName));
         }
 
-        /// <summary>Checks the drawing, puts the store's file in its local place and runs a fetch item, pressing OK in its form.</summary>
-        static void Fetch(EventHandler handler, string file)
+        /// <summary>Checks the drawing, puts the store's file in its local place and runs a fetch item, pressing OK in its form
+        /// and closing the approval page where it opens one.</summary>
+        static void Fetch(EventHandler handler, string file, bool approval = false)
         {
             PrjExplorer explorer = SelectFolder("平面图");
             DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, file + ".dwg").Tag;
             Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local(file)));
             Dialogs.When<SelectFetchMajor>(f => f.bt_Ok.PerformClick());
-            Dialogs.When<webhtp>(f => f.Close());
+            if (approval)
+                Dialogs.When<webhtp>(f => f.Close());
             Click(handler);
         }
 
@@ -550,7 +552,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             TestHost.SignIn();
             Directory.CreateDirectory(Path.Combine(TestHost.Store, "shares"));
             int shares = Shares();
-            Fetch(PrjExploreHelper.DesignListMenu_onFetchAudit, "二层平面图");
+            Fetch(PrjExploreHelper.DesignListMenu_onFetchAudit, "二层平面图", true);
             Assert.Equal(shares + 1, Shares());
         }
 

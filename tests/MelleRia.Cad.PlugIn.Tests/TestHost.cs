@@ -23,7 +23,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         /// <summary>The server's store, where the shipped server setting names it: a fresh copy of the sample store.</summary>
         public static readonly string Store = Path.Combine(GlobalData.RunEnviRootPath, "Store");
 
-        /// <summary>Puts a fresh copy of the sample store in place, opens a drawing and loads the plug-in (Initialize), once.</summary>
+        /// <summary>Puts a fresh copy of the sample store and of the shipped settings in place, opens a drawing and loads the plug-in (Initialize), once.</summary>
         public static void Start()
         {
             if (s_started)
@@ -32,6 +32,12 @@ namespace MelleRia.Cad.PlugIn.Tests
             if (Directory.Exists(Store))
                 Directory.Delete(Store, true);
             Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleStore"), Store);
+            // the plug-in's folder as installed: its shipped settings, and no frame types synced yet
+            string frames = Path.Combine(GlobalData.RunEnviRootPath, "Template", "local", "图框目录");
+            if (Directory.Exists(frames))
+                Directory.Delete(frames, true);
+            Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShippedConfig"), GlobalData.RunEnviRootPath);
+            GlobalData.Load();
             Application.DocumentManager.Add("");
             Host.LoadPlugIn(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Host.PlugInFileName));
         }
