@@ -677,7 +677,6 @@ namespace MelleRia.Cad.PlugIn
                             newResultDrawingDTO = ServerProjectData.UploadResultMainDrawingInfo(newResultDrawingDTO.ID, filePath);
                             if (newResultDrawingDTO == null) throw new Exception("UploadResultMainDrawingInfo 调用失败！");
                         }
-                        resultDrawingDTOList.Add(newResultDrawingDTO);
                         if (!xrefFile.ContainsKey(info.ID))
                         {
                             string[] xrefUrls = new string[] { "", "" };

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -171,9 +172,9 @@ namespace MelleRia.Cad.PlugIn.Tests
         /// <summary>
         /// As a user of a project of its own (设计区/建筑/平面图, 成品区/建筑/施工图), opens a drawing of the design area (a frame in the model
         /// and one in Layout1) selected in the palette, with a rejected audit the user designed; runs the command choosing to submit split
-        /// drawings; returns the codes of the results attached to the audit.
+        /// drawings; returns the codes of the results attached to the audit (and gives those the attach dialog listed).
         /// </summary>
-        static string[] ConvenientModify(string command)
+        static string[] ConvenientModify(string command, List<string> listed = null)
         {
             string n = Guid.NewGuid().ToString("N").Substring(0, 8);
             TestHost.Start();
@@ -210,6 +211,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 Dialogs.When<SplitDrawing>(d => d.bt_Ok.PerformClick());
                 Dialogs.When<AuditList>(a =>
                 {
+                    listed?.AddRange(a.lv_Results.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
                     a.lv_Audits.Items.Cast<Forms.ListViewItem>().Single(i => ((AuditListInfoDTO)i.Tag).ID == "A" + n).Selected = true;
                     Dialogs.When<webhtp>(w => w.Close());
                     a.bt_Ok.PerformClick();
@@ -228,9 +230,11 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
-        public void ConvenientModifyOfAllLayoutsSubmitsTheFramesOfEveryLayoutToTheRejectedAudit()
+        public void ConvenientModifyOfAllLayoutsListsAndSubmitsTheFramesOfEveryLayoutOnceToTheRejectedAudit()
         {
-            Assert.Equal(new[] { "M-1(ARC)", "P-1(ARC)" }, ConvenientModify("CoGwConvenientModifyDrawingMultipleLayout"));
+            var listed = new List<string>();
+            Assert.Equal(new[] { "M-1(ARC)", "P-1(ARC)" }, ConvenientModify("CoGwConvenientModifyDrawingMultipleLayout", listed));
+            Assert.Equal(new[] { "M-1(ARC)", "P-1(ARC)" }, listed.OrderBy(c => c));
         }
     }
 }

@@ -237,6 +237,35 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
+        public void OpenMarkPaletteListsTheMarksAddedAndCopied()
+        {
+            AuditDrawing();
+            TestHost.Run("CoGwMarkInfoShow");
+            AuditMarkEdit edit = PrjExploreHelper.m_AuditMarkEdit;
+            try
+            {
+                Answer("墙厚不对");
+                TestHost.Run("CoGwAddAuditMark", "10,10", "50,30");
+                Assert.Equal(new[] { "1" }, Listed(edit, 1));
+                Application.DocumentManager.MdiActiveDocument.Editor.SetImpliedSelection(new[] { Assert.Single(Marks()).ID });
+                TestHost.Run("CoGwCopyAuditMark", "100,100", "");
+                Assert.Equal(new[] { "1", "2" }, Listed(edit, 2));
+            }
+            finally
+            {
+                PrjExploreHelper.m_AuditMark_paletteset.Visible = false;
+            }
+        }
+
+        /// <summary>The numbers the palette lists once it shows count rows, or after a second.</summary>
+        static IEnumerable<string> Listed(AuditMarkEdit edit, int count)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(1); edit.lv_AuditMark.Items.Count != count && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                System.Windows.Forms.Application.DoEvents();
+            return edit.lv_AuditMark.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
+        }
+
+        [Fact]
         public void MarkPaletteListsSavesAndDeletesTheMarks()
         {
             ResultDrawingDTO result = AuditDrawing();

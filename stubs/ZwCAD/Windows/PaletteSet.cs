@@ -110,10 +110,12 @@ namespace ZwSoft.ZwCAD.Windows
             page.Dispose();
         }
 
+        /// <summary>Reports the new state once the call that showed or hid the palette set has returned, like the host.</summary>
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
-            StateChanged?.Invoke(this, new PaletteSetStateEventArgs(Visible ? StateEventIndex.Show : StateEventIndex.Hide));
+            var args = new PaletteSetStateEventArgs(Visible ? StateEventIndex.Show : StateEventIndex.Hide);
+            BeginInvoke(new Action(() => StateChanged?.Invoke(this, args)));
         }
 
         public new void Close()
