@@ -38,7 +38,6 @@ namespace MelleRia.Cad.ResourceDialog
             progressBar1.Value = value < 0 ? 0 : (value > 100 ? 100 : value);
             label_Text.Text = text ?? string.Empty;
             Refresh();
-            Application.DoEvents();
             if (value >= 100) Hide();
         }
     }
