@@ -604,7 +604,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             TestHost.SignIn();
             TestHost.Run("CoGwFrameManage");
             FrameManageDlg frames = PrjExploreHelper.m_FrameManage;
-            frames.lv_FrameType.Items[0].Selected = true;
+            frames.lv_FrameType.Items.Cast<Forms.ListViewItem>().Single(i => ((FrameManageTypeInfoDTO)i.Tag).FrameTypeName == "标准图框").Selected = true;
             Click(PrjExploreHelper.mi_DownToLocal_Click);
             frames.Close();
             PrjExplorer explorer = SelectFolder("平面图");
