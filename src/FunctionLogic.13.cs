@@ -271,24 +271,23 @@ namespace MelleRia.Cad.PlugIn
                     throw new Exception("选中的列表项没有绑定 ResultDrawingDTO 信息！");
                 }
 
-                // The path is lower-cased so that ".dwg" matches whatever case the server path
-                // used. For example, "X\A01.DWG" becomes "x\a01.dwg" and then "x\a01.pdf".
-                string localFile = FunctionTools.GetResultLocalPath(resultDTO.FilePath).ToLower();
+                // The extension is changed whatever its case; the rest of the path keeps its case.
+                string localFile = FunctionTools.GetResultLocalPath(resultDTO.FilePath);
                 // fileType 1 is pdf, 2 is plt and 3 is dwf. Any other value leaves the .dwg name
                 // unchanged.
                 if (fileType == 1) //pdf 后缀
                 {
-                    localFile = localFile.Replace(".dwg", ".pdf");
+                    localFile = Path.ChangeExtension(localFile, ".pdf");
                 }
 
                 if (fileType == 2) //plt 后缀
                 {
-                    localFile = localFile.Replace(".dwg", ".plt");
+                    localFile = Path.ChangeExtension(localFile, ".plt");
                 }
 
                 if (fileType == 3) //dwf 后缀
                 {
-                    localFile = localFile.Replace(".dwg", ".dwf");
+                    localFile = Path.ChangeExtension(localFile, ".dwf");
                 }
 
                 if (String.IsNullOrEmpty(localFile))

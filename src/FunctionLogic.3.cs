@@ -308,9 +308,9 @@ namespace MelleRia.Cad.PlugIn
 
                 List<ImportFileInfo> ShowFiles = new List<ImportFileInfo>();
                 //3.按区域类型处理文件
-                if (areaType == "设计区")
+                if (areaType == "设计区" || areaType == "个人图纸")
                 {
-                    foreach (ListViewItem item in PrjExploreHelper.m_prjExplorer.DesignWorkFileList.CheckedItems)
+                    foreach (ListViewItem item in (areaType == "设计区" ? PrjExploreHelper.m_prjExplorer.DesignWorkFileList : PrjExploreHelper.m_prjExplorer.PersonWorkFileList).CheckedItems)
                     {
                         DrawingInfoDTO drawingInfo = item.Tag as DrawingInfoDTO;
                         string filePath = FunctionTools.GetSellaNixLocalPath(drawingInfo.FilePath);

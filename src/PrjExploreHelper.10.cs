@@ -486,9 +486,9 @@ namespace MelleRia.Cad.PlugIn
                     }
                     BranchInfoDTO curBrand = curNode.Tag as BranchInfoDTO;
                     List<ListViewItem> checkitems = new List<ListViewItem>();
-                    for (int i = 0; i < m_prjExplorer.PersonWorkFileList.SelectedItems.Count; i++)
+                    for (int i = 0; i < m_prjExplorer.PersonWorkFileList.CheckedItems.Count; i++)
                     {
-                        checkitems.Add(m_prjExplorer.PersonWorkFileList.SelectedItems[i]);
+                        checkitems.Add(m_prjExplorer.PersonWorkFileList.CheckedItems[i]);
                     }
                     m_prjExplorer.PersonListContextMenu = (PrjExploreHelper.FilterListMenu(true, curBrand.BranchType, checkitems));
                 }
@@ -512,7 +512,7 @@ namespace MelleRia.Cad.PlugIn
                 {
                     TreeNode tv = m_prjExplorer.TvAuditList.GetNodeAt(new Point(e.X, e.Y));
                     if (tv == null || tv.Tag == null) return;
-                    m_prjExplorer.TvAuditDrawing.SelectedNode = tv;
+                    m_prjExplorer.TvAuditList.SelectedNode = tv;
                     if (tv.Parent != null)
                     {
                         m_prjExplorer.AuditListContextMenu = FilterAuditMenu(tv);
@@ -539,7 +539,7 @@ namespace MelleRia.Cad.PlugIn
                     TreeNode tv = m_prjExplorer.TvAuditDrawing.GetNodeAt(new Point(e.X, e.Y));
                     if (tv == null) return;
 
-                    m_prjExplorer.TvAuditList.SelectedNode = tv;
+                    m_prjExplorer.TvAuditDrawing.SelectedNode = tv;
                     if (tv.Parent == null)
                     {
                         m_prjExplorer.AuditDrawingContextMenu = m_menuDrawingAudit;
@@ -665,13 +665,10 @@ namespace MelleRia.Cad.PlugIn
                 currentMenu = FunctionLogic.SetTreeMenuMajorShow(currentMenu);
             if (branchType == BranchTypes.Result)
             {
-                if (!(fdto.NodeType == NodeTypes.DisciplineBranch))
+                foreach (ToolStripItem item in currentMenu.Items)
                 {
-                    foreach (ToolStripItem item in currentMenu.Items)
-                    {
-                        if (item.Text.Equals("出图申请"))
-                            item.Enabled = false;
-                    }
+                    if (item.Text.Equals("出图申请"))
+                        item.Enabled = fdto.NodeType == NodeTypes.DisciplineBranch;
                 }
             }
 

@@ -340,17 +340,17 @@ namespace MelleRia.Cad.PlugIn
                 m_menuListPersonDesign.Items.Add("重命名", IMG.GetImage("Rename.ico"), new EventHandler(DesignListMenu_onReName));
                 m_menuListPersonDesign.Items.Add("修改图号", IMG.GetImage("Submit2.ico"), new EventHandler(PersonDesignListMenu_onModifyNumber));
                 m_menuListPersonDesign.Items.Add("-");
-                m_menuListPersonDesign.Items.Add("提交成品(所有布局)", IMG.GetImage("Submit2.ico"), new EventHandler(DesignListMenu_onAllSubmit));
-                m_menuListPersonDesign.Items.Add("提交成品(当前布局)", IMG.GetImage("Submit2.ico"), new EventHandler(DesignListMenu_onSubmit));
+                m_menuListPersonDesign.Items.Add("提交成品(所有布局)", IMG.GetImage("Submit2.ico"), new EventHandler(PersonDesignListMenu_onAllSubmit));
+                m_menuListPersonDesign.Items.Add("提交成品(当前布局)", IMG.GetImage("Submit2.ico"), new EventHandler(PersonDesignListMenu_onSubmit));
                 m_menuListPersonDesign.Items.Add("与历史版本比对", IMG.GetImage("compare.ico"), new EventHandler(DesignListMenu_DrawingCompare));
                 // The personal menu has no approval or share fetch items, and unlike the full
                 // design menu it has no upload item.
                 if (GlobalData.IsFetchArea == "是")
                 {
-                    m_menuListPersonDesign.Items.Add("提出资料", IMG.GetImage("Submit.ico"), new EventHandler(DesignListMenu_onFetch));
+                    m_menuListPersonDesign.Items.Add("提出资料", IMG.GetImage("Submit.ico"), new EventHandler(PersonDesignListMenu_onFetch));
                 }
                 m_menuListPersonDesign.Items.Add("-");
-                m_menuListPersonDesign.Items.Add("修改属性", IMG.GetImage("clip.ico"), new EventHandler(DesignListMenu_onModifyAttribute));
+                m_menuListPersonDesign.Items.Add("修改属性", IMG.GetImage("clip.ico"), new EventHandler(PersonDesignListMenu_onModifyAttribute));
                 m_menuListPersonDesign.Items.Add("-");
                 m_menuListPersonDesign.Items.Add("释放编辑权", IMG.GetImage("unlock.ico"), new EventHandler(DesignListMenu_onReleaseEdit));
                 m_menuListPersonDesign.Items.Add("从服务器中获取新版", IMG.GetImage("FileDownload.ico"), new EventHandler(DesignListMenu_onGetNewVersion));

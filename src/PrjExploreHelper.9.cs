@@ -443,14 +443,14 @@ namespace MelleRia.Cad.PlugIn
         {
             try
             {
-                if (m_prjExplorer.DesignWorkFileList.CheckedItems.Count == 0)
+                if (m_prjExplorer.PersonWorkFileList.CheckedItems.Count == 0)
                 {
                     System.Windows.Forms.MessageBox.Show("请选择至少一张图纸！", "信息",
                         MessageBoxButtons.OK, MessageBoxIcon.Information);
                     return;
                 }
 
-                FunctionLogic.ModifyAttribute("设计区");
+                FunctionLogic.ModifyAttribute("个人图纸");
             }
             catch (Exception ex)
             {

@@ -180,12 +180,14 @@ namespace MelleRia.Cad.DataInteraction
 
         public static bool DeleteCreatInfToUri(string id, ref string message)
         {
-            if (!Store.Delete("results", id))
+            var r = Result(id);
+            if (r == null || !Store.Delete("results", id))
             {
                 message = "成果不存在！";
                 return false;
             }
             foreach (var m in GetResultRevises(id)) Store.Delete("revises", m.ID);
+            message = "成果\"" + r.Code + "\"已删除！";
             return true;
         }
 

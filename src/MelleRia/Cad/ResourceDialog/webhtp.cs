@@ -3,7 +3,7 @@ using System.Windows.Forms;
 namespace MelleRia.Cad.ResourceDialog
 {
     /// <summary>
-    /// 网页窗：在浏览器中打开给定地址；“完成”返回 OK
+    /// 网页窗：在浏览器中打开给定地址；“完成”返回 OK，非模态时“完成”“关闭”关闭窗口
     /// </summary>
     public partial class webhtp : Form
     {
@@ -11,6 +11,14 @@ namespace MelleRia.Cad.ResourceDialog
         {
             InitializeComponent();
             webBrowser1.Navigate(url);
+            // 模态时按钮的 DialogResult 结束对话框；非模态显示（Show）时由此关闭
+            bt_Ok.Click += CloseModeless;
+            bt_Close.Click += CloseModeless;
+        }
+
+        private void CloseModeless(object sender, System.EventArgs e)
+        {
+            if (!Modal) Close();
         }
     }
 }
