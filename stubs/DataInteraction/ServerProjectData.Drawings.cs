@@ -244,10 +244,51 @@ namespace MelleRia.Cad.DataInteraction
             string id = Store.NewId();
             Store.Put("shares", id, new Dictionary<string, object>
             {
-                { "MajorID", majorID }, { "SourceType", sourceType.ToString() }, { "UserID", CurUserID },
+                { "ID", id }, { "MajorID", majorID }, { "SourceType", sourceType.ToString() }, { "UserID", CurUserID },
                 { "Time", DateTime.Now.ToString("yyyyMMddHHmmss") }, { "Files", files }
             });
             return id;
+        }
+
+        class ShareBatch
+        {
+            public string ID { get; set; }
+            public string MajorID { get; set; }
+            public string SourceType { get; set; }
+            public string UserID { get; set; }
+            public string Time { get; set; }
+            public List<Dictionary<string, string>> Files { get; set; }
+        }
+
+        /// <summary>The share area of the project: its batches of the source type, oldest first, each a node
+        /// (Type 节点, Code its time, FormID its id) followed by its files (Type 文件, ParentID the batch).</summary>
+        public static List<ShareInfoDTO> GetShareInfoList(string prjID, ShareInfoSourceType sourceType)
+        {
+            var list = new List<ShareInfoDTO>();
+            foreach (var batch in Store.All<ShareBatch>("shares").Where(b => b.SourceType == sourceType.ToString()).OrderBy(b => b.Time, StringComparer.Ordinal))
+            {
+                var major = Folder(batch.MajorID);
+                if (major == null || major.PrjID != prjID) continue;
+                var user = Store.Get<UserDTO>("users", batch.UserID);
+                list.Add(new ShareInfoDTO
+                {
+                    ID = batch.ID, Type = "节点", Code = batch.Time, FormID = batch.ID,
+                    Name = major.Name + " " + (user == null ? "" : user.UserName) + " " + batch.Time
+                });
+                int n = 0;
+                foreach (var file in batch.Files ?? new List<Dictionary<string, string>>())
+                {
+                    string value;
+                    list.Add(new ShareInfoDTO
+                    {
+                        ID = batch.ID + "-" + ++n, Type = "文件", Suffix = "dwg", FormID = batch.ID, ParentID = batch.ID,
+                        Code = file.TryGetValue("Code", out value) ? value : null,
+                        Name = file.TryGetValue("Name", out value) ? value : null,
+                        MainFileID = file.TryGetValue("FileID", out value) ? value : null
+                    });
+                }
+            }
+            return list;
         }
     }
 }

@@ -72,11 +72,19 @@ namespace MelleRia.Cad.DataInteraction
             return Store.All<BackstageTemplateDTO>("templates");
         }
 
+        /// <summary>plots/: the plot record, owned by the current user.</summary>
         public static bool AddPlotInfo(PlotInfoDTO dto)
         {
             if (dto == null) return false;
-            Store.Put("plots", Store.NewId(), dto);
+            dto.ID = Store.NewId();
+            Store.Put("plots", dto.ID, new Owned<PlotInfoDTO> { OwnerID = CurUserID, Item = dto });
             return true;
+        }
+
+        /// <summary>The current user's plot records.</summary>
+        public static List<PlotInfoDTO> GetPlotInfoList()
+        {
+            return Store.All<Owned<PlotInfoDTO>>("plots").Where(o => o.OwnerID == CurUserID).Select(o => o.Item).ToList();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace MelleRia.Cad.PlugIn.Tests
     public class PaletteJobTests
     {
         /// <summary>Signs in, opens the palette and selects the folder with the given name in the design tree.</summary>
-        static PrjExplorer SelectFolder(string name)
+        internal static PrjExplorer SelectFolder(string name)
         {
             TestHost.SignIn();
             if (PrjExploreHelper.m_paletteset == null || PrjExploreHelper.m_userID != GlobalData.CurUserDTO.ID || !PrjExploreHelper.m_paletteset.Visible)
@@ -25,10 +25,10 @@ namespace MelleRia.Cad.PlugIn.Tests
             return explorer;
         }
 
-        static IEnumerable<Forms.TreeNode> Nodes(Forms.TreeNodeCollection nodes) =>
+        internal static IEnumerable<Forms.TreeNode> Nodes(Forms.TreeNodeCollection nodes) =>
             nodes.Cast<Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
 
-        static Forms.ListViewItem Check(PrjExplorer explorer, string file)
+        internal static Forms.ListViewItem Check(PrjExplorer explorer, string file)
         {
             Forms.ListViewItem item = explorer.DesignWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == file);
             foreach (Forms.ListViewItem other in explorer.DesignWorkFileList.Items)
@@ -39,7 +39,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         static string Local(string name) => FunctionTools.GetSellaNixLocalPath("示例项目\\建筑\\设计区\\平面图\\" + name + ".dwg");
 
         /// <summary>Double-clicks an item of a list as the mouse does.</summary>
-        static void DoubleClick(Forms.ListView list, Forms.ListViewItem item)
+        internal static void DoubleClick(Forms.ListView list, Forms.ListViewItem item)
         {
             var at = new System.Drawing.Point(item.Bounds.X + 5, item.Bounds.Y + item.Bounds.Height / 2);
             var e = new Forms.MouseEventArgs(Forms.MouseButtons.Left, 2, at.X, at.Y, 0);
@@ -70,7 +70,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         /// <summary>Makes a drawing in the selected folder through the list's "新建文件" from a file; returns its name.</summary>
-        static string NewDrawing(List<string> boxes)
+        internal static string NewDrawing(List<string> boxes)
         {
             string name = "新图" + Guid.NewGuid().ToString("N").Substring(0, 8), source = Path.Combine(TestHost.Folder, name + "-source.dwg");
             Directory.CreateDirectory(TestHost.Folder);

@@ -34,6 +34,16 @@ namespace MelleRia.Cad.ResourceDialog
             InitTitle();
             UpdateLvAudit(ServerProjectData.GetMyToDoAudits(GlobalData.CurUserDTO.ID));
             UpdateAllMessageArea();
+            UpdatePlotArea();
+            MainTabCtrl.SelectedIndexChanged += MainTabCtrl_SelectedIndexChanged;
+            rbt_Share.CheckedChanged += (sender, e) => UpdateShareArea();
+        }
+
+        /// <summary>资料共享与出图区在切换到其页时重新列出</summary>
+        private void MainTabCtrl_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (MainTabCtrl.SelectedTab == tabPage_Share) UpdateShareArea();
+            if (MainTabCtrl.SelectedTab == tabPage_Plot) UpdatePlotArea();
         }
 
         #region 右键菜单
@@ -85,6 +95,7 @@ namespace MelleRia.Cad.ResourceDialog
             ClearLists();
             CurPrjID = project == null ? null : project.ID;
             IsProjectOneMajor = false;
+            UpdateShareArea();
             if (project == null) return;
             ccb_Prj.SelectedItem = project;
             CacheTool.ProjectAdd(project);
@@ -386,6 +397,66 @@ namespace MelleRia.Cad.ResourceDialog
         public void InitTitle()
         {
             label_AuditTitle.Text = "校审图纸";
+        }
+
+        #endregion
+
+        #region 资料共享
+
+        /// <summary>
+        /// 列出当前项目的共享资料：“共享”为提出资料（共享）的批次，“存档”为提资的批次。
+        /// 每批一个节点，本地目录为协同设计目录下 共享区\批次时间，其下为该批的文件
+        /// </summary>
+        public void UpdateShareArea()
+        {
+            tlv_ShareFiles.Items.Clear();
+            if (CurPrjID == null) return;
+            List<ShareInfoDTO> shares = ServerProjectData.GetShareInfoList(CurPrjID, rbt_Share.Checked ? ShareInfoSourceType.共享区 : ShareInfoSourceType.提资区);
+            if (shares == null) return;
+            Dictionary<string, TreeListViewItem> nodes = new Dictionary<string, TreeListViewItem>();
+            foreach (ShareInfoDTO share in shares)
+            {
+                TreeListViewItem item = new TreeListViewItem(share.Type == "文件" ? share.Name + "." + share.Suffix : share.Name);
+                item.SubItems.Add(share.Type);
+                item.Tag = share;
+                TreeListViewItem node;
+                if (share.ParentID != null && nodes.TryGetValue(share.ParentID, out node))
+                {
+                    share.DirPath = (node.Tag as ShareInfoDTO).DirPath + "\\";
+                    node.Items.Add(item);
+                }
+                else
+                {
+                    share.DirPath = FunctionTools.GetSellaNixLocalPath("共享区\\" + share.Code);
+                    nodes[share.ID] = tlv_ShareFiles.Items.Add(item);
+                }
+            }
+        }
+
+        #endregion
+
+        #region 出图区
+
+        /// <summary>
+        /// 列出当前用户的打印记录，按出图类型（过程图、成品图）分组
+        /// </summary>
+        public void UpdatePlotArea()
+        {
+            TlvPlotArea.Items.Clear();
+            List<PlotInfoDTO> plots = ServerProjectData.GetPlotInfoList();
+            if (plots == null) return;
+            Dictionary<string, TreeListViewItem> groups = new Dictionary<string, TreeListViewItem>();
+            foreach (PlotInfoDTO plot in plots)
+            {
+                string type = plot.PlotType ?? string.Empty;
+                TreeListViewItem group;
+                if (!groups.TryGetValue(type, out group))
+                    groups[type] = group = TlvPlotArea.Items.Add(new TreeListViewItem(type, 0));
+                TreeListViewItem item = new TreeListViewItem(plot.Code + " " + plot.Name + "." + (plot.PlotFlieType ?? string.Empty).ToLower());
+                item.SubItems.Add(string.IsNullOrEmpty(plot.FileID) ? "未生成" : "已生成");
+                item.Tag = plot;
+                group.Items.Add(item);
+            }
         }
 
         #endregion

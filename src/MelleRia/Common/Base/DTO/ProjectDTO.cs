@@ -95,6 +95,8 @@ namespace MelleRia.Common.Base.DTO
         public string DirPath { get; set; }
         public string MainFileID { get; set; }
         public string FormID { get; set; }
+        /// <summary>文件所在节点的ID</summary>
+        public string ParentID { get; set; }
     }
 
     /// <summary>通用表的一行</summary>
