@@ -66,12 +66,19 @@ namespace System.Windows.Forms
             base.OnDoubleClick(e);
         }
 
-        /// <summary>Shows the root items and, below each expanded item, its children.</summary>
+        /// <summary>Shows the root items and, below each expanded item, its children; the focused and
+        /// selected items that stay shown keep their state.</summary>
         internal void Rebuild()
         {
+            ListViewItem focused = base.FocusedItem;
+            List<ListViewItem> selected = new List<ListViewItem>();
+            foreach (ListViewItem item in base.SelectedItems) selected.Add(item);
             BeginUpdate();
             base.Items.Clear();
             foreach (TreeListViewItem item in m_items) AddShown(item);
+            foreach (ListViewItem item in selected)
+                if (item.ListView == this) item.Selected = true;
+            if (focused != null && focused.ListView == this) focused.Focused = true;
             EndUpdate();
         }
 

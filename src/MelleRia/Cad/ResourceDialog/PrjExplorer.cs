@@ -438,7 +438,7 @@ namespace MelleRia.Cad.ResourceDialog
         #region 出图区
 
         /// <summary>
-        /// 列出当前用户的打印记录，按出图类型（过程图、成品图）分组
+        /// 列出当前用户的打印记录，按出图类型（过程图、成品图）分组并展开（首节点图标 1 为展开，0 为合并）
         /// </summary>
         public void UpdatePlotArea()
         {
@@ -451,12 +451,13 @@ namespace MelleRia.Cad.ResourceDialog
                 string type = plot.PlotType ?? string.Empty;
                 TreeListViewItem group;
                 if (!groups.TryGetValue(type, out group))
-                    groups[type] = group = TlvPlotArea.Items.Add(new TreeListViewItem(type, 0));
+                    groups[type] = group = TlvPlotArea.Items.Add(new TreeListViewItem(type, 1));
                 TreeListViewItem item = new TreeListViewItem(plot.Code + " " + plot.Name + "." + (plot.PlotFlieType ?? string.Empty).ToLower());
                 item.SubItems.Add(string.IsNullOrEmpty(plot.FileID) ? "未生成" : "已生成");
                 item.Tag = plot;
                 group.Items.Add(item);
             }
+            foreach (TreeListViewItem group in groups.Values) group.Expand();
         }
 
         #endregion
