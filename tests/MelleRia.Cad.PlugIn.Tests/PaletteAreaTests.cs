@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using MelleRia.Cad.Common;
 using MelleRia.Cad.ResourceDialog;
 using MelleRia.Cad.DataInteraction;
 using MelleRia.Common.Base.DTO;
@@ -18,14 +19,91 @@ namespace MelleRia.Cad.PlugIn.Tests
         static void Raise(Forms.Control control, string name, EventArgs e) =>
             typeof(Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 
-        static void SelectTab(PrjExplorer explorer, string text) =>
-            explorer.MainTabCtrl.SelectedTab = explorer.MainTabCtrl.TabPages.Cast<Forms.TabPage>().First(p => p.Text == text);
+        /// <summary>Brings the tab pages that hold the control to the front, as a user clicks them.</summary>
+        static void Show(Forms.Control control)
+        {
+            for (Forms.Control c = control; c != null; c = c.Parent)
+                if (c is Forms.TabPage page) ((Forms.TabControl)page.Parent).SelectedTab = page;
+        }
+
+        /// <summary>Presses the right mouse button on the control at the point, as before its menu opens.</summary>
+        static void RightClick(Forms.Control control, System.Drawing.Rectangle at) =>
+            Raise(control, "OnMouseDown", new Forms.MouseEventArgs(Forms.MouseButtons.Right, 1, at.X + 5, at.Y + at.Height / 2, 0));
+
+        static Forms.ToolStripItem Item(Forms.ContextMenuStrip menu, string text) =>
+            menu.Items.Cast<Forms.ToolStripItem>().First(i => i.Text == text);
 
         static string Stored(string fileID)
         {
             string stored = Path.Combine(TestHost.Folder, Guid.NewGuid().ToString("N"));
             Assert.True(ServerProjectData.DownloadFile(fileID, stored));
             return stored;
+        }
+
+        [Fact]
+        public void ThePersonalListsMenuActsOnTheDrawingCheckedThere()
+        {
+            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
+            var boxes = new List<string>();
+            string mine = PaletteJobTests.NewDrawing(boxes) + ".dwg";
+            Assert.Empty(boxes);
+            string other = explorer.DesignWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text != mine).SubItems[2].Text;
+            PaletteJobTests.Check(explorer, other);
+            Show(explorer.PersonWorkFileList);
+            foreach (Forms.ListViewItem i in explorer.PersonWorkFileList.Items) i.Checked = false;
+            Forms.ListViewItem item = explorer.PersonWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == mine);
+            using (Dialogs.AnswerBoxes(boxes))
+                RightClick(explorer.PersonWorkFileList, item.Bounds);
+            Forms.ToolStripItem modify = Item(explorer.PersonListContextMenu, "修改属性");
+            Assert.True(modify.Enabled);
+            using (Dialogs.AnswerBoxes(boxes))
+                modify.PerformClick();
+            Assert.Empty(boxes);
+            BatchAttburiteModefiy form = PrjExploreHelper.m_BatchAttburiteModefiyManage.m_BatchAttModefiy;
+            try
+            {
+                Assert.Equal(new[] { Path.GetFileNameWithoutExtension(mine) }, form.lv_Files.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        [Fact]
+        public void ViewInTheAuditAreaActsOnTheToDoRightClicked()
+        {
+            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
+            Show(explorer.TvAuditList);
+            Forms.TreeNode todo = explorer.TvAuditList.Nodes[0].Nodes[0];
+            var boxes = new List<string>();
+            using (Dialogs.AnswerBoxes(boxes))
+                RightClick(explorer.TvAuditList, todo.Bounds);
+            Assert.Empty(boxes);
+            Assert.Same(todo, explorer.TvAuditList.SelectedNode);
+            Assert.NotEmpty(explorer.TvAuditDrawing.Nodes);
+            bool shown = false;
+            Dialogs.When<webhtp>(f => { shown = true; f.Close(); });
+            using (Dialogs.AnswerBoxes(boxes))
+                Item(explorer.AuditListContextMenu, "查看").PerformClick();
+            Assert.Empty(boxes);
+            Assert.True(shown);
+        }
+
+        [Fact]
+        public void DoubleClickOnAResultOpensItAsAResult()
+        {
+            PrjExplorer explorer = PaletteJobTests.SelectFolder("施工图");
+            Show(explorer.SpiltWorkFileList);
+            Forms.ListViewItem item = explorer.SpiltWorkFileList.Items[0];
+            ResultDrawingDTO result = (ResultDrawingDTO)item.Tag;
+            var boxes = new List<string>();
+            using (Dialogs.AnswerBoxes(boxes))
+                PaletteJobTests.DoubleClick(explorer.SpiltWorkFileList, item);
+            Assert.Empty(boxes);
+            string local = FunctionTools.GetResultLocalPath(result.FilePath).Replace('\\', '/');
+            Assert.Equal(File.ReadAllBytes(Stored(result.MainFileID)), File.ReadAllBytes(local));
+            Assert.Equal(local, Application.DocumentManager.MdiActiveDocument.Name.Replace('\\', '/'));
         }
 
         [Fact]
@@ -39,7 +117,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 PrjExploreHelper.DesignListMenu_onFetchShare(null, EventArgs.Empty);
             Assert.Empty(boxes);
 
-            SelectTab(explorer, "资料共享");
+            Show(explorer.tlv_ShareFiles);
             Forms.TreeListViewItem batch = explorer.tlv_ShareFiles.Items.Last();
             batch.Expand();
             Forms.TreeListViewItem file = batch.Items.Single();
