@@ -50,7 +50,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             string other = explorer.DesignWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text != mine).SubItems[2].Text;
             PaletteJobTests.Check(explorer, other);
             Show(explorer.PersonWorkFileList);
-            foreach (Forms.ListViewItem i in explorer.PersonWorkFileList.Items) i.Checked = false;
+            foreach (Forms.ListViewItem i in explorer.PersonWorkFileList.Items) i.Checked = i.Selected = false;
             Forms.ListViewItem item = explorer.PersonWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == mine);
             using (Dialogs.AnswerBoxes(boxes))
                 RightClick(explorer.PersonWorkFileList, item.Bounds);
@@ -93,7 +93,8 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void DoubleClickOnAResultOpensItAsAResult()
         {
-            PrjExplorer explorer = PaletteJobTests.SelectFolder("施工图");
+            PrjExplorer explorer = PaletteJobTests.SelectFolder("成品区");
+            explorer.PrjDesignTree.SelectedNode = PaletteJobTests.Nodes(explorer.PrjDesignTree.SelectedNode.Nodes).First(n => n.Text == "施工图");
             Show(explorer.SpiltWorkFileList);
             Forms.ListViewItem item = explorer.SpiltWorkFileList.Items[0];
             ResultDrawingDTO result = (ResultDrawingDTO)item.Tag;
