@@ -289,10 +289,12 @@ namespace MelleRia.Cad.DataInteraction
                 var major = Folder(batch.MajorID);
                 if (major == null || major.PrjID != prjID) continue;
                 var user = Store.Get<UserDTO>("users", batch.UserID);
+                DateTime time;
                 list.Add(new ShareInfoDTO
                 {
                     ID = batch.ID, Type = "节点", Code = batch.Time, FormID = batch.ID,
-                    Name = major.Name + " " + (user == null ? "" : user.UserName) + " " + batch.Time
+                    Name = major.Name + " " + (user == null ? "" : user.UserName) + " " + (DateTime.TryParseExact(batch.Time, "yyyyMMddHHmmss",
+                        System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out time) ? time.ToString("yyyy-MM-dd HH:mm:ss") : batch.Time)
                 });
                 int n = 0;
                 foreach (var file in batch.Files ?? new List<Dictionary<string, string>>())

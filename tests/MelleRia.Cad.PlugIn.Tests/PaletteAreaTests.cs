@@ -120,7 +120,6 @@ namespace MelleRia.Cad.PlugIn.Tests
 
             Show(explorer.tlv_ShareFiles);
             Forms.TreeListViewItem batch = explorer.tlv_ShareFiles.Items.Last();
-            batch.Expand();
             Forms.TreeListViewItem file = batch.Items.Single();
             Assert.Equal("一层平面图.dwg", file.Text);
             file.Focused = true;

@@ -405,7 +405,7 @@ namespace MelleRia.Cad.ResourceDialog
 
         /// <summary>
         /// 列出当前项目的共享资料：“共享”为提出资料（共享）的批次，“存档”为提资的批次。
-        /// 每批一个节点，本地目录为协同设计目录下 共享区\批次时间，其下为该批的文件
+        /// 每批一个展开的节点，本地目录为协同设计目录下 共享区\批次时间，其下为该批的文件
         /// </summary>
         public void UpdateShareArea()
         {
@@ -431,6 +431,7 @@ namespace MelleRia.Cad.ResourceDialog
                     nodes[share.ID] = tlv_ShareFiles.Items.Add(item);
                 }
             }
+            foreach (TreeListViewItem node in nodes.Values) node.Expand();
         }
 
         #endregion
