@@ -44,14 +44,11 @@ namespace MelleRia.Cad.PlugIn.Tests
         public void ThePersonalListsMenuActsOnTheDrawingCheckedThere()
         {
             PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
-            var boxes = new List<string>();
-            string mine = PaletteJobTests.NewDrawing(boxes) + ".dwg";
-            Assert.Empty(boxes);
-            string other = explorer.DesignWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text != mine).SubItems[2].Text;
-            PaletteJobTests.Check(explorer, other);
+            PaletteJobTests.Check(explorer, "一层平面图.dwg");
             Show(explorer.PersonWorkFileList);
             foreach (Forms.ListViewItem i in explorer.PersonWorkFileList.Items) i.Checked = i.Selected = false;
-            Forms.ListViewItem item = explorer.PersonWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == mine);
+            Forms.ListViewItem item = explorer.PersonWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == "二层平面图.dwg");
+            var boxes = new List<string>();
             using (Dialogs.AnswerBoxes(boxes))
                 RightClick(explorer.PersonWorkFileList, item.Bounds);
             Forms.ToolStripItem modify = Item(explorer.PersonListContextMenu, "修改属性");
@@ -62,7 +59,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             BatchAttburiteModefiy form = PrjExploreHelper.m_BatchAttburiteModefiyManage.m_BatchAttModefiy;
             try
             {
-                Assert.Equal(new[] { Path.GetFileNameWithoutExtension(mine) }, form.lv_Files.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "二层平面图" }, form.lv_Files.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
             }
             finally
             {
@@ -96,7 +93,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             PrjExplorer explorer = PaletteJobTests.SelectFolder("成品区");
             explorer.PrjDesignTree.SelectedNode = PaletteJobTests.Nodes(explorer.PrjDesignTree.SelectedNode.Nodes).First(n => n.Text == "施工图");
             Show(explorer.SpiltWorkFileList);
-            Forms.ListViewItem item = explorer.SpiltWorkFileList.Items[0];
+            Forms.ListViewItem item = explorer.SpiltWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == "ARC-PM-001.dwg");
             ResultDrawingDTO result = (ResultDrawingDTO)item.Tag;
             var boxes = new List<string>();
             using (Dialogs.AnswerBoxes(boxes))

@@ -70,7 +70,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         /// <summary>Makes a drawing in the selected folder through the list's "新建文件" from a file; returns its name.</summary>
-        internal static string NewDrawing(List<string> boxes)
+        static string NewDrawing(List<string> boxes)
         {
             string name = "新图" + Guid.NewGuid().ToString("N").Substring(0, 8), source = Path.Combine(TestHost.Folder, name + "-source.dwg");
             Directory.CreateDirectory(TestHost.Folder);
