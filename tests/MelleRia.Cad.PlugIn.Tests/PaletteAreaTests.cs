@@ -79,8 +79,14 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.Empty(boxes);
             Assert.Same(todo, explorer.TvAuditList.SelectedNode);
             Assert.NotEmpty(explorer.TvAuditDrawing.Nodes);
+            // Runs first in the web window's modal loop, before any dialog answer left waiting by another test.
             bool shown = false;
-            Dialogs.When<webhtp>(f => { shown = true; f.Close(); });
+            explorer.BeginInvoke(new Action(() =>
+            {
+                webhtp web = Forms.Application.OpenForms.OfType<webhtp>().FirstOrDefault(f => f.Visible);
+                shown = web != null;
+                web?.Close();
+            }));
             using (Dialogs.AnswerBoxes(boxes))
                 Item(explorer.AuditListContextMenu, "查看").PerformClick();
             Assert.Empty(boxes);
@@ -90,8 +96,8 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void DoubleClickOnAResultOpensItAsAResult()
         {
-            PrjExplorer explorer = PaletteJobTests.SelectFolder("成品区");
-            explorer.PrjDesignTree.SelectedNode = PaletteJobTests.Nodes(explorer.PrjDesignTree.SelectedNode.Nodes).First(n => n.Text == "施工图");
+            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
+            explorer.PrjDesignTree.SelectedNode = PaletteJobTests.Nodes(explorer.PrjDesignTree.Nodes).First(n => n.Text == "施工图" && PrjExplorer.GetCurBranchTypes(n) == BranchTypes.Result);
             Show(explorer.SpiltWorkFileList);
             Forms.ListViewItem item = explorer.SpiltWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == "ARC-PM-001.dwg");
             ResultDrawingDTO result = (ResultDrawingDTO)item.Tag;
