@@ -87,6 +87,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 shown = web != null;
                 web?.Close();
             }));
+            Dialogs.When<webhtp>(f => f.Close());
             using (Dialogs.AnswerBoxes(boxes))
                 Item(explorer.AuditListContextMenu, "查看").PerformClick();
             Assert.Empty(boxes);
