@@ -87,9 +87,13 @@ namespace MelleRia.Cad.PlugIn.Tests
                 shown = web != null;
                 web?.Close();
             }));
-            Dialogs.When<webhtp>(f => f.Close());
+            using (var closer = new Forms.Timer { Interval = 200 })
             using (Dialogs.AnswerBoxes(boxes))
+            {
+                closer.Tick += (s, e) => { foreach (webhtp web in Forms.Application.OpenForms.OfType<webhtp>().ToList()) web.Close(); };
+                closer.Start();
                 Item(explorer.AuditListContextMenu, "查看").PerformClick();
+            }
             Assert.Empty(boxes);
             Assert.True(shown);
         }
