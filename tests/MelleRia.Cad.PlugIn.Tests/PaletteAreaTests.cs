@@ -19,6 +19,16 @@ namespace MelleRia.Cad.PlugIn.Tests
         static void Raise(Forms.Control control, string name, EventArgs e) =>
             typeof(Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 
+        /// <summary>Opens the palette, loads the user's project afresh (its caches may have been cleared by a job run
+        /// before) and selects the first folder of the tree that the test takes.</summary>
+        static PrjExplorer SelectFolder(Func<Forms.TreeNode, bool> which)
+        {
+            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
+            explorer.InitFocusProject();
+            explorer.PrjDesignTree.SelectedNode = PaletteJobTests.Nodes(explorer.PrjDesignTree.Nodes).First(which);
+            return explorer;
+        }
+
         /// <summary>Brings the tab pages that hold the control to the front, as a user clicks them.</summary>
         static void Show(Forms.Control control)
         {
@@ -43,7 +53,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void ThePersonalListsMenuActsOnTheDrawingCheckedThere()
         {
-            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
+            PrjExplorer explorer = SelectFolder(n => n.Text == "平面图");
             PaletteJobTests.Check(explorer, "一层平面图.dwg");
             Show(explorer.PersonWorkFileList);
             foreach (Forms.ListViewItem i in explorer.PersonWorkFileList.Items) i.Checked = i.Selected = false;
@@ -70,7 +80,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void ViewInTheAuditAreaActsOnTheToDoRightClicked()
         {
-            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
+            PrjExplorer explorer = SelectFolder(n => n.Text == "平面图");
             Show(explorer.TvAuditList);
             Forms.TreeNode todo = explorer.TvAuditList.Nodes[0].Nodes[0];
             var boxes = new List<string>();
@@ -101,8 +111,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void DoubleClickOnAResultOpensItAsAResult()
         {
-            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
-            explorer.PrjDesignTree.SelectedNode = PaletteJobTests.Nodes(explorer.PrjDesignTree.Nodes).First(n => n.Text == "施工图" && PrjExplorer.GetCurBranchTypes(n) == BranchTypes.Result);
+            PrjExplorer explorer = SelectFolder(n => n.Text == "施工图" && PrjExplorer.GetCurBranchTypes(n) == BranchTypes.Result);
             Show(explorer.SpiltWorkFileList);
             Forms.ListViewItem item = explorer.SpiltWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == "ARC-PM-001.dwg");
             ResultDrawingDTO result = (ResultDrawingDTO)item.Tag;
@@ -118,7 +127,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void ASharedFetchIsListedInTheShareAreaAndOpensFromThere()
         {
-            PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
+            PrjExplorer explorer = SelectFolder(n => n.Text == "平面图");
             DrawingInfoDTO drawing = (DrawingInfoDTO)PaletteJobTests.Check(explorer, "一层平面图.dwg").Tag;
             Dialogs.When<SelectFetchMajor>(f => f.bt_Ok.PerformClick());
             var boxes = new List<string>();
