@@ -16,7 +16,7 @@ namespace MelleRia.Cad.PlugIn.Tests
     public class PaletteJobTests
     {
         /// <summary>Signs in, opens the palette and selects the folder with the given name in the design tree.</summary>
-        static PrjExplorer SelectFolder(string name)
+        internal static PrjExplorer SelectFolder(string name)
         {
             TestHost.SignIn();
             if (PrjExploreHelper.m_paletteset == null || PrjExploreHelper.m_userID != GlobalData.CurUserDTO.ID || !PrjExploreHelper.m_paletteset.Visible)
@@ -26,10 +26,10 @@ namespace MelleRia.Cad.PlugIn.Tests
             return explorer;
         }
 
-        static IEnumerable<Forms.TreeNode> Nodes(Forms.TreeNodeCollection nodes) =>
+        internal static IEnumerable<Forms.TreeNode> Nodes(Forms.TreeNodeCollection nodes) =>
             nodes.Cast<Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
 
-        static Forms.ListViewItem Check(PrjExplorer explorer, string file)
+        internal static Forms.ListViewItem Check(PrjExplorer explorer, string file)
         {
             Forms.ListViewItem item = explorer.DesignWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == file);
             foreach (Forms.ListViewItem other in explorer.DesignWorkFileList.Items)
@@ -40,7 +40,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         static string Local(string name) => FunctionTools.GetSellaNixLocalPath("示例项目\\1#楼\\设计区\\建筑\\设计\\建筑\\设计图\\施工图\\图纸\\平面图\\" + name + ".dwg");
 
         /// <summary>Double-clicks an item of a list as the mouse does.</summary>
-        static void DoubleClick(Forms.ListView list, Forms.ListViewItem item)
+        internal static void DoubleClick(Forms.ListView list, Forms.ListViewItem item)
         {
             var at = new System.Drawing.Point(item.Bounds.X + 5, item.Bounds.Y + item.Bounds.Height / 2);
             var e = new Forms.MouseEventArgs(Forms.MouseButtons.Left, 2, at.X, at.Y, 0);

@@ -290,7 +290,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 f.bt_Submit.PerformClick();
             });
             TestHost.Run("CoGwQuickSubmitProcess");
-            Assert.Matches(@"^http://localhost/MelleRia/QuickChange\?&DrawingID=\w+&ResultID=\w+&IsDomain=False&JWTToken=\w+&T=", opened);
+            Assert.Matches(@"^http://localhost/MelleRia/QuickChange\?Client=CAD&DrawingID=\w+&ResultID=\w+&IsDomain=False&JWTToken=\w+&T=", opened);
         }
 
         [Fact]
