@@ -19,12 +19,10 @@ namespace MelleRia.Cad.PlugIn.Tests
         static void Raise(Forms.Control control, string name, EventArgs e) =>
             typeof(Forms.Control).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
 
-        /// <summary>Opens the palette, loads the user's project afresh (its caches may have been cleared by a job run
-        /// before) and selects the first folder of the tree that the test takes.</summary>
+        /// <summary>Opens the palette, loads the user's project afresh and selects the first folder of the tree that the test takes.</summary>
         static PrjExplorer SelectFolder(Func<Forms.TreeNode, bool> which)
         {
             PrjExplorer explorer = PaletteJobTests.SelectFolder("平面图");
-            explorer.InitFocusProject();
             explorer.PrjDesignTree.SelectedNode = PaletteJobTests.Nodes(explorer.PrjDesignTree.Nodes).First(which);
             return explorer;
         }

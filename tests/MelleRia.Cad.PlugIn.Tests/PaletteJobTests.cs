@@ -22,6 +22,8 @@ namespace MelleRia.Cad.PlugIn.Tests
             if (PrjExploreHelper.m_paletteset == null || PrjExploreHelper.m_userID != GlobalData.CurUserDTO.ID || !PrjExploreHelper.m_paletteset.Visible)
                 TestHost.Run("CoGwPalette");
             PrjExplorer explorer = PrjExploreHelper.m_prjExplorer;
+            // the project is loaded afresh: a job run before may have cleared the caches, as a change of user does
+            explorer.InitFocusProject();
             explorer.PrjDesignTree.SelectedNode = Nodes(explorer.PrjDesignTree.Nodes).First(n => n.Text == name);
             return explorer;
         }
