@@ -57,6 +57,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         /// <summary>A standard (major, rule "R", the layers) saved in the layer-standard file.</summary>
         static string Standard(params LayerInfo[] layers)
         {
+            TestHost.Start();
             string major = "M" + Guid.NewGuid().ToString("N").Substring(0, 8);
             LayerTableXmlManager.GetInstance().Refresh();
             LayerTableXmlManager.GetInstance().UpXMLData(layers.ToList(), major, "R");

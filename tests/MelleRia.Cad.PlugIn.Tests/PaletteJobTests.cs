@@ -392,8 +392,8 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.False(string.IsNullOrEmpty(drawing.FileID));
         }
 
-        [Fact]
-        public void SubmitAllLayoutsMakesAResult()
+        /// <summary>Submits the sample's 二层平面图 to the package 施工图 with a submit item of the list; true when the result is made.</summary>
+        static bool Submit(EventHandler handler)
         {
             PrjExplorer explorer = SelectFolder("平面图");
             DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, "二层平面图.dwg").Tag;
@@ -403,24 +403,15 @@ namespace MelleRia.Cad.PlugIn.Tests
                 f.ck_Mian.Checked = true;
                 f.bt_Ok.PerformClick();
             });
-            Click(PrjExploreHelper.DesignListMenu_onAllSubmit);
-            Assert.Contains(ServerProjectData.GetResultDrawingInfoList("arc-dir-result-sg"), r => r.DesignDrawingId == "d002");
+            Click(handler);
+            return ServerProjectData.GetResultDrawingInfoList("arc-dir-result-sg").Exists(r => r.DesignDrawingId == "d002");
         }
 
         [Fact]
-        public void SubmitTheCurrentLayoutMakesAResult()
-        {
-            PrjExplorer explorer = SelectFolder("平面图");
-            DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, "二层平面图.dwg").Tag;
-            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local("二层平面图")));
-            Dialogs.When<SelectResultPackage>(f =>
-            {
-                f.ck_Mian.Checked = true;
-                f.bt_Ok.PerformClick();
-            });
-            Click(PrjExploreHelper.DesignListMenu_onSubmit);
-            Assert.Contains(ServerProjectData.GetResultDrawingInfoList("arc-dir-result-sg"), r => r.DesignDrawingId == "d002");
-        }
+        public void SubmitAllLayoutsMakesAResult() => Assert.True(Submit(PrjExploreHelper.DesignListMenu_onAllSubmit));
+
+        [Fact]
+        public void SubmitTheCurrentLayoutMakesAResult() => Assert.True(Submit(PrjExploreHelper.DesignListMenu_onSubmit));
 
         [Fact]
         public void CompareWithAnEarlierVersionDownloadsThatVersion()

@@ -29,6 +29,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             if (s_started)
                 return;
             s_started = true;
+            Directory.CreateDirectory(Folder);
             if (Directory.Exists(Store))
                 Directory.Delete(Store, true);
             Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SampleStore"), Store);
