@@ -507,7 +507,7 @@ namespace MelleRia.Cad.PlugIn
 
                         if (prjNode.Name != folderDTO.Major)
                         {
-                            System.Windows.Forms.TreeNode treeNode = curNode.Parent;
+                            System.Windows.Forms.TreeNode treeNode = curNode = curNode.Parent;
                             //记录为工程数据且需要迭代次数，层级关系。
                             prjNode = treeNode.Tag as ProjectFolderDTO;
                         }

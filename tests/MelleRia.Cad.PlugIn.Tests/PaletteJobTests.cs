@@ -587,28 +587,39 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void BuildCatalogListsTheFoldersDrawings()
         {
+            SyncFrameType();
             SelectFolder("平面图");
+            Click(PrjExploreHelper.TreeMenu_Download);
             var files = new List<string>();
             Dialogs.When<BatchCreateCatalog>(f =>
             {
                 files.AddRange(f.lvDwgInfo.Items.Cast<Forms.ListViewItem>().SelectMany(i => i.SubItems.Cast<Forms.ListViewItem.ListViewSubItem>()).Select(i => i.Text));
-                f.Close();
+                f.cbxAllChoose.Checked = true;
+                ZwCadHost.Host.Feed(new[] { "0,0" });
+                f.bt_Ok.PerformClick();
             });
-            Click(PrjExploreHelper.TreeMenu_onBulidDWGCatalog);
-            Pump(() => files.Count > 0);
+            List<ObjectId> before = ModelSpace().ToList();
+            List<string> boxes;
+            try
+            {
+                boxes = Click(PrjExploreHelper.TreeMenu_onBulidDWGCatalog);
+            }
+            finally
+            {
+                DropFrameType();
+            }
+            Assert.Empty(boxes);
             Assert.Contains(files, t => t.Contains("一层平面图"));
+            List<string> texts = Texts(ModelSpace().Except(before));
+            Assert.Contains("ARC-PM-001", texts);
+            Assert.Contains("二层平面图", texts);
         }
 
         /// <summary>Syncs the sample store's frame type to the local frame folder through the frame manager, opens 一层平面图
         /// from the list and runs a material table item of the tree, placing the first frame at 0,0; returns the drawing's texts.</summary>
         static List<string> MaterialTable(EventHandler handler)
         {
-            TestHost.SignIn();
-            TestHost.Run("CoGwFrameManage");
-            FrameManageDlg frames = PrjExploreHelper.m_FrameManage;
-            frames.lv_FrameType.Items.Cast<Forms.ListViewItem>().Single(i => ((FrameManageTypeInfoDTO)i.Tag).FrameTypeName == "标准图框").Selected = true;
-            Click(PrjExploreHelper.mi_DownToLocal_Click);
-            frames.Close();
+            SyncFrameType();
             PrjExplorer explorer = SelectFolder("平面图");
             Check(explorer, "一层平面图.dwg");
             Click(PrjExploreHelper.DesignListMenu_onOpen);
@@ -626,13 +637,32 @@ namespace MelleRia.Cad.PlugIn.Tests
             }
             finally
             {
-                // the synced frame type's local folder goes, as the frame jobs' tests make their own
-                Directory.Delete(Path.Combine(GlobalData.g_strDrawingTemplatePath, "local", "图框目录", "标准图框"), true);
+                DropFrameType();
             }
+            return Texts(ModelSpace().Except(before));
+        }
+
+        /// <summary>Syncs the sample store's frame type 标准图框 to the local frame folder through the frame manager's 同步到本地.</summary>
+        static void SyncFrameType()
+        {
+            TestHost.SignIn();
+            TestHost.Run("CoGwFrameManage");
+            FrameManageDlg frames = PrjExploreHelper.m_FrameManage;
+            frames.lv_FrameType.Items.Cast<Forms.ListViewItem>().Single(i => ((FrameManageTypeInfoDTO)i.Tag).FrameTypeName == "标准图框").Selected = true;
+            Click(PrjExploreHelper.mi_DownToLocal_Click);
+            frames.Close();
+        }
+
+        // the synced frame type's local folder goes, as the frame jobs' tests make their own
+        static void DropFrameType() => Directory.Delete(Path.Combine(GlobalData.g_strDrawingTemplatePath, "local", "图框目录", "标准图框"), true);
+
+        /// <summary>The texts among the active drawing's objects given.</summary>
+        static List<string> Texts(IEnumerable<ObjectId> ids)
+        {
             var texts = new List<string>();
             Database db = Application.DocumentManager.MdiActiveDocument.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
-                foreach (ObjectId id in ModelSpace().Except(before))
+                foreach (ObjectId id in ids)
                 {
                     DBObject o = tr.GetObject(id, OpenMode.ForRead);
                     if (o is DBText) texts.Add(((DBText)o).TextString);
