@@ -112,8 +112,8 @@ namespace MelleRia.Cad.PlugIn.Tests
             then?.Invoke();
         });
 
-        /// <summary>Closes every message box shown until disposed, keeping their texts.</summary>
-        public static Timer AnswerBoxes(List<string> texts)
+        /// <summary>Closes every message box shown until disposed, keeping their texts; with pressOk, presses its OK or Yes where it has one.</summary>
+        public static Timer AnswerBoxes(List<string> texts, bool pressOk = false)
         {
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -122,10 +122,17 @@ namespace MelleRia.Cad.PlugIn.Tests
                 if (box == null)
                     return;
                 texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                box.Close();
+                Button ok = pressOk ? AllControls(box).OfType<Button>().FirstOrDefault(b => b.Text == "OK" || b.Text == "Yes") : null;
+                if (ok != null)
+                    ok.PerformClick();
+                else
+                    box.Close();
             };
             timer.Start();
             return timer;
         }
+
+        static IEnumerable<Control> AllControls(Control control) =>
+            control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
     }
 }

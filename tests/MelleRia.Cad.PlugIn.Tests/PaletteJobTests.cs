@@ -155,31 +155,13 @@ namespace MelleRia.Cad.PlugIn.Tests
         static List<string> Click(EventHandler handler, bool ok = true)
         {
             var boxes = new List<string>();
-            var timer = new Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Forms.Form box = Forms.Application.OpenForms.Cast<Forms.Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm");
-                if (box == null)
-                    return;
-                boxes.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
-                Forms.Button yes = ok ? AllControls(box).OfType<Forms.Button>().FirstOrDefault(b => b.Text == "OK" || b.Text == "Yes") : null;
-                if (yes != null) yes.PerformClick(); else box.Close();
-            };
-            timer.Start();
-            try
+            using (Dialogs.AnswerBoxes(boxes, ok))
             {
                 handler(null, EventArgs.Empty);
                 ZwCadHost.Host.Run("");
             }
-            finally
-            {
-                timer.Dispose();
-            }
             return boxes;
         }
-
-        static IEnumerable<Forms.Control> AllControls(Forms.Control c) =>
-            c.Controls.Cast<Forms.Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
 
         /// <summary>Pumps messages until the condition holds, for at most ten seconds.</summary>
         static bool Pump(Func<bool> done)
