@@ -613,6 +613,7 @@ namespace MelleRia.Cad.PlugIn
                 if (lvItem != null)
                 {
                     lvItem.Selected = true;
+                    lvItem.Focused = true;
                 }
                 else
                 {

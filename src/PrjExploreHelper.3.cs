@@ -334,15 +334,15 @@ namespace MelleRia.Cad.PlugIn
             #region 个人设计文件浏览右键菜单
             {
                 m_menuListPersonDesign = new ContextMenuStrip();
-                m_menuListPersonDesign.Items.Add("新建文件", IMG.GetImage("AddFile.ico"), new EventHandler(DesignListMenu_onCreateFile));
-                m_menuListPersonDesign.Items.Add("打开", IMG.GetImage("search.ico"), new EventHandler(DesignListMenu_onOpen));
-                m_menuListPersonDesign.Items.Add("删除", IMG.GetImage("delete.ico"), new EventHandler(DesignListMenu_onDelete));
-                m_menuListPersonDesign.Items.Add("重命名", IMG.GetImage("Rename.ico"), new EventHandler(DesignListMenu_onReName));
+                m_menuListPersonDesign.Items.Add("新建文件", IMG.GetImage("AddFile.ico"), new EventHandler(PersonDesignListMenu_onCreateFile));
+                m_menuListPersonDesign.Items.Add("打开", IMG.GetImage("search.ico"), new EventHandler(PersonDesignListMenu_onOpen));
+                m_menuListPersonDesign.Items.Add("删除", IMG.GetImage("delete.ico"), new EventHandler(PersonDesignListMenu_onDelete));
+                m_menuListPersonDesign.Items.Add("重命名", IMG.GetImage("Rename.ico"), new EventHandler(PersonDesignListMenu_onReName));
                 m_menuListPersonDesign.Items.Add("修改图号", IMG.GetImage("Submit2.ico"), new EventHandler(PersonDesignListMenu_onModifyNumber));
                 m_menuListPersonDesign.Items.Add("-");
                 m_menuListPersonDesign.Items.Add("提交成品(所有布局)", IMG.GetImage("Submit2.ico"), new EventHandler(PersonDesignListMenu_onAllSubmit));
                 m_menuListPersonDesign.Items.Add("提交成品(当前布局)", IMG.GetImage("Submit2.ico"), new EventHandler(PersonDesignListMenu_onSubmit));
-                m_menuListPersonDesign.Items.Add("与历史版本比对", IMG.GetImage("compare.ico"), new EventHandler(DesignListMenu_DrawingCompare));
+                m_menuListPersonDesign.Items.Add("与历史版本比对", IMG.GetImage("compare.ico"), new EventHandler(PersonDesignListMenu_DrawingCompare));
                 // The personal menu has no approval or share fetch items, and unlike the full
                 // design menu it has no upload item.
                 if (GlobalData.IsFetchArea == "是")
@@ -352,12 +352,12 @@ namespace MelleRia.Cad.PlugIn
                 m_menuListPersonDesign.Items.Add("-");
                 m_menuListPersonDesign.Items.Add("修改属性", IMG.GetImage("clip.ico"), new EventHandler(PersonDesignListMenu_onModifyAttribute));
                 m_menuListPersonDesign.Items.Add("-");
-                m_menuListPersonDesign.Items.Add("释放编辑权", IMG.GetImage("unlock.ico"), new EventHandler(DesignListMenu_onReleaseEdit));
-                m_menuListPersonDesign.Items.Add("从服务器中获取新版", IMG.GetImage("FileDownload.ico"), new EventHandler(DesignListMenu_onGetNewVersion));
-                m_menuListPersonDesign.Items.Add("上载新版", IMG.GetImage("UpArrowShort.ico"), new EventHandler(DesignListMenu_onUpVersion));
-                m_menuListPersonDesign.Items.Add("下载文件", IMG.GetImage("FileDownload.ico"), new EventHandler(DesignListMenu_Download));
-                m_menuListPersonDesign.Items.Add("绑定下载", IMG.GetImage("FolderDownload2.ico"), new EventHandler(DesignListMenu_onBindingDownload));
-                m_menuListPersonDesign.Items.Add("查看版本", IMG.GetImage("Favorites.ico"), new EventHandler(DesignListMenu_onViewVersion));
+                m_menuListPersonDesign.Items.Add("释放编辑权", IMG.GetImage("unlock.ico"), new EventHandler(PersonDesignListMenu_onReleaseEdit));
+                m_menuListPersonDesign.Items.Add("从服务器中获取新版", IMG.GetImage("FileDownload.ico"), new EventHandler(PersonDesignListMenu_onGetNewVersion));
+                m_menuListPersonDesign.Items.Add("上载新版", IMG.GetImage("UpArrowShort.ico"), new EventHandler(PersonDesignListMenu_onUpVersion));
+                m_menuListPersonDesign.Items.Add("下载文件", IMG.GetImage("FileDownload.ico"), new EventHandler(PersonDesignListMenu_Download));
+                m_menuListPersonDesign.Items.Add("绑定下载", IMG.GetImage("FolderDownload2.ico"), new EventHandler(PersonDesignListMenu_onBindingDownload));
+                m_menuListPersonDesign.Items.Add("查看版本", IMG.GetImage("Favorites.ico"), new EventHandler(PersonDesignListMenu_onViewVersion));
             }
             #endregion
 

@@ -319,7 +319,7 @@ namespace MelleRia.Cad.PlugIn
                 // The stored folder always ends with exactly one backslash, so the file name can
                 // be joined to it directly.
                 FrameMakingTool.m_TargetFolder = openFolder.SelectedPath.TrimEnd(new char[] { '\\' }) + "\\";
-                var folderArr = openFolder.SelectedPath.TrimEnd(new char[] { '\\' }).Split(new char[] { '\\' });
+                var folderArr = openFolder.SelectedPath.TrimEnd(new char[] { '\\' }).Split(new char[] { '\\', '/' });
                 // Only the last path segment is compared with the frame type, so a mismatch warns
                 // but does not stop the save.
                 var folderName = folderArr[folderArr.Length - 1];

@@ -83,7 +83,7 @@ namespace MelleRia.Cad.DataInteraction
             return code;
         }
 
-        /// <summary>Records a new drawing (without its file yet) in the folder.</summary>
+        /// <summary>Records a new drawing (without its file yet) in the folder; without a file type it takes its path's extension.</summary>
         public static DrawingInfoDTO NewDrawingInfoToUri(string folderID, DrawingInfoDTO dto)
         {
             var folder = Folder(folderID);
@@ -93,6 +93,7 @@ namespace MelleRia.Cad.DataInteraction
             d.SelfFolderID = folderID;
             d.Branch = AreaOf(folderID);
             if (string.IsNullOrEmpty(d.PrjID)) d.PrjID = folder.PrjID;
+            if (string.IsNullOrEmpty(d.FileType)) d.FileType = Path.GetExtension(d.FilePath ?? "").TrimStart('.');
             if (string.IsNullOrEmpty(d.Creator)) d.Creator = CurUserName;
             if (string.IsNullOrEmpty(d.DesignerID)) { d.DesignerID = CurUserID; d.Designer = CurUserName; }
             d.CreateDate = d.UpdateTime = DateTime.Now;

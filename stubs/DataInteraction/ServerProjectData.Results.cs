@@ -56,7 +56,7 @@ namespace MelleRia.Cad.DataInteraction
             return Results().Where(r => r.DesignDrawingId == drawingID).ToList();
         }
 
-        /// <summary>Records a result in the folder; a result of the same code there becomes an earlier version.</summary>
+        /// <summary>Records a result in the folder, linked to its design drawing's current version; a result of the same code there becomes an earlier version.</summary>
         public static ResultDrawingDTO NewResultDrawingInfo(string folderID, ResultDrawingDTO dto)
         {
             var folder = Folder(folderID);
@@ -64,6 +64,7 @@ namespace MelleRia.Cad.DataInteraction
             var r = Copy(dto);
             r.PrjNodeID = folderID;
             if (string.IsNullOrEmpty(r.PrjID)) r.PrjID = folder.PrjID;
+            if (string.IsNullOrEmpty(r.DesignDrawingCurrentVersionID)) r.DesignDrawingCurrentVersionID = Drawing(r.DesignDrawingId)?.VersionID;
             var old = string.IsNullOrEmpty(r.Code) ? null : GetResultDrawingInfoList(folderID).FirstOrDefault(o => o.Code == r.Code);
             if (old != null)
             {

@@ -221,7 +221,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             string path = Path.GetFullPath(fileName);
             Clear();
             BuildDefaults();
-            new DrawingFile(this, path).Load(path);
+            new DrawingFile(this, path).Load(fileName);
             Filename = path;
             Modified = false;
         }

@@ -68,11 +68,12 @@ namespace ZwSoft.ZwCAD.DatabaseServices
             new XDocument(root).Save(m_path);
         }
 
-        /// <summary>Reads the drawing from the file (the drawing's own path is the one given at construction).</summary>
+        /// <summary>Reads the drawing from the file (the drawing's own path is the one given at construction). A relative name
+        /// is opened as named, backslashes and all, as File.Exists finds it: the runtime maps backslashes in full paths only.</summary>
         public void Load(string readFrom)
         {
             XElement root;
-            using (FileStream stream = File.OpenRead(readFrom))
+            using (Stream stream = Path.IsPathRooted(readFrom) ? (Stream)File.OpenRead(readFrom) : new Mono.Unix.UnixFileInfo(readFrom).OpenRead())
                 root = XDocument.Load(stream).Root;
             if (root == null || root.Name != "Drawing")
                 throw new InvalidDataException(readFrom + " is not a drawing.");

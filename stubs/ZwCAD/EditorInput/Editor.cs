@@ -258,13 +258,13 @@ namespace ZwSoft.ZwCAD.EditorInput
             }
         }
 
-        /// <summary>True once the pick set has been read; the next command starts with it cleared.</summary>
+        /// <summary>True once a command has read the pick set; the next command starts with it cleared.</summary>
         internal bool PickSetRead { get; private set; }
 
-        /// <summary>The pick set: the entities selected before the command.</summary>
+        /// <summary>The pick set: the entities selected before the command; a read outside a command leaves it.</summary>
         public PromptSelectionResult SelectImplied()
         {
-            PickSetRead = true;
+            PickSetRead |= ZwCadHost.Host.CommandRunning;
             ObjectId[] ids = m_implied.Where(id => id.Target is Entity && !id.Target.IsErased).ToArray();
             return ids.Length == 0 ? new PromptSelectionResult(PromptStatus.Error, null) : new PromptSelectionResult(PromptStatus.OK, new SelectionSet(ids));
         }

@@ -148,10 +148,11 @@ namespace MelleRia.Common.Base.Tools
             s_Drawings.RemoveAll(d => d.MajorID == majorID && d.Branch == branch);
         }
 
-        /// <summary>目录中名为 name（不含扩展名）的图纸</summary>
+        /// <summary>目录中名为 name（不含扩展名）的图纸（当前版本，不是历史版本）</summary>
         public static DrawingInfoDTO DrawingGetByDrawingName(string folderID, string name)
         {
-            return s_Drawings.Find(d => d.SelfFolderID == folderID && string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase));
+            return s_Drawings.Find(d => d.SelfFolderID == folderID && string.Equals(d.Name, name, StringComparison.OrdinalIgnoreCase)
+                && (string.IsNullOrEmpty(d.VersionID) || d.VersionID == d.ID));
         }
 
         /// <summary>按本地文件路径（全路径或协同设计目录下的相对路径）找图纸</summary>
