@@ -248,7 +248,13 @@ namespace MelleRia.Cad.PlugIn.Tests
                 TestHost.Run("CoGwAddAuditMark", "10,10", "50,30");
                 Assert.Equal(new[] { "1" }, Listed(edit, 1));
                 Application.DocumentManager.MdiActiveDocument.Editor.SetImpliedSelection(new[] { Assert.Single(Marks()).ID });
-                TestHost.Run("CoGwCopyAuditMark", "100,100", "");
+                // the palette's timer reads the pick set meanwhile and leaves it to the command
+                for (DateTime end = DateTime.Now.AddSeconds(0.5); DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                    System.Windows.Forms.Application.DoEvents();
+                var boxes = new List<string>();
+                using (Dialogs.AnswerBoxes(boxes))
+                    TestHost.Run("CoGwCopyAuditMark", "100,100", "");
+                Assert.Empty(boxes);
                 Assert.Equal(new[] { "1", "2" }, Listed(edit, 2));
             }
             finally

@@ -73,14 +73,21 @@ namespace MelleRia.Cad.PlugIn.Tests
             {
                 form.Close();
             }
+            using (Dialogs.AnswerBoxes(boxes))
+                Item(explorer.PersonListContextMenu, "打开").PerformClick();
+            Assert.Empty(boxes);
+            Assert.EndsWith("二层平面图.dwg", Application.DocumentManager.MdiActiveDocument.Name);
+            using (Dialogs.AnswerBoxes(boxes))
+                Item(explorer.PersonListContextMenu, "下载文件").PerformClick();
+            Assert.Equal(new[] { "本次下载/更新：成功1张，失败0张！" }, boxes);
         }
 
         [Fact]
-        public void ViewInTheAuditAreaActsOnTheToDoRightClicked()
+        public void ViewInTheAuditAreaOpensThePageOfThePlanToDoRightClicked()
         {
             PrjExplorer explorer = SelectFolder(n => n.Text == "平面图");
             Show(explorer.TvAuditList);
-            Forms.TreeNode todo = explorer.TvAuditList.Nodes[0].Nodes[0];
+            Forms.TreeNode todo = explorer.TvAuditList.Nodes[0].Nodes.Cast<Forms.TreeNode>().Single(n => ((AuditListInfoDTO)n.Tag).AuditType == AuditType.PLAN);
             var boxes = new List<string>();
             using (Dialogs.AnswerBoxes(boxes))
                 RightClick(explorer.TvAuditList, todo.Bounds);
@@ -88,11 +95,11 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.Same(todo, explorer.TvAuditList.SelectedNode);
             Assert.NotEmpty(explorer.TvAuditDrawing.Nodes);
             // Runs first in the web window's modal loop, before any dialog answer left waiting by another test.
-            bool shown = false;
+            string address = null;
             explorer.BeginInvoke(new Action(() =>
             {
                 webhtp web = Forms.Application.OpenForms.OfType<webhtp>().FirstOrDefault(f => f.Visible);
-                shown = web != null;
+                address = web?.tb_Address.Text;
                 web?.Close();
             }));
             using (var closer = new Forms.Timer { Interval = 200 })
@@ -103,13 +110,13 @@ namespace MelleRia.Cad.PlugIn.Tests
                 Item(explorer.AuditListContextMenu, "查看").PerformClick();
             }
             Assert.Empty(boxes);
-            Assert.True(shown);
+            Assert.StartsWith(GlobalData.SvrFile.IniReadValue("ServerInfo", "RoutineAuditListUrl") + "&Trace=True&TaskExecID=t002&ID=a002&", address);
         }
 
         [Fact]
         public void DoubleClickOnAResultOpensItAsAResult()
         {
-            PrjExplorer explorer = SelectFolder(n => n.Text == "施工图" && PrjExplorer.GetCurBranchTypes(n) == BranchTypes.Result);
+            PrjExplorer explorer = SelectFolder(n => ((ProjectFolderDTO)n.Tag).ID == "arc-result-pkg");
             Show(explorer.SpiltWorkFileList);
             Forms.ListViewItem item = explorer.SpiltWorkFileList.Items.Cast<Forms.ListViewItem>().First(i => i.SubItems[2].Text == "ARC-PM-001.dwg");
             ResultDrawingDTO result = (ResultDrawingDTO)item.Tag;

@@ -374,26 +374,36 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.False(string.IsNullOrEmpty(drawing.FileID));
         }
 
-        /// <summary>Submits the sample's 二层平面图 to the package 施工图 with a submit item of the list; true when the result is made.</summary>
-        static bool Submit(EventHandler handler)
+        /// <summary>Submits the sample's 一层平面图 (which has an earlier version) to the package 施工图 with a submit item of the list,
+        /// then locates the result's design drawing from the package's 成品图纸: its folder is selected and the drawing checked.</summary>
+        static void Submit(EventHandler handler)
         {
             PrjExplorer explorer = SelectFolder("平面图");
-            DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, "二层平面图.dwg").Tag;
-            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local("二层平面图")));
+            DrawingInfoDTO drawing = (DrawingInfoDTO)Check(explorer, "一层平面图.dwg").Tag;
+            // the material table jobs leave it open and changed, and 提交成品 would first upload that
+            CADBase.IsDwgOpen(Local("一层平面图"))?.CloseAndDiscard();
+            Assert.True(ServerProjectData.DownloadFile(drawing.FileID, Local("一层平面图")));
             Dialogs.When<SelectResultPackage>(f =>
             {
                 f.ck_Mian.Checked = true;
                 f.bt_Ok.PerformClick();
             });
             Click(handler);
-            return ServerProjectData.GetResultDrawingInfoList("arc-dir-result-sg").Exists(r => r.DesignDrawingId == "d002");
+            ResultDrawingDTO result = ServerProjectData.GetResultDrawingInfoList("arc-dir-result-sg").Single(r => r.Name == "一层平面图");
+            Assert.Equal("d001", result.DesignDrawingId);
+
+            explorer.PrjDesignTree.SelectedNode = Nodes(explorer.PrjDesignTree.Nodes).Single(n => ((ProjectFolderDTO)n.Tag).ID == "arc-dir-result-sg");
+            explorer.SpiltWorkFileList.Items.Cast<Forms.ListViewItem>().Single(i => ((ResultDrawingDTO)i.Tag).ID == result.ID).Checked = true;
+            Assert.Empty(Click(PrjExploreHelper.SpiltListMenu_onResultPosDrawing));
+            Assert.Equal("平面图", explorer.PrjDesignTree.SelectedNode.Text);
+            Assert.Equal("一层平面图.dwg", explorer.DesignWorkFileList.CheckedItems.Cast<Forms.ListViewItem>().Single().SubItems[2].Text);
         }
 
         [Fact]
-        public void SubmitAllLayoutsMakesAResult() => Assert.True(Submit(PrjExploreHelper.DesignListMenu_onAllSubmit));
+        public void SubmitAllLayoutsMakesAResultThatLocatesItsDesignDrawing() => Submit(PrjExploreHelper.DesignListMenu_onAllSubmit);
 
         [Fact]
-        public void SubmitTheCurrentLayoutMakesAResult() => Assert.True(Submit(PrjExploreHelper.DesignListMenu_onSubmit));
+        public void SubmitTheCurrentLayoutMakesAResultThatLocatesItsDesignDrawing() => Submit(PrjExploreHelper.DesignListMenu_onSubmit);
 
         [Fact]
         public void CompareWithAnEarlierVersionDownloadsThatVersion()
