@@ -49,12 +49,6 @@ namespace MelleRia.Cad.PlugIn.Tests
         /// <summary>Answers the next message box.</summary>
         static void Box(Forms.DialogResult answer, Action then = null) => Dialogs.When("MessageBoxForm", f => { f.DialogResult = answer; then?.Invoke(); });
 
-        static void WaitFor(Func<bool> done)
-        {
-            for (DateTime end = DateTime.Now.AddSeconds(60); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(20))
-                Forms.Application.DoEvents();
-        }
-
         [Fact]
         public void EditWritesTheDialogsValuesIntoTheFramesInTheWindow()
         {
@@ -126,7 +120,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             bool done = false;
             Box(Forms.DialogResult.OK, () => done = true);
             form.bt_Start.PerformClick();
-            WaitFor(() => done);
+            TestHost.Pump(() => done, 60);
             form.Close();
             Assert.Equal(new[] { "平面", "1:50" }, Values(path, "B1"));
             Assert.Equal(new[] { "剖面", "1:100" }, Values(path, "B2"));
@@ -219,7 +213,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 f.bt_Ok.PerformClick();
             });
             TestHost.Run(command);
-            WaitFor(() => !Forms.Application.OpenForms.OfType<OneKeySubmitDrawing>().Any());
+            TestHost.Pump(() => !Forms.Application.OpenForms.OfType<OneKeySubmitDrawing>().Any(), 60);
             return ServerProjectData.GetAuditResultDrawings("A" + n, AuditType.Counter).Select(r => r.Code).OrderBy(c => c).ToArray();
         }
 

@@ -249,8 +249,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 Assert.Equal(new[] { "1" }, Listed(edit, 1));
                 Application.DocumentManager.MdiActiveDocument.Editor.SetImpliedSelection(new[] { Assert.Single(Marks()).ID });
                 // the palette's timer reads the pick set meanwhile and leaves it to the command
-                for (DateTime end = DateTime.Now.AddSeconds(0.5); DateTime.Now < end; System.Threading.Thread.Sleep(20))
-                    System.Windows.Forms.Application.DoEvents();
+                TestHost.Pump(() => false, 0.5);
                 var boxes = new List<string>();
                 using (Dialogs.AnswerBoxes(boxes))
                     TestHost.Run("CoGwCopyAuditMark", "100,100", "");
@@ -266,8 +265,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         /// <summary>The numbers the palette lists once it shows count rows, or after a second.</summary>
         static IEnumerable<string> Listed(AuditMarkEdit edit, int count)
         {
-            for (DateTime end = DateTime.Now.AddSeconds(1); edit.lv_AuditMark.Items.Count != count && DateTime.Now < end; System.Threading.Thread.Sleep(20))
-                System.Windows.Forms.Application.DoEvents();
+            TestHost.Pump(() => edit.lv_AuditMark.Items.Count == count, 1);
             return edit.lv_AuditMark.Items.Cast<ListViewItem>().Select(i => i.Text).ToList();
         }
 

@@ -163,18 +163,6 @@ namespace MelleRia.Cad.PlugIn.Tests
             return boxes;
         }
 
-        /// <summary>Pumps messages until the condition holds, for at most ten seconds.</summary>
-        static bool Pump(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(10);
-            while (!done() && DateTime.Now < end)
-            {
-                Forms.Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            return done();
-        }
-
         static void CheckAll(PrjExplorer explorer, params string[] files)
         {
             foreach (Forms.ListViewItem item in explorer.DesignWorkFileList.Items)
@@ -563,7 +551,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 f.Close();
             });
             Click(PrjExploreHelper.DesignListMenu_onModifyAttribute);
-            Pump(() => files.Count > 0);
+            TestHost.Pump(() => files.Count > 0, 10);
             Assert.Contains(files, t => t.Contains("一层平面图"));
         }
 
@@ -616,7 +604,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             try
             {
                 Click(handler);
-                Pump(() => !Forms.Application.OpenForms.OfType<BatchCreateMaterialCatalog>().Any(f => f.Visible));
+                TestHost.Pump(() => !Forms.Application.OpenForms.OfType<BatchCreateMaterialCatalog>().Any(f => f.Visible), 10);
             }
             finally
             {

@@ -141,7 +141,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             using (Messages(texts))
             {
                 form.bt_Start.PerformClick();
-                for (DateTime end = DateTime.Now.AddSeconds(20); !texts.Contains("过程图打印完毕！") && DateTime.Now < end;) Application.DoEvents();
+                TestHost.Pump(() => texts.Contains("过程图打印完毕！"), 20);
             }
             form.Close();
             Assert.Equal(new[] { "过程图打印完毕！" }, texts);

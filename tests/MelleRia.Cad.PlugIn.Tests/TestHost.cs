@@ -77,5 +77,12 @@ namespace MelleRia.Cad.PlugIn.Tests
             Host.Feed(answers);
             Assert.True(Host.Run(command), command + " not found");
         }
+
+        /// <summary>Lets the message loop run until the condition holds, for at most the seconds given.</summary>
+        public static void Pump(Func<bool> done, double seconds)
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                System.Windows.Forms.Application.DoEvents();
+        }
     }
 }
