@@ -161,7 +161,9 @@ namespace MelleRia.Cad.PlugIn
                     else
                     {
                         // Non-DWG results are downloaded only when missing, so an existing local
-                        // copy is opened as it is.
+                        // copy is opened as it is. It is stored under the server naming rule
+                        // Code_Version.Suffix, as the download below names it.
+                        localFile = localFile.Substring(0, localFile.LastIndexOf("\\")) + "\\" + resultDTO.Code + "_" + resultDTO.Version + "." + resultDTO.Suffix;
                         if (!File.Exists(localFile))
                         {
                             //本地目录相关

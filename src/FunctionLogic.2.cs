@@ -84,6 +84,7 @@ namespace MelleRia.Cad.PlugIn
                             throw new Exception("中断");
                         }
                         //复制到设计区
+                        FunctionTools.CreatFolder(directoryDTO.StrDirPath, false);
                         File.Copy(fileInfo.FullName, strDesignPath, true);
 
                         //建立Xref清单转存目录

@@ -56,7 +56,7 @@ namespace MelleRia.Cad.DataInteraction
             return Results().Where(r => r.DesignDrawingId == drawingID).ToList();
         }
 
-        /// <summary>Records a result in the folder, linked to its design drawing's current version; a result of the same code there becomes an earlier version.</summary>
+        /// <summary>Records a result in the folder, linked to its design drawing's current version; a result of the same code there becomes an earlier version, and one without a version is the first.</summary>
         public static ResultDrawingDTO NewResultDrawingInfo(string folderID, ResultDrawingDTO dto)
         {
             var folder = Folder(folderID);
@@ -72,6 +72,7 @@ namespace MelleRia.Cad.DataInteraction
                 Store.Delete("results", old.ID);
                 r.Version = NextVersion(old.Version);
             }
+            if (string.IsNullOrEmpty(r.Version)) r.Version = "1";
             r.ID = Store.NewId();
             r.IsNew = true;
             return PutResult(r);

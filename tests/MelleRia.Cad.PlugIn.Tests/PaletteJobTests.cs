@@ -231,15 +231,16 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void TreeImportFolderRecordsTheDrawingsOfTheFolderChosen()
         {
-            SelectFolder("平面图");
             string dir = NewFolder("导入"), name = "导入图" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            // a folder another member made: this workspace has no directory of it yet
+            CoFolderDTO folder = ServerProjectData.NewSelfFolderInfoToUri("arc-sheets", new CoFolderDTO { Name = Path.GetFileName(dir), NodeType = NodeTypes.SelfFolder }, BranchTypes.Drafting);
+            SelectFolder(folder.Name);
             File.WriteAllText(Path.Combine(dir, name + ".dwg"), "<Drawing><Block Name=\"*Model_Space\"/></Drawing>");
-            Directory.CreateDirectory(Path.GetDirectoryName(Local(name)));
             PickFolder(dir);
             Click(PrjExploreHelper.TreeMenu_onLeadInFolder);
-            DrawingInfoDTO drawing = ServerProjectData.GetDesignDrawingInfoList("arc-design-plan").Single(d => d.Name == name);
+            DrawingInfoDTO drawing = ServerProjectData.GetDesignDrawingInfoList(folder.ID).Single(d => d.Name == name);
             Assert.Equal(1, drawing.Version);
-            Assert.True(File.Exists(Local(name)));
+            Assert.True(File.Exists(FunctionTools.GetSellaNixLocalPath(folder.StrDirPath + "\\" + name + ".dwg")));
         }
 
         /// <summary>Makes a folder under 图纸 through the tree's "新建文件夹"; returns its record.</summary>
