@@ -364,7 +364,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         /// <summary>Submits the sample's 一层平面图 (which has an earlier version) to the package 施工图 with a submit item of the list,
-        /// then locates the result's design drawing from the package's 成品图纸: its folder is selected and the drawing checked.</summary>
+        /// then opens the result and locates its design drawing from the package's 成品图纸: its folder is selected and the drawing checked.</summary>
         static void Submit(EventHandler handler)
         {
             PrjExplorer explorer = SelectFolder("平面图");
@@ -382,7 +382,10 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.Equal("d001", result.DesignDrawingId);
 
             explorer.PrjDesignTree.SelectedNode = Nodes(explorer.PrjDesignTree.Nodes).Single(n => ((ProjectFolderDTO)n.Tag).ID == "arc-dir-result-sg");
-            explorer.SpiltWorkFileList.Items.Cast<Forms.ListViewItem>().Single(i => ((ResultDrawingDTO)i.Tag).ID == result.ID).Checked = true;
+            Forms.ListViewItem item = explorer.SpiltWorkFileList.Items.Cast<Forms.ListViewItem>().Single(i => ((ResultDrawingDTO)i.Tag).ID == result.ID);
+            Assert.Empty(Click((s, e) => DoubleClick(explorer.SpiltWorkFileList, item)));
+            Assert.EndsWith("成品区/施工图/" + result.Code + ".dwg", Application.DocumentManager.MdiActiveDocument.Name.Replace('\\', '/'));
+            item.Checked = true;
             Assert.Empty(Click(PrjExploreHelper.SpiltListMenu_onResultPosDrawing));
             Assert.Equal("平面图", explorer.PrjDesignTree.SelectedNode.Text);
             Assert.Equal("一层平面图.dwg", explorer.DesignWorkFileList.CheckedItems.Cast<Forms.ListViewItem>().Single().SubItems[2].Text);
