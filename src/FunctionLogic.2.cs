@@ -60,6 +60,7 @@ namespace MelleRia.Cad.PlugIn
                     percentTmp = 30 / (folder.GetFiles().Length);
                     i = 1;
                     List<string> mIMPColection = new List<string>();
+                    FunctionTools.CreatFolder(directoryDTO.StrDirPath, false);
 
                     foreach (System.IO.FileInfo fileInfo in folder.GetFiles("*.dwg"))
                     {
@@ -84,7 +85,6 @@ namespace MelleRia.Cad.PlugIn
                             throw new Exception("中断");
                         }
                         //复制到设计区
-                        FunctionTools.CreatFolder(directoryDTO.StrDirPath, false);
                         File.Copy(fileInfo.FullName, strDesignPath, true);
 
                         //建立Xref清单转存目录
