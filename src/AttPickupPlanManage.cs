@@ -125,14 +125,14 @@ namespace MelleRia.Cad.PlugIn
         {
             try
             {
-                if (m_AttPickupPlanDlg.lv_Templates.SelectedItems.Count == 0)
+                if (m_AttPickupPlanDlg.lv_Templates.CheckedItems.Count == 0)
                 {
                     return;
                 }
                 // The save button is turned off when the template changes, and the timer decides
                 // again whether there is anything to save.
                 m_AttPickupPlanDlg.bt_Synchronization.Enabled = false;
-                var curItem = m_AttPickupPlanDlg.lv_Templates.SelectedItems[0];
+                var curItem = m_AttPickupPlanDlg.lv_Templates.CheckedItems[0];
                 //先判断是否生成了图框区域
                 bool isRes = true;
                 Document doc = Application.DocumentManager.MdiActiveDocument;
@@ -239,7 +239,10 @@ namespace MelleRia.Cad.PlugIn
             }
             catch (System.Exception ex)
             {
-                doc.Editor.WriteMessage("\n" + ex.Message);
+                if (doc != null)
+                {
+                    doc.Editor.WriteMessage("\n" + ex.Message);
+                }
             }
             m_IsSynchronization = false;
         }
@@ -578,6 +581,10 @@ namespace MelleRia.Cad.PlugIn
             BackstageTemplateAttDTO childDto = curItem.Tag as BackstageTemplateAttDTO;
             BackstageTemplateDTO dto = paItem.Tag as BackstageTemplateDTO;
             List<BackstageTemplateAttDTO> attList = DTOInfoMethod.GetBackstageTemplateAttJsonObject(dto.Info);
+            if (attList == null)
+            {
+                attList = new List<BackstageTemplateAttDTO>();
+            }
             foreach (BackstageTemplateAttDTO attDto in attList)
             {
                 if (attDto.Name.CompareTo(childDto.Name) == 0)
@@ -651,14 +658,14 @@ namespace MelleRia.Cad.PlugIn
                 // Each document holds at most one area entry, keyed by the document name.
                 m_FrameAreaIdDir.Add(doc.Name, objId);
                 //判断当前是否有选中的构建方案
-                if (m_AttPickupPlanDlg.lv_Templates.SelectedItems.Count != 0)
+                if (m_AttPickupPlanDlg.lv_Templates.CheckedItems.Count != 0)
                 {
-                    ListViewItem curItem = m_AttPickupPlanDlg.lv_Templates.SelectedItems[0];
+                    ListViewItem curItem = m_AttPickupPlanDlg.lv_Templates.CheckedItems[0];
                     BackstageTemplateDTO dto = curItem.Tag as BackstageTemplateDTO;
                     List<BackstageTemplateAttDTO> listAttDto = DTOInfoMethod.GetBackstageTemplateAttJsonObject(dto.Info);
                     if (listAttDto != null)
                     {
-                        // Once an area is created, the boxes of the selected template are drawn
+                        // Once an area is created, the boxes of the checked template are drawn
                         // into it straight away.
                         TemplateInfoManager.GetInstance().CreateFrameAllAtt(m_FrameAreaIdDir[doc.Name], listAttDto);
                     }
