@@ -159,6 +159,8 @@ namespace MelleRia.Cad.PlugIn
                     imfInfos.Add(ifInfo);
                     // The drawing is read into a side database, not opened in the editor, just to
                     // list its frames; the database is disposed at the end of the block.
+                    try
+                    {
                     using (Database db = new Database())
                     {
                         db.ReadDwgFile(ifInfo.filePath, FileOpenMode.OpenForReadAndAllShare, true, "");
@@ -187,6 +189,11 @@ namespace MelleRia.Cad.PlugIn
                             }
                         }
 
+                    }
+                    }
+                    catch (System.Exception)
+                    {
+                        imfInfos.Remove(ifInfo);
                     }
                 }
             }
@@ -268,9 +275,8 @@ namespace MelleRia.Cad.PlugIn
             if (isInit)
                 return;
             FrameAttributGroup group = e.Item.Tag as FrameAttributGroup;
-            // The selected file is taken to own the checked frame; this needs a selected item,
-            // which the fill after selection provides.
-            ImportFileInfo ifInfo = m_BatchAttModefiy.lv_Files.SelectedItems[0].Tag as ImportFileInfo;
+            // The owning file is the listed file whose frame list holds the checked frame.
+            ImportFileInfo ifInfo = m_BatchAttModefiy.lv_Files.Items.Cast<ListViewItem>().Select(i => i.Tag as ImportFileInfo).First(f => f.frameInfos.Contains(group));
             for (int index = 0; index < ifInfo.frameInfos.Count; index++)
             {
                 // Frames are matched by handle, not by list position, to find the isNeeds slot to
@@ -796,7 +802,8 @@ namespace MelleRia.Cad.PlugIn
                                 continue;
                             if (entity is Dimension)
                             {
-                                Infos.Add((entity as Dimension).Dimtxt.ToString());
+                                Dimension dim = entity as Dimension;
+                                Infos.Add(string.IsNullOrEmpty(dim.DimensionText) ? dim.Measurement.ToString() : dim.DimensionText);
                             }
                         }
                         catch

@@ -796,6 +796,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public abstract class Dimension : Entity
     {
         public double Dimtxt { get; set; } = 2.5;
+        /// <summary>The text written in place of the measurement; empty shows the measurement.</summary>
+        public string DimensionText { get; set; } = "";
+        public abstract double Measurement { get; }
     }
 
     public class AlignedDimension : Dimension
@@ -803,6 +806,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Point3d XLine1Point { get; set; }
         public Point3d XLine2Point { get; set; }
         public Point3d DimLinePoint { get; set; }
+        public override double Measurement => XLine1Point.DistanceTo(XLine2Point);
         protected internal override IEnumerable<Point3d> ExtentPoints() => new[] { XLine1Point, XLine2Point, DimLinePoint };
 
         public override void TransformBy(Matrix3d transform)
