@@ -100,8 +100,8 @@ namespace MelleRia.CAD.PlugIn
                             UpDateDwgCatalog();
                         }
                         // Shared rows are appended after any drawing rows and then renumbered. A
-                        // later refresh, through a check-box change or a catalog type change,
-                        // rebuilds the grid and loses them.
+                        // later refresh through a check-box change rebuilds the grid and loses
+                        // them; a catalog type change adds them again.
                         UpdateDataGridViewData();
                         ModifiedIndex();
                         SetUnUseDwgButton(m_CommonState);  //使用通用表后控件不可用，目录表中数据增加
@@ -434,9 +434,18 @@ namespace MelleRia.CAD.PlugIn
                 {
                     continue;
                 }
-                // A file that cannot be read even by opening it throws here, ending the loop and
-                // leaving out the files after it.
-                List<List<FrameAtt>> frameAttInfos = GetDwgFrameAtt(curfile);
+                // A file that cannot be read is reported and skipped, and the files after it are
+                // still read.
+                List<List<FrameAtt>> frameAttInfos;
+                try
+                {
+                    frameAttInfos = GetDwgFrameAtt(curfile);
+                }
+                catch (System.Exception ex)
+                {
+                    MessageBox.Show(Path.GetFileName(curfile) + " 获取图纸的图框属性信息失败！失败原因：" + ex.Message);
+                    continue;
+                }
                 ListViewItem item = m_BatchCreateCatalog.lvDwgInfo.Items.Add(Path.GetFileName(curfile));
                 item.Tag = curfile;
                 item.SubItems.Add("本地");
@@ -676,9 +685,9 @@ namespace MelleRia.CAD.PlugIn
                         // running totals. For example, two sheets with ToA1 0.5 and 1 leave one
                         // row with 1.5 and ActualPage 2.
                         selFrameAttInfos.Remove(selFrameAttInfos[i]);
-                        // Removing row i shifts every later row down by one, so j is stepped back
-                        // to look at the same position again, which now holds the next row.
-                        j--;
+                        // Removing row i moves the next row into position i, so j is reset to
+                        // compare that row with every row after it.
+                        j = i;
                     }
                 }
             }
@@ -687,6 +696,11 @@ namespace MelleRia.CAD.PlugIn
         private void cbxDrawCatalog_SelectedValueChanged(object sender, EventArgs e)
         {
             UpDateDwgCatalog();
+            if (m_CommonState)
+            {
+                UpdateDataGridViewData();
+                ModifiedIndex();
+            }
         }
         /// <summary>
         /// 更新目录表
@@ -752,6 +766,7 @@ namespace MelleRia.CAD.PlugIn
                 foreach (List<FrameAtt> frameAttInfos in curFrameAtt) //属性逐条赋值
                 {
                     int dgrow = m_BatchCreateCatalog.dgv_FrameInfoListView.Rows.Add();
+                    int cellIndex = 0;
                     for (int i = 0; i < currentColInfo.Count; i++) //列赋值
                     {
                         foreach (FrameAtt frameAtt in frameAttInfos)
@@ -761,13 +776,13 @@ namespace MelleRia.CAD.PlugIn
                             // are joined in the order the attributes appear.
                             if (frameAtt.Tag.Contains(currentColInfo[i].Name))
                             {
-                                // The cell is taken at column i of the config, which only lines up
-                                // with the grid while no earlier config column has child columns.
-                                // Each child column adds its own grid column.
-                                DataGridViewCell dataGridViewCell = m_BatchCreateCatalog.dgv_FrameInfoListView.Rows[dgrow].Cells[i];
+                                // The cell is taken at the first grid column built for config
+                                // column i. Each child column adds its own grid column.
+                                DataGridViewCell dataGridViewCell = m_BatchCreateCatalog.dgv_FrameInfoListView.Rows[dgrow].Cells[cellIndex];
                                 dataGridViewCell.Value = dataGridViewCell.Value?.ToString() + frameAtt.Value;
                             }
                         }
+                        cellIndex += currentColInfo[i].IsHasChild ? currentColInfo[i].SubCatalogColumnLst.Count : 1;
                     }
                 }
             }
@@ -797,6 +812,7 @@ namespace MelleRia.CAD.PlugIn
                 foreach (var comm in comments)
                 {
                     int dgrow = m_BatchCreateCatalog.dgv_FrameInfoListView.Rows.Add();
+                    int cellIndex = 0;
                     for (int i = 0; i < currentColInfo.Count; i++) //列赋值
                     {
                         // Each column takes the value of the first public property whose name
@@ -827,8 +843,9 @@ namespace MelleRia.CAD.PlugIn
                                 break;
                             }
                         }
-                        DataGridViewCell dataCell= m_BatchCreateCatalog.dgv_FrameInfoListView.Rows[dgrow].Cells[i];
+                        DataGridViewCell dataCell= m_BatchCreateCatalog.dgv_FrameInfoListView.Rows[dgrow].Cells[cellIndex];
                         dataCell.Value = dataCell.Value?.ToString() +tem;
+                        cellIndex += currentColInfo[i].IsHasChild ? currentColInfo[i].SubCatalogColumnLst.Count : 1;
                     }
                 }
                 // This flag is set whenever the server returned a list, even an empty one. Once it
@@ -887,6 +904,7 @@ namespace MelleRia.CAD.PlugIn
         public List<List<FrameAtt>> GetDwgFrameAtt(string strFullFilePath)
         {
             Database db = null;
+            Database sideDb = null;
             // A drawing open in the editor is read from its live database. Otherwise a side
             // database reads the file with FileShare.ReadWrite, and if that fails the file is
             // opened as a document instead.
@@ -900,13 +918,15 @@ namespace MelleRia.CAD.PlugIn
                 bool foreRead = true;
                 try
                 {
-                    db = new Database(false, true);
+                    db = sideDb = new Database(false, true);
                     db.ReadDwgFile(strFullFilePath, System.IO.FileShare.ReadWrite, true, "");
                     // Release the file lock
                     db.CloseInput(true);
                 }
                 catch (System.Exception)
                 {
+                    sideDb?.Dispose();
+                    sideDb = null;
                     foreRead = false;
                 }
 
@@ -925,6 +945,7 @@ namespace MelleRia.CAD.PlugIn
             List<List<FrameAtt>> selFrameAttInfos = new List<List<FrameAtt>>();
             int drawing = 1;
 
+            using (sideDb)
             using (Transaction trans = db.TransactionManager.StartTransaction())
             {
                 foreach (ObjectId frameID in frameIDs)
