@@ -25,8 +25,8 @@ namespace MelleRia.Cad.PlugIn
         public BatchModifyManage(List<NumberDataInf> passInNumbers)
         {
             this.passInNumbers = passInNumbers;
-            // This dictionary is kept for the life of this object and is never cleared. A second
-            // start therefore appends duplicate pairs to every path.
+            // This dictionary is kept for the life of this object and is cleared at each start, so
+            // a run holds only its own pairs.
             wirteDic = new Dictionary<string, List<List<NumberDataInf>>>();
         }
         /// <summary>
@@ -126,8 +126,8 @@ namespace MelleRia.Cad.PlugIn
         //退出按钮事件
         private void btnExit_Click(object sender, EventArgs e)
         {
-            // This ends the Windows Forms message loop of the whole process, not only this dialog.
-            System.Windows.Forms.Application.Exit();
+            // This closes only this dialog.
+            m_BatchNumberModify.Close();
         }
         private void NumberIncreaseModify_Click(object sender, EventArgs e)
         {
@@ -391,6 +391,7 @@ namespace MelleRia.Cad.PlugIn
                 m_BatchNumberModify.progressBar1.Value = 0;
                 int count = 1;
                 //数据校验与字典的构造
+                wirteDic.Clear();
                 for (int i = 0; i < passInNumbers.Count; i++)
                 {
                     // Row i of both lists is matched to passInNumbers[i] by position, which
