@@ -620,7 +620,7 @@ namespace MelleRia.Cad.PlugIn
             {
                 // Reaching the end resets the start and pause buttons and the progress bar for the
                 // next run.
-                if (fileIndex == m_BatchReplaceFrame.lv_Files.Items.Count)
+                if (fileIndex >= m_BatchReplaceFrame.lv_Files.Items.Count)
                 {
                     m_BatchReplaceFrame.timer_FileLoop.Stop();
                     m_BatchReplaceFrame.pgBar_ModefiyPress.Value = 0;
@@ -707,6 +707,7 @@ namespace MelleRia.Cad.PlugIn
             try
             {
                 Database curDb = curDoc.Database;
+                List<FrameReplaceInfo> allFrInfos = new List<FrameReplaceInfo>();
                 using (curDoc.LockDocument())
                 {
                     if (m_BatchReplaceFrame.m_StandardAttMode)
@@ -820,10 +821,10 @@ namespace MelleRia.Cad.PlugIn
                                     }
                                 }
                             }
-                            // Each enabled mode assigns frameInfos rather than adding to it, so
-                            // when several modes are on, the list from the last mode that runs is
-                            // the one kept.
-                            friInfo.frameInfos = frInfos;
+                            // Each enabled mode adds its frames to one shared list, so when
+                            // several modes are on, the frames of every mode are kept.
+                            allFrInfos.AddRange(frInfos);
+                            friInfo.frameInfos = allFrInfos;
                         }
                     }
                     // Template data is loaded once before either detection mode that needs
@@ -863,6 +864,8 @@ namespace MelleRia.Cad.PlugIn
                                     if (!m_BatchReplaceFrame.m_AllLayout && blkRef.BlockId != curDb.CurrentSpaceId)
                                         continue;
                                     BlockTableRecord layoutBtr = blkRef.BlockId.GetObject(OpenMode.ForRead) as BlockTableRecord;
+                                    if (!layoutBtr.IsLayout)
+                                        continue;
                                     Layout layoutOut = layoutBtr.LayoutId.GetObject(OpenMode.ForRead) as Layout;//标准图框所在的图纸空间名称
                                     layoutNames2.Add(layoutOut.LayoutName);
                                     if (!layoutNames.Contains(layoutOut.LayoutName)) { layoutNames.Add(layoutOut.LayoutName); }
@@ -1042,7 +1045,8 @@ namespace MelleRia.Cad.PlugIn
 
                                 }
                             }
-                            friInfo.frameInfos = frInfos;
+                            allFrInfos.AddRange(frInfos);
+                            friInfo.frameInfos = allFrInfos;
                             curTran.Commit();
                         }
                     }
@@ -1442,7 +1446,8 @@ namespace MelleRia.Cad.PlugIn
                                 }
                             }
                         }
-                        friInfo.frameInfos = frInfos;
+                        allFrInfos.AddRange(frInfos);
+                        friInfo.frameInfos = allFrInfos;
                     }
                 }
                 // Returns the same object that was passed in, now filled. On any exception outside
@@ -1474,10 +1479,10 @@ namespace MelleRia.Cad.PlugIn
                         {
                             foreach (ObjectId objId in selObjIds)
                             {
-                                // An object that is not a block reference gives null here, and
-                                // reading its Name throws, so the outer catch ends the scan.
+                                // An object that is not a block reference gives null here and is
+                                // skipped.
                                 BlockReference blkRef = objId.GetObject(OpenMode.ForRead) as BlockReference;
-                                if (!blkRef.Name.Contains("_GW"))
+                                if (blkRef == null || !blkRef.Name.Contains("_GW"))
                                     continue;
                                 ObjectIdCollection blockReferenceIds = new ObjectIdCollection();
                                 blockReferenceIds.Add(objId);
