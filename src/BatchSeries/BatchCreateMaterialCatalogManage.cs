@@ -348,64 +348,66 @@ namespace MelleRia.Cad.PlugIn.BatchSeries
                 {
                     int index = m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows.Add();
 
-                    // Cells are indexed by config position j; a parent with children adds several
-                    // grid columns, so positions after it can point at the wrong cell.
+                    // Cells are indexed by grid column; a parent with children adds one grid column
+                    // for each child.
+                    int cellIndex = 0;
                     for (int j = 0; j < currentColInfo.Count; j++)
                     {
                         // Column names are matched to MaterialDTO fields by their exact Chinese
                         // header; a name not listed here leaves its cell empty.
                         if (currentColInfo[j].Name.Equals("标号"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.SortIndex;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.SortIndex;
                         }
                         else if (currentColInfo[j].Name.Equals("标准号或图号"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Standard;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Standard;
                         }
                         else if (currentColInfo[j].Name.Equals("名称"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Name;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Name;
                         }
                         else if (currentColInfo[j].Name.Equals("规格"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Specs;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Specs;
                         }
                         else if (currentColInfo[j].Name.Equals("数量"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Number;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Number;
                         }
                         else if (currentColInfo[j].Name.Equals("单位"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Unit;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Unit;
                         }
                         else if (currentColInfo[j].Name.Equals("材料"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Material;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Material;
                         }
                         else if (currentColInfo[j].Name.Equals("单重"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Weight;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Weight;
                         }
                         else if (currentColInfo[j].Name.Equals("总重"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.TotalWeight;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.TotalWeight;
                         }
                         else if (currentColInfo[j].Name.Equals("备注"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Remark;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Remark;
                         }
                         else if (currentColInfo[j].Name.Equals("物料编码"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Code;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Code;
                         }
                         else if (currentColInfo[j].Name.Equals("物料名称"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Name;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Name;
                         }
                         else if (currentColInfo[j].Name.Equals("标准或图号"))
                         {
-                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[j].Value = info.Standard;
+                            m_batchCreateMaterialCatalog.dgv_FrameInfoListView.Rows[index].Cells[cellIndex].Value = info.Standard;
                         }
+                        cellIndex += currentColInfo[j].IsHasChild ? currentColInfo[j].SubCatalogColumnLst.Count : 1;
                     }
                 }
             }
@@ -459,12 +461,12 @@ namespace MelleRia.Cad.PlugIn.BatchSeries
                 TypeName = CatalogConfigMaterialManager.SelectedType;
                 blockName = addName;
                 PageLine = CatalogConfigMaterialManager.OnePageLine;
-                // The offsets are reset here in config units, and m_beforeScale is left as it was.
-                XIndex = CatalogConfigMaterialManager.XIndex;
-                YIndex = CatalogConfigMaterialManager.YIndex;
-                ColumnHeight = CatalogConfigMaterialManager.ColumnHeight;
+                // The offsets are reset here from the config and expressed in the current scale m_beforeScale.
+                XIndex = CatalogConfigMaterialManager.XIndex * m_beforeScale;
+                YIndex = CatalogConfigMaterialManager.YIndex * m_beforeScale;
+                ColumnHeight = CatalogConfigMaterialManager.ColumnHeight * m_beforeScale;
                 ColumnNum = CatalogConfigMaterialManager.ColumnNumber;
-                DistanceFrames = CatalogConfigMaterialManager.Distance;
+                DistanceFrames = CatalogConfigMaterialManager.Distance * m_beforeScale;
               
             }
             else
