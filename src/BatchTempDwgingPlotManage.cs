@@ -478,6 +478,9 @@ namespace MelleRia.Cad.PlugIn
                     MessageBox.Show("输出路径未选择!");
                     return;
                 }
+                // Output file names are appended to the folder, so a typed folder gets its separator.
+                if (!strTargetFolder.EndsWith("\\") && !strTargetFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                    strTargetFolder += "\\";
                 // These settings are applied on every click, so a restart always begins at the
                 // first file with an empty progress bar.
                 fileIndex = 0;
@@ -531,6 +534,7 @@ namespace MelleRia.Cad.PlugIn
                     m_BatchTempDwgingPlot.lv_Files.Items[fileIndex].Selected = true;
                     ImportFileInfo fileInfo = m_BatchTempDwgingPlot.lv_Files.Items[fileIndex].Tag as ImportFileInfo;
                     Document needDoc = CADBase.IsDwgOpen(fileInfo.filePath);
+                    bool wasOpen = needDoc != null;
                     // A drawing already open in the editor is reused and activated, except when
                     // the file has a resultInfo. In that case it must be closed first, and an
                     // exception stops this file.
@@ -654,15 +658,18 @@ namespace MelleRia.Cad.PlugIn
                             strFile = dto.Name;
                         }
                         //合并成为一个PDF文件
-                        string mergePdfPath = strTargetFolder + strFile + ".pdf";
+                        string mergePdfPath = Path.Combine(strTargetFolder, strFile + ".pdf");
                         PdfOperate pdfOperate = new PdfOperate();
                         pdfOperate.MergePDFFilesToMultiple(pdfList, mergePdfPath);
                     }
                     #endregion
                     // The drawing is closed without saving, so the layer and layout changes made
-                    // for plotting are not written back. This happens even when the drawing was
-                    // already open before the batch.
-                    needDoc.CloseAndDiscard();
+                    // for plotting are not written back. A drawing that was already open before
+                    // the batch is left open.
+                    if (!wasOpen)
+                    {
+                        needDoc.CloseAndDiscard();
+                    }
                     // The progress bar advances only when the file finished without an exception.
                     m_BatchTempDwgingPlot.pgBar_ModefiyPress.Value += m_BatchTempDwgingPlot.pgBar_ModefiyPress.Step;
                 }
@@ -675,7 +682,7 @@ namespace MelleRia.Cad.PlugIn
                 fileIndex++;
                 // After the last file, the timer, progress bar, button captions and pause state
                 // are all reset so the next Start begins a fresh batch from the first file.
-                if (fileIndex == m_BatchTempDwgingPlot.lv_Files.Items.Count)
+                if (fileIndex >= m_BatchTempDwgingPlot.lv_Files.Items.Count)
                 {
                     m_BatchTempDwgingPlot.timer_FileLoop.Stop();
                     m_BatchTempDwgingPlot.pgBar_ModefiyPress.Value = m_BatchTempDwgingPlot.pgBar_ModefiyPress.Maximum;
