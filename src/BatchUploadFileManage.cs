@@ -196,6 +196,8 @@ namespace MelleRia.Cad.PlugIn
             {
                 // Before opening file N, drawing N-1 is closed without saving, unless it was
                 // already open before the batch started.
+                try
+                {
                 if (fileIndex > 0)
                 {
                     int index = fileIndex - 1;
@@ -210,6 +212,11 @@ namespace MelleRia.Cad.PlugIn
                             document.CloseAndDiscard();
                         }
                     }
+                }
+                }
+                catch (System.Exception er)
+                {
+                    MessageBox.Show(er.Message);
                 }
                 // When fileIndex equals Count, the close step above has already handled the last
                 // file. This means the loop needs Count+1 processing ticks.
