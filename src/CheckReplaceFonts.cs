@@ -210,10 +210,10 @@ namespace MelleRia.Cad.PlugIn
                             }
                             t.Commit();
                         }
+                        // The save runs while the lock is held. It writes the open document's
+                        // database over its own file.
+                        doc.Database.SaveAs(dwgFileName, true, DwgVersion.AC1027, doc.Database.SecurityParameters);
                     }
-                    // The save runs after the lock is released. It writes the open document's
-                    // database over its own file.
-                    doc.Database.SaveAs(dwgFileName, true, DwgVersion.AC1027, doc.Database.SecurityParameters);
                 }
                 return true;
             }
@@ -291,8 +291,8 @@ namespace MelleRia.Cad.PlugIn
                         var record = t.GetObject(id, OpenMode.ForRead) as TextStyleTableRecord;
                         if (string.IsNullOrEmpty(record.Name)) continue;
 
-                        // Unlike CheckFont, this method also includes styles that have a TrueType
-                        // typeface. Their FileName is often empty, so they are counted as lost.
+                        // Like CheckFont, styles that set a TrueType typeface are skipped.
+                        if (!string.IsNullOrEmpty(record.Font.TypeFace)) continue;
                         if (CheckFontNameIsLost(record.FileName) || CheckBigFontFileNameIsLost(record.BigFontFileName))
                         {
                             TextStyleInf tsInf = new TextStyleInf();
@@ -337,19 +337,18 @@ namespace MelleRia.Cad.PlugIn
                 // big-font check, where an empty name counts as present.
                 return true;
             }
-            // A name counts as present when any Windows font file name contains it, ignoring case.
-            // So "simsun" matches "simsun.ttc", and a short name such as "ar" matches many files.
-            // The ".TTF" and ".TTC" checks add nothing beyond the first Contains test.
-            var wFis = windowsFontInfs.Where(item => item.Name.ToUpper().Contains(fontName.ToUpper())
-             || item.Name.ToUpper().Contains(fontName.ToUpper() + ".TTF")
-             || item.Name.ToUpper().Contains(fontName.ToUpper() + ".TTC"));
+            // A name counts as present when a Windows font file name equals it, with or without
+            // the ".TTF" or ".TTC" extension, ignoring case. So "simsun" matches "simsun.ttc".
+            var wFis = windowsFontInfs.Where(item => item.Name.ToUpper().Equals(fontName.ToUpper())
+             || item.Name.ToUpper().Equals(fontName.ToUpper() + ".TTF")
+             || item.Name.ToUpper().Equals(fontName.ToUpper() + ".TTC"));
             if (wFis != null && wFis.Count() > 0)
             {
                 return false;
             }
-            // SHX fonts only need a substring match. For example, "txt" matches both "txt.shx" and
-            // "ltxt.shx".
-            var fis = cadFontsInfs.Where(item => item.Name.ToUpper().Contains(fontName.ToUpper()) || item.Name.ToUpper().Contains(fontName.ToUpper() + ".SHX"));
+            // SHX fonts must match a file name exactly, with or without the ".SHX" extension,
+            // ignoring case.
+            var fis = cadFontsInfs.Where(item => item.Name.ToUpper().Equals(fontName.ToUpper()) || item.Name.ToUpper().Equals(fontName.ToUpper() + ".SHX"));
             if (fis == null || fis.Count() == 0)
             {
                 isLost = true;
@@ -372,7 +371,7 @@ namespace MelleRia.Cad.PlugIn
             // The exact-match test covers names stored with their extension, such as "gbcbig.shx".
             // The second test covers names stored without it, such as "gbcbig" against
             // "GBCBIG.SHX".
-            var fis = cadBigFontInfs.Where(item => item.Name.ToUpper().Equals(bigFontFileName.ToUpper()) || item.Name.ToUpper().Contains(bigFontFileName.ToUpper() + ".SHX"));
+            var fis = cadBigFontInfs.Where(item => item.Name.ToUpper().Equals(bigFontFileName.ToUpper()) || item.Name.ToUpper().Equals(bigFontFileName.ToUpper() + ".SHX"));
             if (fis == null || fis.Count() == 0)
             {
                 isLost = true;
@@ -426,6 +425,7 @@ namespace MelleRia.Cad.PlugIn
                 }
 
             }
+            fonts.Dispose();
         }
 
         /// <summary>
@@ -468,29 +468,31 @@ namespace MelleRia.Cad.PlugIn
         private static string GetFontName(string fontfilename, out List<string> names)
         {
             names = new List<string>();
-            // The collection is never disposed, so every font file loaded here stays open.
-            PrivateFontCollection pfc = new PrivateFontCollection();
-            // Only .ttf and .ttc extensions in all-lower or all-upper case are loaded. Other files
-            // give an empty family list and return "".
-            if (fontfilename.EndsWith(".ttf") || fontfilename.EndsWith(".TTF") || fontfilename.EndsWith(".ttc") || fontfilename.EndsWith(".TTC"))
+            // The collection is disposed on return, releasing the font file loaded here.
+            using (PrivateFontCollection pfc = new PrivateFontCollection())
             {
-                pfc.AddFontFile(fontfilename);
-            }
-            if (pfc.Families.Length == 1)
-            {
-                return pfc.Families[0].Name;
-            }
-            else if (pfc.Families.Length > 1)
-            {
-                foreach (var item in pfc.Families)
+                // Only .ttf and .ttc extensions in all-lower or all-upper case are loaded. Other files
+                // give an empty family list and return "".
+                if (fontfilename.EndsWith(".ttf") || fontfilename.EndsWith(".TTF") || fontfilename.EndsWith(".ttc") || fontfilename.EndsWith(".TTC"))
                 {
-                    if (!string.IsNullOrEmpty(item.Name))
+                    pfc.AddFontFile(fontfilename);
+                }
+                if (pfc.Families.Length == 1)
+                {
+                    return pfc.Families[0].Name;
+                }
+                else if (pfc.Families.Length > 1)
+                {
+                    foreach (var item in pfc.Families)
                     {
-                        names.Add(item.Name);
+                        if (!string.IsNullOrEmpty(item.Name))
+                        {
+                            names.Add(item.Name);
+                        }
                     }
                 }
+                return "";
             }
-            return "";
         }
 
         /// <summary>
@@ -1047,20 +1049,27 @@ namespace MelleRia.Cad.PlugIn
                 // The dialog is closed before the file is rewritten, and it is not reopened if the
                 // write fails.
                 m_ReplaceFont.Close();
-                using (Database db = new Database(false, true))
+                var doc = CADBase.IsDwgOpen(dwgFileName);
+                using (doc?.LockDocument())
+                using (Database sideDb = doc == null ? new Database(false, true) : null)
                 {
-                    db.ReadDwgFile(dwgFileName, FileShare.ReadWrite, true, "");
-                    db.CloseInput(true);
+                    Database db = doc == null ? sideDb : doc.Database;
+                    if (doc == null)
+                    {
+                        db.ReadDwgFile(dwgFileName, FileShare.ReadWrite, true, "");
+                        db.CloseInput(true);
+                    }
                     using (Transaction t = db.TransactionManager.StartTransaction())
                     {
                         var tb = t.GetObject(db.TextStyleTableId, OpenMode.ForRead) as TextStyleTable;
                         foreach (ObjectId id in tb)
                         {
                             var record = t.GetObject(id, OpenMode.ForRead) as TextStyleTableRecord;
-                            // Unlike CheckFont, this loop does not skip TrueType or unnamed
+                            // Like CheckFont, this loop skips TrueType styles, but not unnamed
                             // styles. Every style with a missing font goes through
                             // GetTextStyleInf, which throws if the style was not in the dialog
                             // list.
+                            if (!string.IsNullOrEmpty(record.Font.TypeFace)) continue;
                             if (CheckFontNameIsLost(record.FileName) || CheckBigFontFileNameIsLost(record.BigFontFileName))
                             {
                                 record.UpgradeOpen();
@@ -1232,8 +1241,11 @@ namespace MelleRia.Cad.PlugIn
             {
                 return tsInf;
             }
-            // The file is assumed to exist. A missing file throws instead of returning an empty
-            // entry.
+            // A missing file returns an empty entry.
+            if (!File.Exists(saveXmlPath))
+            {
+                return tsInf;
+            }
             XDocument xDoc = XDocument.Load(saveXmlPath);
             if (xDoc == null)
             {
