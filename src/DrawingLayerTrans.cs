@@ -268,7 +268,7 @@ namespace MelleRia.Cad.PlugIn
             // Only the RGB value is used to find the nearest ACI index, so a true color from the
             // standard is stored on the layer as an index color.
             Color color1 = Color.FromColor(System.Drawing.Color.FromArgb(int.Parse(layerInfo.color)));
-            newLayerTableRecord.Color = Color.FromColorIndex(ColorMethod.ByColor, color1.ColorIndex);
+            newLayerTableRecord.Color = Color.FromColorIndex(ColorMethod.ByAci, color1.ColorIndex);
             // This default is always overwritten by one of the branches below.
             int lineWeight = -3;
             if (string.Compare(layerInfo.strLineWeight, "-3") == 0)
