@@ -35,6 +35,9 @@ namespace MelleRia.Cad.PlugIn
                 // The work is split into three document locks and transactions. The first commits
                 // the signer and role texts before any frame is plotted, so the plots below
                 // include them.
+                // Renewed for each run, so the erase step at the end only touches objects
+                // recorded during this run.
+                m_PlotAddObjIds = new List<ObjectId>();
                 using (_Document.LockDocument())
                 {
                     //进入事务，添加签名及签名角色文字
@@ -79,6 +82,7 @@ namespace MelleRia.Cad.PlugIn
                                 foreach (DBText txt in dbTxtList)
                                 {
                                     CADBase.AddToCurrentSpace(txt);
+                                    m_PlotAddObjIds.Add(txt.ObjectId);
                                 }
                             }
 
@@ -111,6 +115,7 @@ namespace MelleRia.Cad.PlugIn
                             foreach (DBText txt in dText)
                             {
                                 CADBase.AddToCurrentSpace(txt);
+                                m_PlotAddObjIds.Add(txt.ObjectId);
                             }
                         }
                         tran.Commit();
@@ -131,9 +136,6 @@ namespace MelleRia.Cad.PlugIn
                     // stored for the marks placed during pretreatment.
                     Vector3d toUCSAngle = CppImport.TranslateCoordinates(Vector3d.XAxis, CppImport.CoordinateSystem.WCS, CppImport.CoordinateSystem.UCS);
                     m_CurCoordinateSystemAngle = toWCSAngle.GetAngleTo(toUCSAngle);
-                    // Renewed for each run, so the erase step at the end only touches objects
-                    // recorded during this run.
-                    m_PlotAddObjIds = new List<ObjectId>();
                     //进入事务，打印处理
                     using (Transaction tran = _Document.Database.TransactionManager.StartTransaction())
                     {
@@ -239,6 +241,7 @@ namespace MelleRia.Cad.PlugIn
                 //进入事务处理
                 using (_Document.LockDocument())
                 {
+                    HashSet<string> usedPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                     using (Transaction tran = _Document.Database.TransactionManager.StartTransaction())
                     {
                         foreach (Handle hd in frameHandles)
@@ -290,9 +293,8 @@ namespace MelleRia.Cad.PlugIn
                                     {
                                         // The first QR entry whose code contains the drawing code
                                         // supplies the ID, and later matches are ignored. An empty
-                                        // drawing code is contained in every code, so it matches
-                                        // the first entry.
-                                        if (qrCode.Code.Contains(resultDrawingDTO.Code))
+                                        // drawing code matches no entry.
+                                        if (!string.IsNullOrEmpty(resultDrawingDTO.Code) && qrCode.Code.Contains(resultDrawingDTO.Code))
                                         {
                                             resultDrawingDTO.ID = qrCode.ChildResultId;
                                             break;
@@ -350,6 +352,10 @@ namespace MelleRia.Cad.PlugIn
                                 if (m_PoltType == PlotType.eToPlt) filePath += ".plt";
                                 if (m_PoltType == PlotType.eToDwf) filePath += ".dwf";
                                 if (m_PoltType == PlotType.eToTif) filePath += ".tif";
+                                // A second frame of the same size gets its handle added to the
+                                // name so each frame keeps its own file.
+                                if (_ResDto != null && !string.IsNullOrEmpty(_ResDto.ParentID) && !usedPaths.Add(filePath))
+                                    filePath = path + _ResDto.Code + "_" + m_FrameSize + "_" + hd.ToString() + Path.GetExtension(filePath);
                                 code3 = filePath;
                                 // Only a plot that ends with status Normal is recorded in the path
                                 // lists or uploaded.
