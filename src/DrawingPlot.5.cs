@@ -229,8 +229,9 @@ namespace MelleRia.Cad.PlugIn
                                 PDFFileName = PDFFilePath;
                             }
                             // Paths are listed only when the plot finishes normally. The upload
-                            // below runs whatever the plot status is.
-                            if (PlotDWG(PDFFilePath, ps) == PreviewEndPlotStatus.Normal)
+                            // below also runs only then.
+                            PreviewEndPlotStatus plotStatus = PlotDWG(PDFFilePath, ps);
+                            if (plotStatus == PreviewEndPlotStatus.Normal)
                             {
                                 if (m_PoltType == PlotType.eToPdf)
                                 {
@@ -251,7 +252,7 @@ namespace MelleRia.Cad.PlugIn
                             }
 
                             //文件上传 结果图信息；
-                            if (GlobalData.CurUserDTO != null)
+                            if (GlobalData.CurUserDTO != null && plotStatus == PreviewEndPlotStatus.Normal)
                             {
                                 // Frames without a code or name are still plotted but never
                                 // uploaded; continue moves on to the next format.
@@ -525,7 +526,8 @@ namespace MelleRia.Cad.PlugIn
                                 // pdfName holds the last path built, of any format.
                                 pdfName = customResultName;
 
-                                if (PlotDWG(customResultName, ps) == PreviewEndPlotStatus.Normal)
+                                PreviewEndPlotStatus plotStatus = PlotDWG(customResultName, ps);
+                                if (plotStatus == PreviewEndPlotStatus.Normal)
                                 {
                                     if (m_PoltType == PlotType.eToPdf)
                                     {
@@ -546,7 +548,7 @@ namespace MelleRia.Cad.PlugIn
                                 }
 
                                 //文件上传 结果图信息；
-                                if (GlobalData.CurUserDTO != null)
+                                if (GlobalData.CurUserDTO != null && plotStatus == PreviewEndPlotStatus.Normal)
                                 {
                                     // As in the single-frame form, frames without a code or name
                                     // are plotted but not recorded on the server.
