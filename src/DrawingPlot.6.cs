@@ -127,6 +127,7 @@ namespace MelleRia.Cad.PlugIn
                     m_CurCoordinateSystemAngle = wcsX.GetAngleTo(userX);
 
                     Dictionary<string, string> dic = GlobalData.PDFNamePart;
+                    HashSet<string> usedPdfPaths = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                     using (Transaction BlkTran = curDoc.Database.TransactionManager.StartTransaction())
                     {
 
@@ -185,6 +186,12 @@ namespace MelleRia.Cad.PlugIn
                             if (result != null)
                             {
                                 strPDF = strTargetFolder + result.Code + "_" + m_FrameSize + ".pdf";
+                                // A second frame of the same size in this drawing gets its handle
+                                // added to the name so each frame keeps its own file.
+                                if (!usedPdfPaths.Add(strPDF))
+                                {
+                                    strPDF = strTargetFolder + result.Code + "_" + m_FrameSize + "_" + hdl.ToString() + ".pdf";
+                                }
                             }
 
 
