@@ -153,6 +153,9 @@ namespace MelleRia.Cad.PlugIn
                 string outDir = Path.GetDirectoryName(DocActve.Name) + "\\";
                 // 获取所有布局名称及布局的图框
                 Dictionary<string, List<Handle>> layouFrameHandles = GetAllLayoutFrameHandles(DocActve);
+                // The list of added object ids is created once per call and kept across layouts, so
+                // the objects added in every layout processed are erased at the end.
+                m_PlotAddObjIds = new List<ObjectId>();
                 foreach (var item in layouFrameHandles)
                 {
                     // 切换布局界面
@@ -226,6 +229,7 @@ namespace MelleRia.Cad.PlugIn
                                     foreach (var textAtt in newTextAtts)
                                     {
                                         CADBase.AddToCurrentSpace(textAtt);
+                                        m_PlotAddObjIds.Add(textAtt.ObjectId);
                                     }
                                 }
                                 //添加签名角色
@@ -262,6 +266,7 @@ namespace MelleRia.Cad.PlugIn
                                     foreach (var textAtt in newTextAtts)
                                     {
                                         CADBase.AddToCurrentSpace(textAtt);
+                                        m_PlotAddObjIds.Add(textAtt.ObjectId);
                                     }
                                 }
 
@@ -291,10 +296,6 @@ namespace MelleRia.Cad.PlugIn
                         // coordinate system.
                         Vector3d v2 = CppImport.TranslateCoordinates(Vector3d.XAxis, CppImport.CoordinateSystem.WCS, CppImport.CoordinateSystem.UCS);
                         m_CurCoordinateSystemAngle = v1.GetAngleTo(v2);
-                        // The list of added object ids is recreated per layout, so after the outer
-                        // loop it holds only the objects added in the last layout processed; only
-                        // those are erased at the end.
-                        m_PlotAddObjIds = new List<ObjectId>();
                         using (ZTransaction acTrans = DocActve.Database.TransactionManager.StartTransaction())
                         {
                             //遍历布局中的图框
@@ -446,8 +447,8 @@ namespace MelleRia.Cad.PlugIn
                                     {
                                         // The first QR record whose code contains this frame's
                                         // result code supplies the result id; an empty result code
-                                        // matches any record.
-                                        if (qrCodeInfo.Code.Contains(spiltResDTO.Code))
+                                        // matches no record.
+                                        if (!string.IsNullOrEmpty(spiltResDTO.Code) && qrCodeInfo.Code.Contains(spiltResDTO.Code))
                                         {
                                             spiltResDTO.ID = qrCodeInfo.ChildResultId;
                                             break;
