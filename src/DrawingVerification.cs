@@ -83,9 +83,9 @@ namespace MelleRia.Cad.PlugIn
                     }
                    
                     VerificationAttContent(db);
-                    // Disposes whichever database was used on this branch, including one taken
-                    // from a document opened just above.
-                    if (db != null)
+                    // Disposes the side database read on this branch; a database taken from a
+                    // document opened just above belongs to that document and is left alone.
+                    if (readFile && db != null)
                     {
                         db.Dispose();
                         db = null;
