@@ -232,7 +232,7 @@ namespace MelleRia.Cad.PlugIn
                         {
                             // Each selected block is cloned before Explode, so its parts can be
                             // intersected without altering the drawing.
-                            BlockReference tmpBlkRef = id.GetObject(OpenMode.ForWrite) as BlockReference;
+                            BlockReference tmpBlkRef = id.GetObject(OpenMode.ForRead) as BlockReference;
                             if (tmpBlkRef == null)
                             {
                                 continue;
@@ -431,7 +431,7 @@ namespace MelleRia.Cad.PlugIn
                                     // The gap is the lowest point at or above the midpoint minus
                                     // the highest point below it, divided by the text's
                                     // height-side length.
-                                    double ratio = downE.MinPoint.Y - upE.MaxPoint.Y;
+                                    double ratio = upE.MinPoint.Y - downE.MaxPoint.Y;
                                     forZoomTagLst.Add(ar.Tag, ratio / maxLen);
                                 }
                             }
