@@ -35,9 +35,15 @@ namespace MelleRia.Cad.PlugIn
             // one upload.
             if (CADReactor.m_SaveComplete)
             {
-                // Elapsed fires on a thread-pool thread while the code below touches forms and
-                // tree nodes, so the cross-thread check is turned off only for this block and
-                // restored in finally.
+                // Elapsed fires on a thread-pool thread, so this block is passed to the UI thread
+                // that owns the forms and tree nodes; the cross-thread check is turned off only
+                // for this block and restored in finally.
+                TreeView tree = PrjExploreHelper.m_prjExplorer?.PrjDesignTree;
+                if (tree != null && tree.InvokeRequired)
+                {
+                    tree.BeginInvoke((MethodInvoker)(() => TimeoutUploadFile(source, e)));
+                    return;
+                }
                 Control.CheckForIllegalCrossThreadCalls = false;
                 CADReactor.m_SaveComplete = false;
 
@@ -114,13 +120,16 @@ namespace MelleRia.Cad.PlugIn
 
                     stateProgressBar.ShowProcess(BarState.上传, 80, curDrawinginfo.Name + ".dwg");
 
-                    // The xref list built above is never sent on this timer path; only the file is
-                    // uploaded.
+                    // The xref list built above is attached once the file upload succeeds.
                     DrawingInfoDTO drawingDTO = ServerProjectData.UploadDrawingInfoToUri(curDrawinginfo.ID, localPath);
                     if (drawingDTO == null)
                     {
                         MessageBox.Show("上传失败！", "信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
                         throw new Exception();
+                    }
+                    if (xrefList.Count != 0)
+                    {
+                        drawingDTO.XRefs = ServerProjectData.AppendXrefs(drawingDTO.ID, xrefList);
                     }
                     // The server DTO does not come back with the local path, so it is copied over
                     // before caching; the cache is looked up by path.
@@ -568,9 +577,15 @@ namespace MelleRia.Cad.PlugIn
             }
         }
 
+        [ThreadStatic]
+        private static HashSet<string> s_xrefVisited;
+
         //双击打开带引用关系 从服务器获取
         public static void DownloadDrawingWithXref(ref DrawingInfoDTO curDTO, ListViewItem currentItem, bool isMain = false)
         {
+            bool ownsVisited = s_xrefVisited == null;
+            if (ownsVisited)
+                s_xrefVisited = new HashSet<string>();
             try
             {
                 if (curDTO == null || !curDTO.IsComplete)
@@ -639,6 +654,7 @@ namespace MelleRia.Cad.PlugIn
                     }
 
                 }
+                s_xrefVisited.Add(Convert.ToString(curDTO.ID));
                 if (curDTO.XRefs.Count == 0)
                     return;
                 foreach (XrefDrawingDTO Xref in curDTO.XRefs)
@@ -677,14 +693,21 @@ namespace MelleRia.Cad.PlugIn
                         }
                     }
 
-                    // Recursion follows references of references with no visited set, so a
-                    // reference cycle between drawings keeps recursing until the stack overflows.
+                    // Recursion follows references of references; drawings already visited in
+                    // this download are skipped, so a reference cycle ends.
+                    if (!s_xrefVisited.Add(Convert.ToString(dwgdto.ID)))
+                        continue;
                     FunctionLogic.DownloadDrawingWithXref(ref dwgdto, subItem);
                 }
             }
             catch (Exception ex)
             {
                 MessageBox.Show("图纸\"" + curDTO.Name + ".dwg\"下载时发生异常！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            }
+            finally
+            {
+                if (ownsVisited)
+                    s_xrefVisited = null;
             }
         }
         //下载指定版本图纸
