@@ -53,10 +53,6 @@ namespace MelleRia.Cad.PlugIn
                     if (!IsPathInFolder((currentNode.Tag as ProjectFolderDTO).StrDirPath, highestVersionDTO.FilePath))
                         throw new Exception();
 
-                    //清除旧缓存，添加到缓存
-                    CacheTool.DrawingDelete(itemDrawingDTO.ID);
-                    CacheTool.DrawingAdd(highestVersionDTO);
-
                     string strDrawingFilePath = FunctionTools.GetSellaNixLocalPath(highestVersionDTO.FilePath);
                     // The open-and-unsaved check runs only for MAIN items. Other branches go
                     // straight to ForceDownloadDrawing, which closes an open copy without asking.
@@ -73,6 +69,10 @@ namespace MelleRia.Cad.PlugIn
                     }
                     if (!ForceDownloadDrawing(highestVersionDTO))
                         throw new Exception();
+
+                    //清除旧缓存，添加到缓存
+                    CacheTool.DrawingDelete(itemDrawingDTO.ID);
+                    CacheTool.DrawingAdd(highestVersionDTO);
                 }
                 // The list is refreshed only after every checked item is processed, so the updated
                 // versions show at once.
@@ -343,7 +343,7 @@ namespace MelleRia.Cad.PlugIn
                     }
                     // An existing drawing or reference folder is deleted without asking. A failed
                     // delete only shows a message, and the download still goes ahead.
-                    if (!CheckOrDeleteDestDrawingAndXrefsFolder(strDrawingPath, strDrawingName, false))
+                    if (CheckOrDeleteDestDrawingAndXrefsFolder(strDrawingPath, strDrawingName, false))
                     {
                         CheckOrDeleteDestDrawingAndXrefsFolder(strDrawingPath, strDrawingName, true);
                     }
@@ -453,7 +453,7 @@ namespace MelleRia.Cad.PlugIn
                     }
                     // The existing drawing or reference folder is removed without asking before
                     // the download.
-                    if (!CheckOrDeleteDestDrawingAndXrefsFolder(strDrawingPath, strDrawingName, false))
+                    if (CheckOrDeleteDestDrawingAndXrefsFolder(strDrawingPath, strDrawingName, false))
                     {
                         CheckOrDeleteDestDrawingAndXrefsFolder(strDrawingPath, strDrawingName, true);
                     }
@@ -523,9 +523,10 @@ namespace MelleRia.Cad.PlugIn
                     throw new Exception();
                 stateBar.ShowProcess(50, curDTO.Code + "_" + curDTO.Version + "." + curDTO.Suffix);
 
-                // The main download result is not checked. Only the reference zip download below
-                // turns a false result into failure.
-                ServerProjectData.DownloadFile(curDTO.MainFileID, strDrawingPath);
+                // A false result from the main download or the reference zip download below
+                // turns into failure.
+                if (!ServerProjectData.DownloadFile(curDTO.MainFileID, strDrawingPath))
+                    throw new Exception();
                 if (!string.IsNullOrEmpty(curDTO.XrefsFileID))
                 {
                     stateBar.ShowProcess(60, curDTO.Code + "_" + curDTO.Version + ".dwg 的引用图纸");
