@@ -60,7 +60,7 @@ namespace MelleRia.Cad.PlugIn
                     // and any other type goes to the program Windows associates with it.
                     if (resultDTO.Suffix.ToUpper() == "DWG")
                     {
-                        Document doc = CADBase.IsDwgOpen(localFile);
+                        Document doc = IsViewVersion ? null : CADBase.IsDwgOpen(localFile);
                         if(doc != null)
                         {
                             if(IsDelLacal)
@@ -122,7 +122,7 @@ namespace MelleRia.Cad.PlugIn
                             }
                             else //直接打开
                             {
-                                if (!File.Exists(localFile))
+                                if (IsViewVersion || !File.Exists(localFile))
                                 {
                                     ResultDrawingDTO drawingInfo = currentItem.Tag as ResultDrawingDTO;
                                     string locatePath = localFile.Substring(0, localFile.LastIndexOf("\\"));
