@@ -119,8 +119,10 @@ namespace MelleRia.Cad.PlugIn
                         return false;
                     return true;
                 }
-                // Only leaf folders are queried, so drawings stored directly in a folder that has
-                // subfolders are not counted.
+                // Drawings stored directly in a folder that has subfolders are counted too.
+                List<DrawingInfoDTO> ownDrawings = CacheTool.DrawingGetByFolderID(cdf.ID, BranchTypes.Work);
+                if (ownDrawings != null && ownDrawings.Count != 0)
+                    return true;
                 for (TreeNode node = currentNode.FirstNode; node != null; node = node.NextNode)
                 {
                     if (CheckDwgInFolderNode(node))
