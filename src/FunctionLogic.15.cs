@@ -39,7 +39,7 @@ namespace MelleRia.Cad.PlugIn
             Point3d tmpMaxPt = new Point3d(maxPt.X + selTol, maxPt.Y + selTol, maxPt.Z);
             Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;//交互启动选择
             PromptSelectionResult psr = ed.SelectCrossingWindow(tmpMinPt, tmpMaxPt);//框选拆分区域内所有对象
-            if (psr.Value.Count == 0)
+            if (psr.Status != PromptStatus.OK || psr.Value.Count == 0)
             {
                 return false;//没有选中图元
             }
@@ -89,9 +89,9 @@ namespace MelleRia.Cad.PlugIn
                         // which is why it is added above.
                         resbuf.Add(new TypedValue(1001, "GW_Spilt"));
                         resbuf.Add(new TypedValue(1000, "GW_Spilt_Mark"));
-                        // Any existing XData is kept and the marker is appended to it, so earlier
-                        // app data on the entity survives.
-                        if (ent.XData != null) { ent.XData.Add(resbuf); } else { ent.XData = resbuf; }//有扩展数据添加字段，无则创建
+                        // Setting XData replaces only the GW_Spilt group, so earlier app data on
+                        // the entity survives.
+                        ent.XData = resbuf;//有扩展数据添加字段，无则创建
                     }
                     catch (Exception)
                     { 
@@ -353,6 +353,10 @@ namespace MelleRia.Cad.PlugIn
                             continue;
                         }
                         MelleRia.Common.Base.DTO.AuditMarkEntDTO entDTO = MelleRia.Cad.DataInteraction.DTOInfoMethod.GetAuditMarkEntDTOJsonObject(item.EntityInfoJosn);
+                        if (entDTO == null)
+                        {
+                            continue;
+                        }
                         
                         // The type strings are matched exactly. A type that matches none of the
                         // three branches is skipped without an error.
@@ -590,20 +594,23 @@ namespace MelleRia.Cad.PlugIn
                 }
 
                 //添加文字样式到库
+                ObjectIdCollection styleIds = new ObjectIdCollection();
                 using (Transaction trans = doc.Database.TransactionManager.StartTransaction())
                 {
                     //添加文字样式|图纸中样式绑定库中，不然会出现字样丢失
                     TextStyleTable textStyletable = trans.GetObject(doc.Database.TextStyleTableId, OpenMode.ForRead) as TextStyleTable;
-                    // The GW_HXPZ text style is added to the clone set so the copied text keeps
-                    // its style. If the style does not exist, the lookup throws and the exception
-                    // is rethrown below.
+                    // The GW_HXPZ text style is cloned into the text style table so the copied
+                    // text keeps its style. If the style does not exist, the lookup throws and the
+                    // exception is rethrown below.
                     TextStyleTableRecord jsgr = trans.GetObject(textStyletable["GW_HXPZ"], OpenMode.ForRead) as TextStyleTableRecord;
-                    objectIds.Add(jsgr.Id);
+                    styleIds.Add(jsgr.Id);
                 }
                 Database db = new Database();
                 //根据图层名称进行筛选
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
+                    IdMapping styleMapping = new IdMapping();
+                    doc.Database.WblockCloneObjects(styleIds, db.TextStyleTableId, styleMapping, DuplicateRecordCloning.Ignore, false);
                     IdMapping mapping = new IdMapping();
                     // DuplicateRecordCloning.Ignore keeps any table record that the new database
                     // already has under the same name.
