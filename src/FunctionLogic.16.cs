@@ -403,9 +403,9 @@ namespace MelleRia.Cad.PlugIn
                         string userName = layerTableRecord.Name.Split(new char[1] { '_' })[0];
                         if (nodeText.IndexOf(userName) != -1)
                         {
-                            // IsOff receives isShow directly, so passing true turns the matching
-                            // layers off and passing false turns them on.
-                            layerTableRecord.IsOff = isShow;
+                            // IsOff receives the inverse of isShow, so passing true turns the matching
+                            // layers on and passing false turns them off.
+                            layerTableRecord.IsOff = !isShow;
                         }
                        
                     }
