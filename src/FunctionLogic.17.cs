@@ -163,8 +163,8 @@ namespace MelleRia.Cad.PlugIn
 
 
                     }
-                    // A sheet set is queued only after it has plotted without error, so a failure
-                    // leaves earlier files queued.
+                    // A sheet set is queued only after it has plotted without error, and a failure
+                    // clears the queue in the catch below.
                     SubmitDrawingInfo.m_SpiltPoltFileInfos.Add(spiltInfo);
                     StateProgressBar_Show.Show();
                 }
@@ -174,7 +174,7 @@ namespace MelleRia.Cad.PlugIn
             {
                 StateProgressBar_Show.ShowProcess(100, "已中断", null);
                 Application.ShowAlertDialog("打印异常：" + ex.Message);
-                SubmitDrawingInfo.m_PoltFileInfos.Clear();
+                SubmitDrawingInfo.m_SpiltPoltFileInfos.Clear();
                 return;
             }
         }
