@@ -466,7 +466,9 @@ namespace MelleRia.Cad.PlugIn
                         if (GlobalData.IsStamp.CompareTo("是") == 0)
                         {
                             // 图章签字
-                            var productStamps = productStamp[resultDTO.ID];
+                            List<StampInfo> productStamps;
+                            if (!productStamp.TryGetValue(resultDTO.ID, out productStamps))
+                                productStamps = new List<StampInfo>();
                             foreach (var stamp in productStamps)
                             {
                                 if (stamp.Name == signDTO.AuditRoles[i])
