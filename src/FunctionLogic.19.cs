@@ -137,7 +137,7 @@ namespace MelleRia.Cad.PlugIn
                     {
                         resultDTO.IsNew = true;
                         string strTempPath = resultDTO.FilePath;
-                        strTempPath = System.IO.Path.GetPathRoot(strTempPath) + "Copy_" + System.IO.Path.GetFileName(strTempPath);
+                        strTempPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(strTempPath), "Copy_" + System.IO.Path.GetFileName(strTempPath));
                         File.Copy(resultDTO.FilePath, strTempPath, true);
                         list_TempPath.Add(strTempPath);
                         _StateProgressBar.ShowProcess(Convert.ToInt32(PerPer * i++), resultDTO.Name + "." + resultDTO.Suffix);
@@ -171,7 +171,7 @@ namespace MelleRia.Cad.PlugIn
                         resultDTO.IsNew = true;
 
                         string strTempPath = resultDTO.FilePath;
-                        strTempPath = strTempPath.Replace(".dwg", "_Copy.dwg");
+                        strTempPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(strTempPath), System.IO.Path.GetFileNameWithoutExtension(strTempPath) + "_Copy" + System.IO.Path.GetExtension(strTempPath));
 
                         DealWithXref(resultDTO);
                         list_TempPath.Add(strTempPath);
@@ -230,7 +230,7 @@ namespace MelleRia.Cad.PlugIn
                     string url = SvrFile.IniReadValue("ServerInfo", "FetchListUrl");
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        url = url + "&CoopPlanID=" + t_ProjectMajor.CoopPlanID + "&MajorValue=" + Code + "&BatchID=" + BatchID + "&WBSID=" + Spec + "&ProjectInfoID=" + PrjID + "&SystemName=" + HttpUtility.UrlEncode(Account) + "&IsDomain=False" + "&PWD=" + pwd + "&T=" + DateTime.Now.ToString();
+                        url = url + "&CoopPlanID=" + t_ProjectMajor.CoopPlanID + "&MajorValue=" + Code + "&BatchID=" + BatchID + "&WBSID=" + Spec + "&ProjectInfoID=" + PrjID + "&SystemName=" + HttpUtility.UrlEncode(Account) + "&IsDomain=False" + "&PWD=" + HttpUtility.UrlEncode(pwd) + "&T=" + DateTime.Now.ToString();
                     }
                     else
                     {
@@ -275,7 +275,7 @@ namespace MelleRia.Cad.PlugIn
             try
             {
                 strNewPath = resultDTO.FilePath;
-                strNewPath = strNewPath.Replace(".dwg", "_Copy.dwg");
+                strNewPath = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(strNewPath), System.IO.Path.GetFileNameWithoutExtension(strNewPath) + "_Copy" + System.IO.Path.GetExtension(strNewPath));
                 File.Copy(resultDTO.FilePath, strNewPath, true);
                 if (CADBase.IsHasXref(strNewPath))
                 {
