@@ -179,7 +179,7 @@ namespace MelleRia.Cad.PlugIn
                     i = 1;
                     foreach (String strFileName in mIMPColection)
                     {
-                        string curName = strFileName.Replace(".dwg", "");
+                        string curName = Path.GetFileNameWithoutExtension(strFileName);
                         progrees.ShowProcess(percentTmp * i + 50, strFileName, null);
                         i++;
 
@@ -720,6 +720,7 @@ namespace MelleRia.Cad.PlugIn
                                  }
                              }
                              curDwgDTO.Name = strNewDwgName;
+                             curDwgDTO.FilePath = localPath;
                          }
                          //更改编号
                          string strCode = FunctionTools.ReplaceSpecialCharacters(form.strNewDwgCode);
