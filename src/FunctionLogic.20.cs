@@ -528,6 +528,7 @@ namespace MelleRia.Cad.PlugIn
                 string newFrameName = frameType + "_" + dir + "_" + size + "_" + dlg.tb_FrameName.Text + ".dwg";
                 string newFramePath = GlobalData.g_strDesignRootPath + "\\" + newFrameName;
                 ObjectIdCollection objIds = new ObjectIdCollection();
+                ObjectIdCollection styleIds = new ObjectIdCollection();
                 using (Transaction mTrans = curDoc.Database.TransactionManager.StartTransaction()) {
                     BlockTable bt = mTrans.GetObject(curDoc.Database.BlockTableId, OpenMode.ForRead) as BlockTable;
                     // bt[blockName] is the attribute block's definition, not model space, despite
@@ -539,7 +540,7 @@ namespace MelleRia.Cad.PlugIn
                         // The used text styles are cloned along with the definition so the new
                         // file has them.
                         var textStyle = mTrans.GetObject(textStyles[item], OpenMode.ForRead) as TextStyleTableRecord;
-                        objIds.Add(textStyle.Id);
+                        styleIds.Add(textStyle.Id);
                     }
                 }
                 // An earlier template with the same name is replaced.
@@ -548,11 +549,16 @@ namespace MelleRia.Cad.PlugIn
                 }
                 using (Database db = new Database()) {
                     using (Transaction trans = db.TransactionManager.StartTransaction()) {
+                        // The styles and the definition have different owners, so each is cloned
+                        // into its own table.
+                        if (styleIds.Count > 0) {
+                            curDoc.Database.WblockCloneObjects(styleIds, db.TextStyleTableId, new IdMapping(), DuplicateRecordCloning.Ignore, false);
+                        }
                         IdMapping idMap = new IdMapping();
                         // Cloning into a fresh database; Ignore keeps any record the target
                         // already has under the same name instead of replacing it.
                         curDoc.Database.WblockCloneObjects(objIds,
-                            db.CurrentSpaceId,
+                            db.BlockTableId,
                             idMap,
                             DuplicateRecordCloning.Ignore,
                             false);
