@@ -89,9 +89,8 @@ namespace MelleRia.Cad.PlugIn
                                 if (attDEF == null) continue;
                                 if (attDEF.Tag == attREF.Tag) break;
                             }
-                            // Only a block definition with no attribute definitions at all skips
-                            // the reference here.
-                            if (attDEF == null) continue;
+                            // A reference whose tag has no matching definition is skipped here.
+                            if (attDEF == null || attDEF.Tag != attREF.Tag) continue;
                             attREF.UpgradeOpen();
                             attREF.HorizontalMode = attDEF.HorizontalMode;
                             attREF.VerticalMode = attDEF.VerticalMode;
@@ -276,7 +275,7 @@ namespace MelleRia.Cad.PlugIn
                     throw new Exception("未找到原图在设计区所在专业！");
                 }
 
-                TreeNode projNode = GetNodeByFolderDTOId(PrjExploreHelper.m_prjExplorer.PrjDesignTree.TopNode, majorId);
+                TreeNode projNode = GetNodeByFolderDTOId(PrjExploreHelper.m_prjExplorer.PrjDesignTree.Nodes[0], majorId);
                 // branchNode is used without a null check; if the tree lacks the node, ExpandAll
                 // throws and the catch reports it.
                 TreeNode branchNode = GetNodeByFolderDTOId(projNode, branchId);
