@@ -184,7 +184,14 @@ namespace MelleRia.Cad.PlugIn
                         if (pRR.ExtensionDictionary == ObjectId.Null)
                             pRR.CreateExtensionDictionary();
                         DBDictionary dic = tran.GetObject(pRR.ExtensionDictionary, OpenMode.ForWrite, false) as DBDictionary;
-                        dic.SetAt("UsedDrawingInfoDTO", pTable);
+                        if (!bRes)
+                            dic.SetAt("UsedDrawingInfoDTO", pTable);
+                        else
+                        {
+                            var pCopy = (ZwSoft.ZwCAD.DatabaseServices.DataTable)pTable.Clone();
+                            dic.SetAt("UsedDrawingInfoDTO", pCopy);
+                            tran.AddNewlyCreatedDBObject(pCopy, true);
+                        }
                         bRes = true;
                     }
                 }
@@ -270,7 +277,7 @@ namespace MelleRia.Cad.PlugIn
                                     continue;
                                 for (var i = 0; i < drawingDTOs.Length; ++i)
                                 {
-                                    if (drawingDTOs[i].Equals(dtNew.GetCellAt(0, 1).Value.ToString()))
+                                    if (drawingDTOs[i].ID.Equals(dtNew.GetCellAt(0, 1).Value.ToString()))
                                     {
                                         var cellXrefId = new DataCell();
                                         var cellXrefBranch = new DataCell();
@@ -285,16 +292,23 @@ namespace MelleRia.Cad.PlugIn
                                         cellXrefPath.SetString(drawingDTOs[i].FilePath);
                                         cellXrefMajorId.SetString(drawingDTOs[i].MajorID);
                                         cellXrefMajor.SetString(drawingDTOs[i].Major);
+                                        dtNew.SetCellAt(0, 1, cellXrefId);
+                                        dtNew.SetCellAt(0, 2, cellXrefBranch);
+                                        dtNew.SetCellAt(0, 3, cellXrefVersion);
+                                        dtNew.SetCellAt(0, 4, cellXrefPath);
+                                        dtNew.SetCellAt(0, 5, cellXrefMajorId);
+                                        dtNew.SetCellAt(0, 6, cellXrefMajor);
                                     }
                                 }
                             }
                         }
                     }
+                    transOld.Commit();
                 }
-                // The transaction is never committed, so changes made above are rolled back when
-                // it is disposed.
+                // The side database is saved back to its file before it is disposed.
                 if (curApp == null && dbOld != null)
                 {
+                    dbOld.SaveAs(filePath, true, DwgVersion.AC1021, dbOld.SecurityParameters);
                     dbOld.Dispose();
                 }
             }
