@@ -132,7 +132,7 @@ namespace MelleRia.Cad.PlugIn
                     }
                     catch (Exception ex)
                     {
-                        continue;
+                        throw new Exception((li.Tag as DrawingInfoDTO).Name + ".dwg处理失败！" + ex.Message);
                     }
 
                     listFileInfos.Add(info);
@@ -269,7 +269,7 @@ namespace MelleRia.Cad.PlugIn
                     }
                     catch (Exception ex)
                     {
-                        continue;
+                        throw new Exception((li.Tag as DrawingInfoDTO).Name + ".dwg处理失败！" + ex.Message);
                     }
 
                     listFileInfos.Add(info);
