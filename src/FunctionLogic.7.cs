@@ -312,9 +312,9 @@ Stack<string> stackDrawings, ref string strReport)
                                         blk.PathName = ".\\" + xrefFileName;
                                     else
                                     {
-                                        // Add throws if two referenced drawings share a file name,
-                                        // which aborts the whole call.
-                                        dicXrefs.Add(xrefFileName, "User");
+                                        // A file name that is already recorded is not added again.
+                                        if (!dicXrefs.ContainsKey(xrefFileName))
+                                            dicXrefs.Add(xrefFileName, "User");
                                         blk.PathName = strCurResultDwgXrefListFoldeName + xrefFileName;
                                     }
 
@@ -606,6 +606,7 @@ Stack<string> stackDrawings, ref string strReport)
                                         if (submitMajor == null)
                                         {
                                             MessageBox.Show("提资专业\"" + item.Value.Major + "\"找不到！\r\n请确认引用参照是否正确！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                            continue;
                                         }
                                         RefreshDrawingsAndFolders(submitMajor, MelleRia.Common.Base.DTO.BranchTypes.Submittal, false);
                                         curDrawingDTO = MelleRia.Common.Base.Tools.CacheTool.DrawingGetByFilePath(item.Key);
