@@ -388,12 +388,13 @@ namespace MelleRia.Cad.PlugIn
                         tmpSDi._MainDrawingPath = resultDwgPath;
                         // The original is submitted under its Code as the file name. The copy
                         // below duplicates "<Name>.dwg" to "<Code>.dwg", and that copy is the file
-                        // uploaded. If Name equals Code, the copy is onto the same file.
+                        // uploaded. If Name equals Code, the file is already in place and is not copied.
                         tmpSDi._SplitDrawingFileName = controlInfo.Code;
                         tmpSDi._ToA1 = reMainedDrawings[controlInfo.ID];
                         lisNFMInfoA.Add( tmpSDi );
                         try
                         {
+                            if ( !string.Equals( tmpSDi._MainDrawingName, tmpSDi._SplitDrawingFileName, StringComparison.OrdinalIgnoreCase ) )
                             File.Copy( localResultPath + "\\" +
                                        tmpSDi._MainDrawingName + ".dwg",
                                        localResultPath + "\\" +
