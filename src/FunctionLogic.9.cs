@@ -46,6 +46,8 @@ namespace MelleRia.Cad.PlugIn
                 }
                 catch (Exception)
                 {
+                    if (m_DataBase != null)
+                        m_DataBase.Dispose();
                     bFalg = false;
                 }
 
@@ -87,6 +89,8 @@ namespace MelleRia.Cad.PlugIn
                     dA1Count += CADBase.GetA1Count(pszXZCPCStandard);
                 }
             }
+            if (doc == null)
+                m_DataBase.Dispose();
             return dA1Count;
         }
 
@@ -171,11 +175,11 @@ namespace MelleRia.Cad.PlugIn
                                             modifiInfo.Number = pAtt.TextString;
                                         }
 
-                                        // Contains matching means "图纸名称一" and "图纸名称二" also match
-                                        // "图纸名称". The ContainsKey guard keeps only the first tag
+                                        // "图纸名称一" and "图纸名称二" are kept out of the "图纸名称"
+                                        // key. The ContainsKey guard keeps only the first tag
                                         // seen under each key, so attribute order decides which
                                         // text is kept.
-                                        if (pAtt.Tag.Contains("图纸名称") && !dictionary.ContainsKey("图纸名称"))
+                                        if (pAtt.Tag.Contains("图纸名称") && !pAtt.Tag.Contains("图纸名称一") && !pAtt.Tag.Contains("图纸名称二") && !dictionary.ContainsKey("图纸名称"))
                                             dictionary.Add("图纸名称", pAtt.TextString);
                                         if (pAtt.Tag.Contains("图纸名称一") && !dictionary.ContainsKey("图纸名称一"))
                                             dictionary.Add("图纸名称一", pAtt.TextString);
@@ -187,12 +191,13 @@ namespace MelleRia.Cad.PlugIn
                                             dictionary.Add("段号", pAtt.TextString);
 
                                     }
+                                    foreach (string key in new[] { "图纸名称", "图纸名称一", "图纸名称二", "级别", "段号" })
+                                        if (!dictionary.ContainsKey(key))
+                                            dictionary.Add(key, string.Empty);
                                     if (!string.IsNullOrEmpty(modifiInfo.Number))
                                     {
-                                        // The dictionary indexer throws KeyNotFoundException when
-                                        // a frame has a number but no "图纸名称" attribute. The same
-                                        // holds for "图纸名称一", "图纸名称二", "级别" and "段号" once the name
-                                        // is empty.
+                                        // Missing attributes are stored as empty strings above,
+                                        // so the dictionary indexer finds every key.
                                         if (string.IsNullOrEmpty(dictionary["图纸名称"]))
                                         {
                                             modifiInfo.MapName += dictionary["图纸名称一"];
@@ -263,6 +268,7 @@ namespace MelleRia.Cad.PlugIn
             }
             string preDeleteMessage = string.Empty;
             string strMessage = string.Empty;
+            List<ResultDrawingDTO> failedList = new List<ResultDrawingDTO>();
 
             foreach (var DTO in resultDrawingList)
             {
@@ -276,10 +282,10 @@ namespace MelleRia.Cad.PlugIn
                 else
                 {
                     strMessage += DTO.Code + "删除失败！\r\n";
+                    failedList.Add(DTO);
                 }
             }
-            // Items whose pre-delete check failed are reported but are not removed from the list,
-            // so the second pass still tries them.
+            // Items whose pre-delete check failed are reported and skipped by the second pass.
             if (!string.IsNullOrEmpty(strMessage))
             {
                 MessageBox.Show(strMessage, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
@@ -294,6 +300,8 @@ namespace MelleRia.Cad.PlugIn
             string nocomMessage = string.Empty;
             foreach (var DTO in resultDrawingList)
             {
+                if (failedList.Contains(DTO))
+                    continue;
                 string endDeleteMessage = string.Empty;
                 // The local file is removed only after the server reports a successful delete. An
                 // open copy is saved and closed first so File.Delete can access it.
