@@ -394,8 +394,7 @@ namespace MelleRia.Cad.PlugIn
 
                     string newfullpath = FunctionTools.GetCoDesginLocalPath(nodeFolder.StrDirPath + "\\" + file.Name);
                     // The copy and font check run only when CheckOpenWithNoSave returns true.
-                    // Otherwise newfullpath may not exist locally, yet it is still used below for
-                    // the xref path rewrite and the upload.
+                    // Otherwise the drawing is skipped.
                     if (CheckOpenWithNoSave(file.FullName, true))
                     {
                         System.IO.File.Copy(file.FullName, newfullpath, true);
@@ -417,6 +416,10 @@ namespace MelleRia.Cad.PlugIn
                         }
                         #endregion
                     }
+                    else
+                    {
+                        continue;
+                    }
 
                     //加载所有外部参照路径
                     List<string> p = new List<string>();
@@ -434,7 +437,7 @@ namespace MelleRia.Cad.PlugIn
                             MessageBox.Show("外部参照图纸\"" + fileName + ".dwg\"存在[_数字.dwg]非法格式，\r\n无法导入，导入已撤销！", "信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             throw new Exception();
                         }
-                        if (CacheTool.DrawingGetByDrawingName(nodeFolder.ID, fileName) != null)
+                        if (CacheTool.DrawingGetByDrawingName(nodeFolder.ID, System.IO.Path.GetFileNameWithoutExtension(fileName)) != null)
                         {
                             MessageBox.Show("外部参照图纸\"" + fileName + ".dwg\"服务器已存在，\r\n无法导入，导入已撤销！", "信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             throw new Exception();
@@ -465,7 +468,8 @@ namespace MelleRia.Cad.PlugIn
                     // registered on the server before the drawings that use them. Their
                     // DrawingInfo can then be found by file path when the xref relations are
                     // built.
-                    drawnames.Add(file.Name);
+                    if (drawnames.Find(x => x == file.Name) == null)
+                        drawnames.Add(file.Name);
 
                 }
 
@@ -495,7 +499,7 @@ namespace MelleRia.Cad.PlugIn
                             }
                         }
                     }
-                    string drawname = filename.Replace(".dwg", "");
+                    string drawname = System.IO.Path.GetFileNameWithoutExtension(filename);
                     barform.ShowProcess(perProgressValue * step + 50, filename);
                     step++;
                     //写入UTF服务器
