@@ -88,9 +88,8 @@ namespace MelleRia.Cad.PlugIn
                 // fractions.
                 using (Transaction tran = original.TransactionManager.StartTransaction())
                 {
-                    // CurrentSpaceId of a side database read from file is whatever space was
-                    // current when the file was saved.
-                    BlockTableRecord bltr = tran.GetObject(original.CurrentSpaceId, OpenMode.ForRead) as BlockTableRecord;
+                    // Model space is read, whatever space was current when the file was saved.
+                    BlockTableRecord bltr = tran.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(original), OpenMode.ForRead) as BlockTableRecord;
                     foreach (var entId in bltr)
                     {
                         entCount++;
@@ -100,7 +99,7 @@ namespace MelleRia.Cad.PlugIn
                 ObjectIdCollection idColl = new ObjectIdCollection();
                 using (Transaction tran = original.TransactionManager.StartTransaction())
                 {
-                    BlockTableRecord bltr = tran.GetObject(original.CurrentSpaceId, OpenMode.ForRead) as BlockTableRecord;
+                    BlockTableRecord bltr = tran.GetObject(SymbolUtilityServices.GetBlockModelSpaceId(original), OpenMode.ForRead) as BlockTableRecord;
                     foreach (var entId in bltr)
                     {
 

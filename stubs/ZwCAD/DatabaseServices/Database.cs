@@ -37,6 +37,11 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
     }
 
+    public static class SymbolUtilityServices
+    {
+        public static ObjectId GetBlockModelSpaceId(Database db) => db.ModelSpaceId;
+    }
+
     public class Database : IDisposable
     {
         private readonly Dictionary<long, DBObject> m_objects = new Dictionary<long, DBObject>();
