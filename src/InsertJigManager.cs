@@ -105,7 +105,7 @@ namespace MelleRia.Cad.PlugIn
                         }
                         else if (promptResult.Status == PromptStatus.Cancel)
                         {
-                            bEnd = false;
+                            bEnd = true;
                             bRun = false;
                         }
                     } while (!bEnd);
