@@ -762,6 +762,8 @@ namespace MelleRia.Cad.PlugIn
 
                 destlayerdlg.DestLayerGridView.CellMouseDoubleClick += (sender3, e3) =>
                 {
+                    if (e3.RowIndex < 0)
+                        return;
                     // A double click merges into that row at once, the same as selecting it and
                     // pressing OK.
                     strDestLayerName = destlayerdlg.DestLayerGridView.Rows[e3.RowIndex].Cells[0].Value.ToString();
