@@ -61,15 +61,21 @@ namespace MelleRia.Cad.PlugIn
         {
             try
             {
-                // The list is rebuilt from the grid rows, so afterwards it holds only the rows
-                // shown at the time of the write. A later "all" search lists just those rows.
-                m_LayerInfos.Clear();              
+                // The grid rows are written back. The matching entries of the full list are then
+                // replaced, so a later search or "all" still lists every layer with its edits.
+                List<LayerInfo> rowInfos = new List<LayerInfo>();
                 foreach (DataGridViewRow row in m_layerBatchOperationDlg.bt_dataGridView.Rows)
                 {
                     LayerInfo layerInfo = m_layerBatchOperationDlg.Row2Layer(row);
-                    m_LayerInfos.Add(layerInfo);
+                    rowInfos.Add(layerInfo);
                 }
-                ArxLayer.SetXrefLayerInfoToDwg(m_LayerInfos);
+                ArxLayer.SetXrefLayerInfoToDwg(rowInfos);
+                foreach (LayerInfo rowInfo in rowInfos)
+                {
+                    int index = m_LayerInfos.FindIndex(x => x.strLayerName == rowInfo.strLayerName);
+                    if (index >= 0)
+                        m_LayerInfos[index] = rowInfo;
+                }
                 // Set only after the write returns without throwing. A failure clears it so that
                 // no regen is sent.
                 m_IsUpdate = true;
