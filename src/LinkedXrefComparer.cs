@@ -36,11 +36,11 @@ namespace MelleRia.Cad.PlugIn
                 throw new Exception("参照对象不存在！");
 
             // Hashes by parsing the number between the first pair of parentheses in the ObjectId's
-            // text; the text must contain that pair and a value that fits an int, or this throws.
+            // text; the text must contain that pair and a value that fits a long, or this throws.
             string tmpStr=obj.Id.ToString();
             int pos1 = tmpStr.IndexOfAny(new char[2] { '(', ')' }) + 1;
             int pos2 = tmpStr.IndexOfAny(new char[2] { '(', ')' }, pos1);
-            return int.Parse(tmpStr.Substring(pos1, pos2 - pos1));
+            return long.Parse(tmpStr.Substring(pos1, pos2 - pos1)).GetHashCode();
         }
 
         #endregion
