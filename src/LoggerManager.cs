@@ -20,6 +20,7 @@ namespace MelleRia.Cad.PlugIn
         public static LoggerMessage CurLoggerMessage { get; set; }
         private static List<LoggerMessage> Messages { get; set; }
         private static Thread LoggerThread;
+        private static readonly object MessagesLock = new object();
         public static bool LoggerStart()
         {
             try
@@ -58,7 +59,8 @@ namespace MelleRia.Cad.PlugIn
                 {
                     try
                     {
-                        LoggerMessage mes = Messages[i];
+                        LoggerMessage mes;
+                        lock (MessagesLock) { mes = Messages[i]; }
                         // The date written is the time of sending, not mes.Date.
                         string code = string.Format("功能:{0},问题:{1},用户编号:{2},日期:{3}", mes.FuntionName, mes.Message, mes.UserName, DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss"));
                         if (!string.IsNullOrEmpty(mes.DrawingID))
@@ -106,7 +108,7 @@ namespace MelleRia.Cad.PlugIn
                     }
                     finally
                     {
-                        Messages.RemoveAt(i);
+                        lock (MessagesLock) { Messages.RemoveAt(i); }
                         i--;
                     }
                 }
@@ -126,7 +128,7 @@ namespace MelleRia.Cad.PlugIn
                 LoggerMessage Newlm = LoggerMessage.Clone(CurLoggerMessage);
                 if (Newlm != null)
                 {
-                    Messages.Add(Newlm);
+                    lock (MessagesLock) { Messages.Add(Newlm); }
                     // Reset so the next error starts from an empty message.
                     CurLoggerMessage = new LoggerMessage();
                 }
