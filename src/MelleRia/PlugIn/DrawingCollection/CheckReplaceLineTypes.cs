@@ -492,12 +492,12 @@ namespace MelleRia.PlugIn.DrawingCollection
                                     //默认保存到cad系统下
                                     string fullPath = fontmapFilePath + lsInf.NewShxName;
 
-                                    // File.Copy without overwrite throws when the file already
-                                    // exists in the target folder. It also throws when NewShxPath
+                                    // File.Copy overwrites a file of the same name already in the
+                                    // target folder. It throws when NewShxPath
                                     // is null, which happens for values loaded from XML that had
-                                    // no path. Either exception leaves the handler before Commit
+                                    // no path. That exception leaves the handler before Commit
                                     // and SaveAs, so nothing is saved.
-                                    System.IO.File.Copy(lsInf.NewShxPath, fullPath);
+                                    System.IO.File.Copy(lsInf.NewShxPath, fullPath, true);
 
                                     ltr.DowngradeOpen();
                                 }
@@ -658,7 +658,11 @@ namespace MelleRia.PlugIn.DrawingCollection
             }
 
             // Only called when isReplaceByXml is set; if LineStyleSet.xml was never saved,
-            // XDocument.Load throws here and the exception is not caught on the replace path.
+            // the blank object is returned.
+            if (!System.IO.File.Exists(saveXmlPath))
+            {
+                return lsInf;
+            }
             XDocument xmDoc = XDocument.Load(saveXmlPath);
             if (xmDoc == null)
             {
