@@ -46,7 +46,7 @@ namespace MelleRia.Cad.PlugIn
                 //移除旧工具栏
                 foreach (ZWCAD.ZcadToolbar item in items)
                 {
-                    if (item.Name.Equals("协同批注工具条"))
+                    if (item.Name.Equals("协同批注工具条") || item.Name.Equals("红线批注"))
                     { item.Delete(); }
                 }
 
