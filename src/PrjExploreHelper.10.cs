@@ -143,7 +143,7 @@ namespace MelleRia.Cad.PlugIn
                 string url = servFile.IniReadValue("ServerInfo", "FetchListUrl");
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url += "&Trace=True&ID=" + shareInfo.FormID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now.ToString();
+                    url += "&Trace=True&ID=" + shareInfo.FormID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now.ToString();
                 }
                 else
                 {
@@ -646,7 +646,7 @@ namespace MelleRia.Cad.PlugIn
             }
 
             ProjectFolderDTO fdto = currentNode.Tag as ProjectFolderDTO;
-            if (fdto.NodeType == NodeTypes.Project ||
+            if (fdto == null || fdto.NodeType == NodeTypes.Project ||
                 fdto.NodeType == NodeTypes.Branch ||
                 fdto.NodeType == NodeTypes.SubFolder ||
                 fdto.NodeType == NodeTypes.Discipline)
