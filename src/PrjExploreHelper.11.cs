@@ -799,11 +799,11 @@ namespace MelleRia.Cad.PlugIn
                             return;
                         }
                         ProjectFolderDTO pfolder = node.Parent.Tag as ProjectFolderDTO;
-                        // Only the first checked node under each folder is recorded. The refresh
-                        // below rebuilds the children of that node only.
-                        if (!majorNodeMap.ContainsKey(pfolder.ID))
+                        // Every checked result node is recorded by its result ID. The refresh
+                        // below rebuilds the children of each recorded node.
+                        if (!majorNodeMap.ContainsKey(result.ID))
                         {
-                            majorNodeMap.Add(pfolder.ID, node);
+                            majorNodeMap.Add(result.ID, node);
                         }
                         if (!majorMap.ContainsKey(pfolder.ID))
                         {
@@ -899,7 +899,7 @@ namespace MelleRia.Cad.PlugIn
                 {
                     // The server list is fetched again after plotting, so new sub-results appear.
                     // If the recorded node is not a result node, that folder is skipped.
-                    List<ResultDrawingDTO> list = ServerProjectData.GetResultDrawingInfoList(fPair.Key);
+                    List<ResultDrawingDTO> list = ServerProjectData.GetResultDrawingInfoList(majorFolderIDDic[fPair.Key]);
                     ResultDrawingDTO parentResult = fPair.Value.Tag as ResultDrawingDTO;
                     if (parentResult == null)
                     {
@@ -928,7 +928,7 @@ namespace MelleRia.Cad.PlugIn
                                 // The local path is rebuilt as folder directory + "\" + Code + "."
                                 // + Suffix. For example, "D:\Prj\E" with "E-01" and "pdf" gives
                                 // "D:\Prj\E\E-01.pdf".
-                                resultDTO.FilePath = majorMap[fPair.Key].StrDirPath + "\\" + resultDTO.Code + "." + resultDTO.Suffix;
+                                resultDTO.FilePath = majorMap[majorFolderIDDic[fPair.Key]].StrDirPath + "\\" + resultDTO.Code + "." + resultDTO.Suffix;
                                 newNode.Tag = resultDTO;
                                 fPair.Value.Nodes.Add(newNode);
                             }
