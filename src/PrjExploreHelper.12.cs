@@ -93,7 +93,7 @@ namespace MelleRia.Cad.PlugIn
 
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        url += "&MajorCode=" + strMajorCode + "&BatchID=" + sBatchId + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + pwd + "&T=" + DateTime.Now.ToString();
+                        url += "&MajorCode=" + strMajorCode + "&BatchID=" + sBatchId + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(pwd) + "&T=" + DateTime.Now.ToString();
                     }
                     else
                     {
@@ -244,7 +244,7 @@ namespace MelleRia.Cad.PlugIn
 
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        url += "&MajorCode=" + strMajorCode + "&SpaceCode=" + strMajorCode + "&BatchID=" + sBatchId + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + pwd + "&T=" + DateTime.Now.ToString();
+                        url += "&MajorCode=" + strMajorCode + "&SpaceCode=" + strMajorCode + "&BatchID=" + sBatchId + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(pwd) + "&T=" + DateTime.Now.ToString();
                     }
                     else
                     {
@@ -301,7 +301,7 @@ namespace MelleRia.Cad.PlugIn
                 {
                     if (!childNode.Checked) continue;
                     ResultDrawingDTO resultDrawingDTO = childNode.Tag as ResultDrawingDTO;
-                    if (resultDrawingDTO.Suffix.ToUpper() != "DWG")
+                    if (resultDrawingDTO == null || resultDrawingDTO.Suffix.ToUpper() != "DWG")
                         continue;
 
                     checkCount++;
