@@ -682,10 +682,12 @@ namespace MelleRia.Cad.PlugIn
                 {
                     m_IsForceUpdate = true;
                 }
+                m_AuditMarkEdit.Time_GetSel.Start();
             }
             catch (Exception ex)
             {
                 MessageBox.Show("保存批注失败！原因：" + ex.Message);
+                m_AuditMarkEdit.Time_GetSel.Start();
             }
         }
         #endregion
