@@ -483,10 +483,25 @@ namespace MelleRia.Cad.PlugIn
 
                 // Move the local folder when it exists, or else create the renamed one, so the
                 // local tree matches the server.
-                if (Directory.Exists(FunctionTools.GetCoDesginLocalPath(strDirPath)))
-                    Directory.Move(FunctionTools.GetCoDesginLocalPath(strDirPath), FunctionTools.GetCoDesginLocalPath(node.StrDirPath));
-                else
-                    Directory.CreateDirectory(FunctionTools.GetCoDesginLocalPath(node.StrDirPath));
+                // If the local change fails, the server gets the old name and path back so both
+                // sides stay the same.
+                try
+                {
+                    if (Directory.Exists(FunctionTools.GetCoDesginLocalPath(strDirPath)))
+                        Directory.Move(FunctionTools.GetCoDesginLocalPath(strDirPath), FunctionTools.GetCoDesginLocalPath(node.StrDirPath));
+                    else
+                        Directory.CreateDirectory(FunctionTools.GetCoDesginLocalPath(node.StrDirPath));
+                }
+                catch (Exception moveEx)
+                {
+                    node.Name = strDirOld;
+                    node.StrDirPath = strDirPath;
+                    ServerProjectData.UpdateSelfFolderInfo(node.ID, ids, node);
+                    e.CancelEdit = true;
+                    m_prjExplorer.PrjDesignTree.LabelEdit = true;
+                    MessageBox.Show(moveEx.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
+                }
 
                 e.Node.Tag = node;
                 e.Node.Text = e.Label;
