@@ -437,7 +437,7 @@ namespace MelleRia.Cad.PlugIn
                 string httppath = iniFile.IniReadValue("ServerInfo", "PublishApplyUrl");
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    httppath = httppath + "&SpaceCode=" + folderCode + "&ProjectInfoID=" + projectId + "&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" +System.DateTime.Now.ToString();
+                    httppath = httppath + "&SpaceCode=" + folderCode + "&ProjectInfoID=" + projectId + "&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" +System.DateTime.Now.ToString();
                 }
                 else
                 {
