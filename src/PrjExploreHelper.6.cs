@@ -99,6 +99,7 @@ namespace MelleRia.Cad.PlugIn
                 if (!succeeded)
                 {
                     MessageBox.Show("提交预处理，未通过！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
                 }
 
                 if (selDrawing.Count > 0)
@@ -343,7 +344,7 @@ namespace MelleRia.Cad.PlugIn
 
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&MajorCode=" + majorCode + "&BatchID=" + batchID + "&WBSID=" + wbsID + "&ProjectInfoID=" + prjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now.ToString();
+                    url = url + "&MajorCode=" + majorCode + "&BatchID=" + batchID + "&WBSID=" + wbsID + "&ProjectInfoID=" + prjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now.ToString();
                 }
                 else
                 {
