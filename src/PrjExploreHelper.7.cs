@@ -24,7 +24,7 @@ namespace MelleRia.Cad.PlugIn
             try
             {
                 // The target folder is asked for only after something is checked. Cancelling the
-                // folder dialog ends the action, and any exception is swallowed without a message.
+                // folder dialog ends the action, and any exception is reported in a message box.
                 if (m_prjExplorer.DesignWorkFileList.CheckedItems.Count == 0)
                 {
                     System.Windows.Forms.MessageBox.Show("选择图纸为空！请确认！", "信息", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -48,8 +48,9 @@ namespace MelleRia.Cad.PlugIn
 
                 FunctionLogic.ResultDTOsBindDownload(resultDTOs, strFolder,false);
             }
-            catch (Exception) 
+            catch (Exception ex) 
             {            
+                System.Windows.Forms.MessageBox.Show("绑定下载失败，原因:" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }          
         } 
         
