@@ -40,7 +40,7 @@ namespace MelleRia.Cad.PlugIn
 
         public static void SpiltListMenu_OnAuditSubmit(object sender, EventArgs e)
         {
-            if (m_prjExplorer.SpiltWorkFileList.SelectedItems.Count == 0)
+            if (m_prjExplorer.SpiltWorkFileList.CheckedItems.Count == 0)
             {
                 MessageBox.Show("请至少选择一张图纸！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 return;
