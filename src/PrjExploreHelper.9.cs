@@ -342,6 +342,7 @@ namespace MelleRia.Cad.PlugIn
                 if (flag == false)
                 {
                     MessageBox.Show("提交预处理，未通过！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    return;
                 }
                 #endregion
 
