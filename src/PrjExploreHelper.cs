@@ -137,6 +137,7 @@ namespace MelleRia.Cad.PlugIn
                             return;
                         }
                     }
+                    transaction3.Commit();
                 }
                 // The frame type is the text before the first underscore of the block name. For
                 // example, "A3_GW" gives "A3", which is compared later with the chosen folder's
