@@ -707,6 +707,7 @@ namespace MelleRia.Cad.PlugIn
                     // EnableRaisingEvents must be set, or Exited never fires and the edited file
                     // is never uploaded.
                     modefiyConfigProcess.EnableRaisingEvents = true;
+                    modefiyConfigProcess.SynchronizingObject = listView;
                     modefiyConfigProcess.Exited += new System.EventHandler(ModefiyConfigProcess_Exited);
                     modefiyConfigProcess.Start();
                 }
@@ -719,18 +720,25 @@ namespace MelleRia.Cad.PlugIn
 
         /// <summary>
         /// Runs when Notepad exits, whether or not the file was saved, and re-uploads the file as
-        /// it is then. It is raised on a thread-pool thread, not on the UI thread.
+        /// it is then. It is raised on the UI thread through the process's SynchronizingObject.
         /// </summary>
         private static void ModefiyConfigProcess_Exited(object sender, EventArgs e)
         {
-            StateProgressBar progress = new StateProgressBar(BarState.TotalField);
-            progress.Show();
-            progress.ShowProcess(BarState.TotalField, 10, "上传配置文件");
-            long fileId = 0;
-            string fileUrl = new FileService(GlobalData.CurUserDTO.FileStoreUrl).UploadFile(Path.GetFileName(m_ConfigFilePath), m_ConfigFilePath, ref fileId);
-            m_CurFrameTypeDTO.ConfigFileID = fileUrl;
-            FrameManageTypeInfoDTO frameMngDTO = ServerProjectData.UpdateFrameManageTypeInfo(m_CurFrameTypeDTO);
-            progress.ShowProcess(100, "已完成");
+            try
+            {
+                StateProgressBar progress = new StateProgressBar(BarState.TotalField);
+                progress.Show();
+                progress.ShowProcess(BarState.TotalField, 10, "上传配置文件");
+                long fileId = 0;
+                string fileUrl = new FileService(GlobalData.CurUserDTO.FileStoreUrl).UploadFile(Path.GetFileName(m_ConfigFilePath), m_ConfigFilePath, ref fileId);
+                m_CurFrameTypeDTO.ConfigFileID = fileUrl;
+                FrameManageTypeInfoDTO frameMngDTO = ServerProjectData.UpdateFrameManageTypeInfo(m_CurFrameTypeDTO);
+                progress.ShowProcess(100, "已完成");
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("修改图框配置异常：" + ex.Message, "协同设计", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+            }
         }
 
         /// <summary>
@@ -908,9 +916,11 @@ namespace MelleRia.Cad.PlugIn
                 Document doc = CADBase.IsDwgOpen(filePath);
                 if (doc != null)
                 {
-                    // A file that is already open is only brought to the front; it is not removed
-                    // from the queue, and isLock stays set.
+                    // A file that is already open is only brought to the front; it is removed
+                    // from the queue and the lock is freed, so the next tick moves on.
                     CADBase.ActiveDocment(doc);
+                    m_FrameFiles.RemoveAt(0);
+                    isLock = false;
                 }
                 else
                 {
