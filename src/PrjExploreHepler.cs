@@ -131,7 +131,7 @@ namespace MelleRia.Cad.PlugIn
                 path.AddLine(po1, po2);
 
                 //应用区域，确定此子窗体为圆角窗体
-                msgShow.Region = new Region(path);
+                msgShow.Region = new System.Drawing.Region(path);
                 #endregion
             }
             catch (System.Exception ex)
