@@ -96,9 +96,8 @@ namespace MelleRia.Cad.PlugIn
                                     string strError = m_PoltFileInfos[i].PDFFilePath + "请确认打印过程是否完毕！如果已完毕则文件未打印成功！是否略过？";
                                     if (MessageBox.Show(strError, "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                                     {
-                                        // Answering Yes only leaves the wait loop. The upload
-                                        // below is still attempted with a path that does not
-                                        // exist.
+                                        // Answering Yes leaves the wait loop, and the upload
+                                        // below is skipped because the file does not exist.
                                         break;
                                     }
                                 }
@@ -136,10 +135,13 @@ namespace MelleRia.Cad.PlugIn
                         // The record ID comes from the drawing that was printed. A null reply is
                         // turned into an exception so the catch below reports it and moves on to
                         // the next entry.
-                        ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePdfInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].PDFFilePath);
-                        if (resultInfo == null)
+                        if (File.Exists(m_PoltFileInfos[i].PDFFilePath))
                         {
-                            throw new Exception(m_PoltFileInfos[i].PDFFilePath + "上传失败！");
+                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePdfInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].PDFFilePath);
+                            if (resultInfo == null)
+                            {
+                                throw new Exception(m_PoltFileInfos[i].PDFFilePath + "上传失败！");
+                            }
                         }
                     }
 
@@ -190,10 +192,13 @@ namespace MelleRia.Cad.PlugIn
                                 }
                             }
                         }
-                        ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePltInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].PLTFilePath);
-                        if (resultInfo == null)
+                        if (File.Exists(m_PoltFileInfos[i].PLTFilePath))
                         {
-                            throw new Exception(m_PoltFileInfos[i].PLTFilePath + "上传失败！");
+                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePltInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].PLTFilePath);
+                            if (resultInfo == null)
+                            {
+                                throw new Exception(m_PoltFileInfos[i].PLTFilePath + "上传失败！");
+                            }
                         }
                     }
                     if (m_PoltFileInfos[i].DWFFilePath != "不打印")
@@ -241,10 +246,13 @@ namespace MelleRia.Cad.PlugIn
                                 }
                             }
                         }
-                        ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileDwfInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].DWFFilePath);
-                        if (resultInfo == null)
+                        if (File.Exists(m_PoltFileInfos[i].DWFFilePath))
                         {
-                            throw new Exception(m_PoltFileInfos[i].DWFFilePath + "上传失败！");
+                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileDwfInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].DWFFilePath);
+                            if (resultInfo == null)
+                            {
+                                throw new Exception(m_PoltFileInfos[i].DWFFilePath + "上传失败！");
+                            }
                         }
                     }
 
@@ -294,10 +302,13 @@ namespace MelleRia.Cad.PlugIn
                                 }
                             }
                         }
-                        ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileTiffInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].TIFFilePath);
-                        if (resultInfo == null)
+                        if (File.Exists(m_PoltFileInfos[i].TIFFilePath))
                         {
-                            throw new Exception(m_PoltFileInfos[i].TIFFilePath + "上传失败！");
+                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileTiffInfo(m_PoltFileInfos[i].belongResult.ID, m_PoltFileInfos[i].TIFFilePath);
+                            if (resultInfo == null)
+                            {
+                                throw new Exception(m_PoltFileInfos[i].TIFFilePath + "上传失败！");
+                            }
                         }
                     }
                     #endregion
@@ -363,15 +374,15 @@ namespace MelleRia.Cad.PlugIn
                     // The split sheet's record is updated on the server first. The files are then
                     // uploaded against the ID that the server returns, not against the ID of the
                     // local entry.
+                    try
+                    {
                     ResultDrawingDTO resultDrawingDTO = ServerProjectData.UpdateSplitPrintFile(m_SpiltPoltFileInfos[i].strPackageID, m_SpiltPoltFileInfos[i].BelongResults[j]);
                     if (resultDrawingDTO == null)
                     {
-                        // This exception is thrown before the try below, so it is not handled by
-                        // this loop's catch.
+                        // This exception is thrown inside the try, so it is handled by this
+                        // loop's catch.
                         throw new Exception(m_SpiltPoltFileInfos[i].BelongResults[j].Code + "成果信息更新失败！");
                     }
-                    try
-                    {
                         // A non-empty path list means the format was printed for every split
                         // sheet, and that is why index j is used directly.
                         if (m_SpiltPoltFileInfos[i].PDFFilePaths.Count > 0)
@@ -425,10 +436,13 @@ namespace MelleRia.Cad.PlugIn
 
                             // The upload uses resultDrawingDTO.ID, the ID returned by the server
                             // update above.
-                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePdfInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].PDFFilePaths[j]);
-                            if (resultInfo == null)
+                            if (File.Exists(m_SpiltPoltFileInfos[i].PDFFilePaths[j]))
                             {
-                                throw new Exception(m_SpiltPoltFileInfos[i].PDFFilePaths[j] + "上传失败！");
+                                ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePdfInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].PDFFilePaths[j]);
+                                if (resultInfo == null)
+                                {
+                                    throw new Exception(m_SpiltPoltFileInfos[i].PDFFilePaths[j] + "上传失败！");
+                                }
                             }
                         }
                         if (m_SpiltPoltFileInfos[i].PLTFilePaths.Count > 0)
@@ -478,10 +492,13 @@ namespace MelleRia.Cad.PlugIn
                                 }
                             }
 
-                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePltInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].PLTFilePaths[j]);
-                            if (resultInfo == null)
+                            if (File.Exists(m_SpiltPoltFileInfos[i].PLTFilePaths[j]))
                             {
-                                throw new Exception(m_SpiltPoltFileInfos[i].PLTFilePaths[j] + "上传失败！");
+                                ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFilePltInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].PLTFilePaths[j]);
+                                if (resultInfo == null)
+                                {
+                                    throw new Exception(m_SpiltPoltFileInfos[i].PLTFilePaths[j] + "上传失败！");
+                                }
                             }
                         }
                         if (m_SpiltPoltFileInfos[i].DWFFilePaths.Count > 0)
@@ -531,10 +548,13 @@ namespace MelleRia.Cad.PlugIn
                                 }
                             }
 
-                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileDwfInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].DWFFilePaths[j]);
-                            if (resultInfo == null)
+                            if (File.Exists(m_SpiltPoltFileInfos[i].DWFFilePaths[j]))
                             {
-                                throw new Exception(m_SpiltPoltFileInfos[i].DWFFilePaths[j] + "上传失败！");
+                                ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileDwfInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].DWFFilePaths[j]);
+                                if (resultInfo == null)
+                                {
+                                    throw new Exception(m_SpiltPoltFileInfos[i].DWFFilePaths[j] + "上传失败！");
+                                }
                             }
                         }
                         //TIFF
@@ -585,10 +605,13 @@ namespace MelleRia.Cad.PlugIn
                                 }
                             }
 
-                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileTiffInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].TIFFilePaths[j]);
-                            if (resultInfo == null)
+                            if (File.Exists(m_SpiltPoltFileInfos[i].TIFFilePaths[j]))
                             {
-                                throw new Exception(m_SpiltPoltFileInfos[i].TIFFilePaths[j] + "上传失败！");
+                                ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileTiffInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].TIFFilePaths[j]);
+                                if (resultInfo == null)
+                                {
+                                    throw new Exception(m_SpiltPoltFileInfos[i].TIFFilePaths[j] + "上传失败！");
+                                }
                             }
                         }
 
@@ -658,10 +681,11 @@ namespace MelleRia.Cad.PlugIn
                         }
                     }
                     // A new record is created on the server for each split sheet. A null reply
-                    // skips that sheet without telling the user.
+                    // is reported to the user and that sheet is skipped.
                     resultDrawingDTO = ServerProjectData.NewSpiltResultDrawingInfo(m_SpiltPoltFileInfos[i].strPackageID, m_SpiltPoltFileInfos[i].BelongResults[j]);
                     if (resultDrawingDTO == null)
                     {
+                        MessageBox.Show(m_SpiltPoltFileInfos[i].BelongResults[j].Code + "成果信息创建失败！", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
                         continue;
                     }
                     // Only the PDF and DWF formats are handled here. Any PLT or TIF paths in this
@@ -698,12 +722,17 @@ namespace MelleRia.Cad.PlugIn
                                     {
                                         stream.Close();
 
-                                        // Here the upload runs inside the same try as the lock
-                                        // check. An exception from the upload therefore lands in
-                                        // the catch below and leads to another retry one second
-                                        // later, up to the same limit of 31 failed attempts. The
-                                        // reply from the server is not checked.
-                                        ResultDrawingDTO resultInfo = ServerProjectData.UploadResultMainDrawingInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].PDFFilePaths[j]);
+                                        // The upload has its own try, so an exception from it is
+                                        // reported to the user and not retried as a lock wait.
+                                        // The reply from the server is not checked.
+                                        try
+                                        {
+                                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultMainDrawingInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].PDFFilePaths[j]);
+                                        }
+                                        catch (Exception uploadEx)
+                                        {
+                                            MessageBox.Show("上传打印文件异常！原因：" + uploadEx.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        }
                                         break;
                                     }
                                 }
@@ -753,8 +782,15 @@ namespace MelleRia.Cad.PlugIn
                                         stream.Close();
 
                                         // The DWF file is uploaded against the newly created
-                                        // record, under the same retry rules as the PDF above.
-                                        ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileDwfInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].DWFFilePaths[j]);
+                                        // record, with upload errors reported as for the PDF above.
+                                        try
+                                        {
+                                            ResultDrawingDTO resultInfo = ServerProjectData.UploadResultPlotFileDwfInfo(resultDrawingDTO.ID, m_SpiltPoltFileInfos[i].DWFFilePaths[j]);
+                                        }
+                                        catch (Exception uploadEx)
+                                        {
+                                            MessageBox.Show("上传打印文件异常！原因：" + uploadEx.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                        }
                                         break;
                                     }
                                 }
