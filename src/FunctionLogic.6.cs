@@ -162,7 +162,7 @@ namespace MelleRia.Cad.PlugIn
                     wbsParam = wbsParam.TrimEnd(new char[] { ',' });
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        fetchUrl = fetchUrl + "&MajorValue=" + curMajorCode + "&SpaceCode=" + curMajorCode + "&BatchID=" + batchID + wbsParam + "&relateWBSID=" + curProjectID + "&ProjectInfoID=" + curPrjID + "&Plan=In&IsDomain=False&SystemName=" + HttpUtility.UrlEncode(userAccount) + "&PWD=" + userPwd + "&T=" + DateTime.Now.ToString();
+                        fetchUrl = fetchUrl + "&MajorValue=" + curMajorCode + "&SpaceCode=" + curMajorCode + "&BatchID=" + batchID + wbsParam + "&relateWBSID=" + curProjectID + "&ProjectInfoID=" + curPrjID + "&Plan=In&IsDomain=False&SystemName=" + HttpUtility.UrlEncode(userAccount) + "&PWD=" + HttpUtility.UrlEncode(userPwd) + "&T=" + DateTime.Now.ToString();
 
                     }
                     else
@@ -174,7 +174,7 @@ namespace MelleRia.Cad.PlugIn
                 {
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        fetchUrl = fetchUrl + "&MajorValue=" + curMajorCode + "&SpaceCode=" + curMajorCode + "&BatchID=" + batchID + "&relateWBSID=" + curProjectID + "&ProjectInfoID=" + curPrjID + "&SystemName=" + userAccount + "&IsDomain=False&PWD=" + userPwd + "&T=" + DateTime.Now.ToString();
+                        fetchUrl = fetchUrl + "&MajorValue=" + curMajorCode + "&SpaceCode=" + curMajorCode + "&BatchID=" + batchID + "&relateWBSID=" + curProjectID + "&ProjectInfoID=" + curPrjID + "&SystemName=" + HttpUtility.UrlEncode(userAccount) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(userPwd) + "&T=" + DateTime.Now.ToString();
                     }
                     else
                     {

@@ -834,7 +834,7 @@ namespace MelleRia.Cad.PlugIn
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
                     webUrl = webUrl + "&TaskExecID=" + auDto.TaskExecID
-                                     + "&ID=" + auDto.ID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password
+                                     + "&ID=" + auDto.ID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password)
                                      + "&T=" + DateTime.Now.ToString();
                 }
                 else

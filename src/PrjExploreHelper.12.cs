@@ -155,7 +155,7 @@ namespace MelleRia.Cad.PlugIn
 
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        url += "&SpaceCode=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + pwd + "&T=" + DateTime.Now.ToString();
+                        url += "&SpaceCode=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(pwd) + "&T=" + DateTime.Now.ToString();
                     }
                     else
                     {
@@ -402,7 +402,7 @@ namespace MelleRia.Cad.PlugIn
 
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        url += "&SpaceCode=" + strMajorCode + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + pwd + "&T=" + DateTime.Now.ToString();
+                        url += "&SpaceCode=" + strMajorCode + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(pwd) + "&T=" + DateTime.Now.ToString();
                     }
                     else
                     {
@@ -477,7 +477,7 @@ namespace MelleRia.Cad.PlugIn
 
                     if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                     {
-                        url += "&MajorCode=" + strMajorCode + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + pwd + "&T=" + DateTime.Now.ToString();
+                        url += "&MajorCode=" + strMajorCode + "&WBSID=" + strWBSID + "&ProjectInfoID=" + strPrjID + "&SystemName=" + HttpUtility.UrlEncode(name) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(pwd) + "&T=" + DateTime.Now.ToString();
                     }
                     else
                     {

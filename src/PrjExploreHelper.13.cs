@@ -616,7 +616,7 @@ namespace MelleRia.Cad.PlugIn
 					strUrl += "&TaskExecID=" + auditListInfoDTO.TaskExecID + "&ID=" + auditListInfoDTO.ID +
 						"&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) +
 						"&IsDomain=False" +
-						"&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now.ToString();
+						"&PWD=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now.ToString();
 				}
 				else
 				{
@@ -670,7 +670,7 @@ namespace MelleRia.Cad.PlugIn
 					strUrl += "&TaskExecID=" + auditListInfoDTO.TaskExecID + "&ID=" + auditListInfoDTO.ID +
 									"&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) +
 									"&IsDomain=False" +
-									"&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now.ToString();
+									"&PWD=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now.ToString();
 				}
 				else
 				{

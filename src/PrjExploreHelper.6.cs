@@ -398,7 +398,7 @@ namespace MelleRia.Cad.PlugIn
                 string url = GlobalData.SvrFile.IniReadValue("ServerInfo", "DesignChangeNoticeUrl");
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&MajorCode=" + majorCode + "&BatchID=" + batchID + "&WBSID=" + wbsID + "&ProjectInfoID=" + prjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now.ToString();
+                    url = url + "&MajorCode=" + majorCode + "&BatchID=" + batchID + "&WBSID=" + wbsID + "&ProjectInfoID=" + prjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now.ToString();
                 }
                 else
                 {
@@ -456,7 +456,7 @@ namespace MelleRia.Cad.PlugIn
                 string url = svrFile.IniReadValue("ServerInfo", "MelleRiaUrl");
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&MajorCode=" + majorCode + "&SpaceCode=" + majorCode + "&BatchID=" + batchID + "&WBSID=" + wbsID + "&ProjectInfoID=" + prjID + "&SystemName=" + HttpUtility.UrlEncode(account) + "&IsDomain=False&PWD=" + password + "&T=" + DateTime.Now.ToString();
+                    url = url + "&MajorCode=" + majorCode + "&SpaceCode=" + majorCode + "&BatchID=" + batchID + "&WBSID=" + wbsID + "&ProjectInfoID=" + prjID + "&SystemName=" + HttpUtility.UrlEncode(account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(password) + "&T=" + DateTime.Now.ToString();
                 }
                 else
                 {
@@ -535,7 +535,7 @@ namespace MelleRia.Cad.PlugIn
 
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&TaskExecID=" + selAudit.TaskExecID + "&ID=" + selAudit.ID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now.ToString();
+                    url = url + "&TaskExecID=" + selAudit.TaskExecID + "&ID=" + selAudit.ID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now.ToString();
                 }
                 else
                 {

@@ -84,7 +84,7 @@ namespace MelleRia.Cad.PlugIn
                 }
                 if(string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url += "&MajorCode=" + strMajorCode + "&BatchID=" + batchID + "&WBSID=" + curWBS + "&ProjectInfoID=" + curPrjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + System.DateTime.Now.ToString();
+                    url += "&MajorCode=" + strMajorCode + "&BatchID=" + batchID + "&WBSID=" + curWBS + "&ProjectInfoID=" + curPrjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + System.DateTime.Now.ToString();
                 }
                 else
                 {
@@ -144,7 +144,7 @@ namespace MelleRia.Cad.PlugIn
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
 
-                    url = url + "&MajorCode=" + strMajorCode + "&BatchID=" + batchID + "&WBSID=" + curWBS + "&ProjectInfoID=" + curPrjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + System.DateTime.Now.ToString();
+                    url = url + "&MajorCode=" + strMajorCode + "&BatchID=" + batchID + "&WBSID=" + curWBS + "&ProjectInfoID=" + curPrjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + System.DateTime.Now.ToString();
                 }
                 else
                 {
@@ -211,7 +211,7 @@ namespace MelleRia.Cad.PlugIn
                 }
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&TaskExecID=" + theSelAudit.TaskExecID + "&ID=" + theSelAudit.ID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + System.DateTime.Now.ToString();
+                    url = url + "&TaskExecID=" + theSelAudit.TaskExecID + "&ID=" + theSelAudit.ID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + System.DateTime.Now.ToString();
                 }
                 else
                 {
@@ -268,7 +268,7 @@ namespace MelleRia.Cad.PlugIn
                 var url = clientIniFile.IniReadValue("ServerInfo", "MelleRiaUrl");
                 if(string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&MajorCode=" + strMajorCode + "&SpaceCode=" + strMajorCode + "&BatchID=" + batchID + "&WBSID=" + curWBS + "&ProjectInfoID=" + curPrjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + System.DateTime.Now.ToString();
+                    url = url + "&MajorCode=" + strMajorCode + "&SpaceCode=" + strMajorCode + "&BatchID=" + batchID + "&WBSID=" + curWBS + "&ProjectInfoID=" + curPrjID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + System.DateTime.Now.ToString();
                 }
                 else
                 {

@@ -728,7 +728,7 @@ namespace MelleRia.Cad.PlugIn
 
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&TaskExecID=" + listInfoDTO.TaskExecID + "&ID=" + listInfoDTO.ID + "&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False" + "&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now;
+                    url = url + "&TaskExecID=" + listInfoDTO.TaskExecID + "&ID=" + listInfoDTO.ID + "&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False" + "&PWD=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now;
                 }
                 else
                 {
@@ -797,7 +797,7 @@ namespace MelleRia.Cad.PlugIn
 
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
-                    url = url + "&Trace=True" + "&TaskExecID=" + listInfoDTO.TaskExecID + "&ID=" + listInfoDTO.ID + "&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False" + "&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now;
+                    url = url + "&Trace=True" + "&TaskExecID=" + listInfoDTO.TaskExecID + "&ID=" + listInfoDTO.ID + "&SystemName=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False" + "&PWD=" + System.Web.HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now;
                 }
                 else
                 {

@@ -39,7 +39,7 @@ namespace MelleRia.Cad.Common
             string url = GlobalData.SvrFile.IniReadValue("ServerInfo", "QuickChangeUrl")
                 + "&DrawingID=" + m_Drawing.ID + "&ResultID=" + (root != null ? root.ID : string.Empty);
             if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
-                url += "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + GlobalData.CurUserDTO.Password + "&T=" + DateTime.Now;
+                url += "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + DateTime.Now;
             else
                 url += "&IsDomain=False&" + GlobalData.CurUserDTO.JWTTokenKey + "=" + GlobalData.CurUserDTO.JWTToken + "&T=" + DateTime.Now;
             webhtp web = new webhtp(url);
