@@ -36,7 +36,7 @@ namespace MelleRia.Cad.PlugIn
                     // whole import before a single file is copied or registered.
                     foreach (System.IO.FileInfo fileInfo in folder.GetFiles("*.dwg"))
                     {
-                        string curName = fileInfo.Name.Replace(".dwg", "");
+                        string curName = Path.GetFileNameWithoutExtension(fileInfo.Name);
                         progrees.ShowProcess(percentTmp * i, fileInfo.Name, null);
                         i++;
                         if (FunctionTools.CheckInValidFileName(curName))

@@ -365,9 +365,7 @@ namespace MelleRia.Cad.PlugIn
                 // the bare exception jumps to the catch.
                 foreach (FileInfo file in folder.GetFiles("*.dwg"))
                 {
-                    // Replace strips ".dwg" only in that exact lowercase form, so a file named
-                    // "A.DWG" keeps its extension in the name checked here.
-                    string oldfilename = file.Name.Replace(".dwg", "");
+                    string oldfilename = System.IO.Path.GetFileNameWithoutExtension(file.Name);
                     barform.ShowProcess(perProgressValue * step, file.Name);
                     step++;
                     if (FunctionTools.CheckInValidFileName(oldfilename))
