@@ -352,6 +352,7 @@ namespace MelleRia.Cad.PlugIn
                 spiltDrawingInfo._SplitDrawingFileName = drawingInfoDTO.Code;
                 spiltDrawingInfo._ToA1 = MAToA1;
                 SpiltDrawingInfoList.Add(spiltDrawingInfo);
+                if (!string.Equals(spiltDrawingInfo._MainDrawingName, spiltDrawingInfo._SplitDrawingFileName, StringComparison.OrdinalIgnoreCase))
                 File.Copy(dwgOutFolder + "\\" + spiltDrawingInfo._MainDrawingName + ".dwg", dwgOutFolder + "\\" + spiltDrawingInfo._SplitDrawingFileName + ".dwg", true);
 
                 List<SplitDrawingInfo> SpiltDrawingInfoListTemp = new List<SplitDrawingInfo>();
