@@ -597,6 +597,10 @@ namespace MelleRia.Cad.PlugIn
                     }
                 }
             }
+            if (tmpDoc == null)
+            {
+                tmpDb.Dispose();
+            }
             return guestLayerName;
         }
 

@@ -76,6 +76,7 @@ namespace MelleRia.Cad.PlugIn
                     // "目录.dwg". An existing definition with that name is handled by Insert's
                     // rules.
                     ObjectId frameId = doc.Database.Insert(Path.GetFileNameWithoutExtension(listName), mydb, true);
+                    mydb.Dispose();
 
                     trans.Commit();
                 }     
