@@ -187,7 +187,7 @@ namespace MelleRia.Cad.PlugIn
                             // The ARGB value is mapped to the nearest colour index, so true
                             // colours not in the index palette are stored as that nearest index.
                             Color color = Color.FromColor(System.Drawing.Color.FromArgb(int.Parse(layerInfo.color)));
-                            layer.Color = Color.FromColorIndex(ColorMethod.ByColor, color.ColorIndex);
+                            layer.Color = Color.FromColorIndex(ColorMethod.ByAci, color.ColorIndex);
                             // Linetypes loaded above are looked up here by name; a name still
                             // missing leaves the layer's linetype unchanged.
                             LinetypeTable line_type_tbl = trans.GetObject(doc.Database.LinetypeTableId, OpenMode.ForRead) as LinetypeTable;
@@ -288,7 +288,7 @@ namespace MelleRia.Cad.PlugIn
                         layer.IsFrozen = layerInfo.IsFrozen;
                         layer.IsLocked = layerInfo.IsLocked;
                         Color color = Color.FromColor(System.Drawing.Color.FromArgb(int.Parse(layerInfo.color)));
-                        layer.Color = Color.FromColorIndex(ColorMethod.ByColor, color.ColorIndex);
+                        layer.Color = Color.FromColorIndex(ColorMethod.ByAci, color.ColorIndex);
                         LinetypeTable line_type_tbl = trans.GetObject(curDb.LinetypeTableId, OpenMode.ForRead) as LinetypeTable;
                         if (line_type_tbl.Has(layerInfo.strLinetypeName))
                         {
@@ -427,7 +427,7 @@ namespace MelleRia.Cad.PlugIn
                     layer.IsFrozen = layerInfo.IsFrozen;
                     layer.IsLocked = layerInfo.IsLocked;
                     Color color = Color.FromColor(System.Drawing.Color.FromArgb(int.Parse(layerInfo.color)));
-                    layer.Color = Color.FromColorIndex(ColorMethod.ByColor, color.ColorIndex);
+                    layer.Color = Color.FromColorIndex(ColorMethod.ByAci, color.ColorIndex);
                     LinetypeTable line_type_tbl = trans.GetObject(db.LinetypeTableId, OpenMode.ForRead) as LinetypeTable;
                     if (line_type_tbl.Has(layerInfo.strLinetypeName))
                     {

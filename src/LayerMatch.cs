@@ -385,7 +385,7 @@ namespace MelleRia.Cad.PlugIn
                     // 00). A non-numeric value makes int.Parse throw, and the catch below reports
                     // it, so no layer is added.
                     ZSColor strColor = ZSColor.FromColor(DColor.FromArgb(int.Parse(info.color)));
-                    layerData.Color = ZSColor.FromColorIndex(ColorMethod.ByColor, strColor.ColorIndex);
+                    layerData.Color = ZSColor.FromColorIndex(ColorMethod.ByAci, strColor.ColorIndex);
                     // Lineweight is matched by its text in the standard ("0.3" mm, "-3" default);
                     // if none matches, the new layer keeps its default lineweight.
                     foreach (LineWeight lwData in Enum.GetValues(typeof(LineWeight)))
@@ -480,7 +480,7 @@ namespace MelleRia.Cad.PlugIn
                     layerData.IsFrozen = info.IsFrozen;
                     layerData.IsLocked = info.IsLocked;
                     ZSColor strColor = ZSColor.FromColor(DColor.FromArgb(int.Parse(info.color)));
-                    layerData.Color = ZSColor.FromColorIndex(ColorMethod.ByColor, strColor.ColorIndex);
+                    layerData.Color = ZSColor.FromColorIndex(ColorMethod.ByAci, strColor.ColorIndex);
                     foreach (LineWeight lwData in Enum.GetValues(typeof(LineWeight)))
                     {
                         if (string.Compare(((int)lwData < 0 ? (int)lwData : (int)lwData / 100.0).ToString(), info.strLineWeight, true) == 0)
