@@ -447,7 +447,7 @@ namespace MelleRia.Cad.PlugIn
                         {
                             ResultDrawingDTO result = node.Tag as ResultDrawingDTO;
                             // Only DWG results are taken; the check ignores case.
-                            if (result.Suffix.ToUpper() != "DWG")
+                            if (result == null || result.Suffix.ToUpper() != "DWG")
                             {
                                 continue;
                             }
