@@ -32,8 +32,8 @@ namespace MelleRia.Common.Base.DTO
         C = Result,
         Share,
         Version,
-        WORK,
-        Work,
+        WORK = 设计区,
+        Work = 设计区,
         自建,
         送提资
     }
