@@ -10,6 +10,8 @@ using MelleRia.Cad.ResourceDialog;
 using ZwSoft.ZwCAD.ApplicationServices;
 using Application = ZwSoft.ZwCAD.ApplicationServices.Application;
 using ZwSoft.ZwCAD.DatabaseServices;
+using ZwSoft.ZwCAD.Geometry;
+using MelleRiaExtent;
 using Xunit;
 using Forms = System.Windows.Forms;
 
@@ -106,10 +108,14 @@ namespace MelleRia.Cad.PlugIn.Tests
             TestHost.Start();
             string path = Path.Combine(TestHost.Folder, Guid.NewGuid().ToString("N") + ".dwg");
             File.WriteAllText(path, Xml(Frame("B1", "0", "平面", "1:100") + Frame("B2", "1000", "剖面", "1:100"), Frame("B3", "0", "立面", "1:100")));
+            // a file that is no drawing, chosen with it, is left out
+            string bad = Path.Combine(TestHost.Folder, "bad.dwg");
+            File.WriteAllText(bad, "not a drawing");
             TestHost.Run("CoGwBatchEdit");
             BatchAttburiteModefiy form = PrjExploreHelper.m_BatchAttburiteModefiyManage.m_BatchAttModefiy;
-            Dialogs.PickFile(path);
+            Dialogs.PickFile("\"" + bad + "\" \"" + path + "\"");
             form.bt_AddLocal.PerformClick();
+            Assert.Equal(new[] { Path.GetFileNameWithoutExtension(path) }, form.lv_Files.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
             Assert.Equal(new[] { "Model", "Model", "Layout1" }, form.lv_Frames.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
             form.lv_Frames.Items[1].Checked = false;
             Dialogs.When<BatchAttModifyForm>(f =>
@@ -150,6 +156,30 @@ namespace MelleRia.Cad.PlugIn.Tests
             BackstageTemplateDTO saved = ServerProjectData.GetBackstageTemplates().Single(t => t.Name == plan);
             BackstageTemplateAttDTO field = DTOInfoMethod.GetBackstageTemplateAttJsonObject(saved.Info).Single();
             Assert.Equal(new object[] { "图号", -40.0, 0.0, 40.0, 10.0 }, new object[] { field.Name, field.PositionX, field.PositionY, field.Width, field.Height });
+        }
+
+        [Fact]
+        public void PickupPlanStillMarksAMovedFieldBoxAfterATimeWithNoDrawingOpen()
+        {
+            TestHost.SignIn();
+            string plan = "方案" + Guid.NewGuid().ToString("N");
+            ServerProjectData.AddBackstageTemplate(new BackstageTemplateDTO { Name = plan, Info = DTOInfoMethod.GetJsonString(new[] {
+                new BackstageTemplateAttDTO { Name = "图号", PositionX = -40, PositionY = 0, Width = 40, Height = 10 } }) });
+            foreach (Document open in Application.DocumentManager.Cast<Document>().ToList())
+                open.CloseAndDiscard();
+            TestHost.Run("CoGwAttPickupPlan");
+            AttPickupPlan form = Forms.Application.OpenForms.OfType<AttPickupPlan>().Single();
+            form.lv_Templates.Items.Cast<Forms.ListViewItem>().Single(i => i.Text == plan).Checked = true;
+            // the sync check runs once with no drawing open
+            TestHost.Pump(() => false, 1.5);
+            // then a drawing where the plan's field box was moved
+            Drawing("");
+            MelleRiaExtentAPI.AddFrameAtt(Point3d.Origin, new Point3d(-50, 0, 0), 40, 10, 1, "图号",
+                TemplateAttInfo.SerializeObject(new TemplateAttInfo { name = "图号", insertPtX = -50, width = 40, height = 10 }), "g");
+            TestHost.Pump(() => form.bt_Synchronization.Enabled, 5);
+            bool flagged = form.bt_Synchronization.Enabled;
+            form.Close();
+            Assert.True(flagged);
         }
 
         static void Put(string kind, string id, string json)

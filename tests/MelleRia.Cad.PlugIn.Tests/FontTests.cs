@@ -54,6 +54,7 @@ namespace MelleRia.Cad.PlugIn.Tests
                 var table = (TextStyleTable)tr.GetObject(db.TextStyleTableId, OpenMode.ForWrite);
                 table.Add(new TextStyleTableRecord { Name = "KEPT", FileName = "hztxt", BigFontFileName = "hzbig.shx" });
                 table.Add(new TextStyleTableRecord { Name = "LOST", FileName = "lost.shx" });
+                table.Add(new TextStyleTableRecord { Name = "PART", FileName = "ztxt.shx" });
                 table.Add(new TextStyleTableRecord { Name = "TT", FileName = "", Font = new ZwSoft.ZwCAD.GraphicsInterface.FontDescriptor("SimSun", false, false, 0, 0) });
                 tr.Commit();
             }
@@ -69,6 +70,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             {
                 Assert.Equal(new[] { "txt.shx", "gbcbig.shx" }, new[] { Style(tr, db, "LOST").FileName, Style(tr, db, "LOST").BigFontFileName });
                 Assert.Equal(new[] { "hztxt", "hzbig.shx" }, new[] { Style(tr, db, "KEPT").FileName, Style(tr, db, "KEPT").BigFontFileName });
+                Assert.Equal(new[] { "txt.shx", "gbcbig.shx" }, new[] { Style(tr, db, "PART").FileName, Style(tr, db, "PART").BigFontFileName });
                 Assert.Equal("", Style(tr, db, "TT").FileName);
             }
         }

@@ -290,6 +290,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         public void BatchOperationWritesTheEditedXrefLayerBack()
         {
             Database db = Drawing("", "", true, true).Database;
+            string[] all = null;
             Dialogs.When<LayerBatchOperationDlg>(f =>
             {
                 f.bt_textSearch.Text = "WAL";
@@ -297,9 +298,14 @@ namespace MelleRia.Cad.PlugIn.Tests
                 Click(f.bt_dataGridView, "OnCellMouseDown", 1, row);
                 using (Box(DialogResult.OK))
                     f.bt_button.PerformClick();
+                f.bt_textSearch.Text = "DOOR";
+                f.bt_button.PerformClick();
+                f.bt_textSearch.Text = "all";
+                all = f.bt_dataGridView.Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray();
                 f.Close();
             });
             TestHost.Run("CoGwlayerBatchOperation");
+            Assert.Equal(new[] { "X|WALL", "Y|WALL" }, all);
             LayerTableRecord x = Layer(db, "X|WALL"), y = Layer(db, "Y|WALL");
             Assert.Equal(new[] { false, true }, new[] { x.IsOff, y.IsOff });
             Assert.Equal(new[] { LineWeight.LineWeight025, LineWeight.ByLineWeightDefault }, new[] { x.LineWeight, y.LineWeight });

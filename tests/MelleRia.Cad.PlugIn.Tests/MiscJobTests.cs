@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -59,6 +60,38 @@ namespace MelleRia.Cad.PlugIn.Tests
             }
             Assert.Equal(xml, File.ReadAllText(source));
             Assert.False(File.Exists(Path.Combine(dir, "src_Copy.dwg")));
+        }
+
+        [Fact]
+        public void CatalogueListsTheReadableOfTheAddedDrawingsWithARowForEachDrawingName()
+        {
+            string dir = Path.Combine(TestHost.Folder, Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string bad = Path.Combine(dir, "bad.dwg"), good = Path.Combine(dir, "good.dwg");
+            File.WriteAllText(bad, "not a drawing");
+            // its frames in order carry the drawing names A, X, X, A
+            File.WriteAllText(good, Xml("<Block Name=\"TK_H_A3_GW\"><AttributeDefinition Tag=\"图名\" Position=\"0,0,0\" Height=\"3\" /></Block>",
+                string.Concat(new[] { "A", "X", "X", "A" }.Select((name, i) => "<BlockReference Name=\"TK_H_A3_GW\" Position=\"" + i * 500
+                    + ",0,0\"><AttributeReference Tag=\"图名\" TextString=\"" + name + "\" Position=\"0,0,0\" Height=\"3\" /></BlockReference>"))));
+            Drawing("", "");
+            PaletteJobTests.SelectFolder("平面图");
+            var listed = new List<string>();
+            var rows = new List<string>();
+            Dialogs.When<BatchCreateCatalog>(f =>
+            {
+                Dialogs.PickFile("\"" + bad + "\" \"" + good + "\"");
+                f.btnAddLocal.PerformClick();
+                listed.AddRange(f.lvDwgInfo.Items.Cast<Forms.ListViewItem>().Select(i => i.Text));
+                foreach (Forms.ListViewItem item in f.lvDwgInfo.Items)
+                    item.Checked = item.Text == "good.dwg";
+                rows.AddRange(f.dgv_FrameInfoListView.Rows.Cast<Forms.DataGridViewRow>().Select(r => (string)r.Cells["图名"].Value));
+                f.bt_Cancle.PerformClick();
+            });
+            // the message naming the unreadable file is closed
+            using (Dialogs.AnswerBoxes(new List<string>()))
+                PrjExploreHelper.TreeMenu_onBulidDWGCatalog(null, EventArgs.Empty);
+            Assert.Contains("good.dwg", listed);
+            Assert.Equal(new[] { "A", "X" }, rows.OrderBy(r => r));
         }
 
         [Fact]

@@ -268,13 +268,19 @@ namespace MelleRia.Cad.PlugIn.Tests
             ProjectFolderDTO folder = MakeFolder(explorer);
             Forms.TreeNode node = Nodes(explorer.PrjDesignTree.Nodes).Single(n => (n.Tag as ProjectFolderDTO)?.ID == folder.ID);
             explorer.PrjDesignTree.SelectedNode = node;
-            string name = "立面图" + Guid.NewGuid().ToString("N").Substring(0, 6);
-            Click((s, e) =>
+            List<string> Rename(string label) => Click((s, e) =>
             {
                 PrjExploreHelper.TreeMenu_onRenameFolder(s, e);
                 typeof(Forms.TreeView).GetMethod("OnAfterLabelEdit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .Invoke(explorer.PrjDesignTree, new object[] { new Forms.NodeLabelEditEventArgs(node, name) });
+                    .Invoke(explorer.PrjDesignTree, new object[] { new Forms.NodeLabelEditEventArgs(node, label) });
             });
+            // a file of the new name beside the folder stops the local move: the server keeps the old name
+            string blocked = "剖面图" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            File.WriteAllText(FunctionTools.GetSellaNixLocalPath(folder.StrDirPath.Substring(0, folder.StrDirPath.LastIndexOf('\\') + 1) + blocked), "");
+            Assert.Single(Rename(blocked));
+            Assert.Equal(folder.Name, Folders().Single(f => f.ID == folder.ID).Name);
+            string name = "立面图" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Rename(name);
             Assert.Equal(name, Folders().Single(f => f.ID == folder.ID).Name);
         }
 
@@ -286,6 +292,22 @@ namespace MelleRia.Cad.PlugIn.Tests
             explorer.PrjDesignTree.SelectedNode = Nodes(explorer.PrjDesignTree.Nodes).Single(n => (n.Tag as ProjectFolderDTO)?.ID == folder.ID);
             Assert.Equal(new[] { "自定义目录删除成功！" }, Click(PrjExploreHelper.TreeMenu_onDeleteFolder));
             Assert.DoesNotContain(Folders(), f => f.ID == folder.ID);
+        }
+
+        [Fact]
+        public void TreeDeleteKeepsAFolderWithASubfolderAndADrawingOfItsOwn()
+        {
+            PrjExplorer explorer = SelectFolder("图纸");
+            ProjectFolderDTO folder = MakeFolder(explorer);
+            Forms.TreeNode node = Nodes(explorer.PrjDesignTree.Nodes).Single(n => (n.Tag as ProjectFolderDTO)?.ID == folder.ID);
+            explorer.PrjDesignTree.SelectedNode = node;
+            MakeFolder(explorer);
+            explorer.PrjDesignTree.SelectedNode = node;
+            string name = NewDrawing(new List<string>());
+            explorer.PrjDesignTree.SelectedNode = node;
+            Assert.Equal(new[] { "该目录下级目录存在图纸，无法删除！" }, Click(PrjExploreHelper.TreeMenu_onDeleteFolder));
+            Assert.Contains(Folders(), f => f.ID == folder.ID);
+            Assert.True(File.Exists(FunctionTools.GetSellaNixLocalPath(folder.StrDirPath + "\\" + name + ".dwg")));
         }
 
         [Fact]

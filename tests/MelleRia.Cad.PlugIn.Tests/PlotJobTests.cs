@@ -151,7 +151,8 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void BatchTempPlotWritesAPdfForEachFrameAndTheirMerge()
         {
-            string dir = BatchPlot(f => { });
+            // the folder as typed, without a trailing separator
+            string dir = BatchPlot(f => f.tb_Folder.Text = f.tb_Folder.Text.TrimEnd(Path.DirectorySeparatorChar));
             Assert.Equal(1, Pages(dir + "B-01_平面图_A1(b).pdf"));
             Assert.Equal(1, Pages(dir + "B-01-L_立面图_A1(b).pdf"));
             Assert.Equal(2, Pages(dir + "b.pdf"));
@@ -173,6 +174,35 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.Equal(2, Pages(earlier));
             Assert.True(File.Exists(dir + "B-01_平面图_A1(b).plt"));
             Assert.Null(CADBase.IsDwgOpen(dir + "b.dwg"));
+        }
+
+        [Fact]
+        public void BatchTempPlotEndsOnceWhenTheRestOfTheListIsDeletedWhilePaused()
+        {
+            string dir = NewFolder() + Path.DirectorySeparatorChar;
+            File.WriteAllText(dir + "b.dwg", Drawing("B-01"));
+            File.WriteAllText(dir + "c.dwg", Drawing("C-01"));
+            TestHost.Run("CoGwBatchTempDwgingPlot");
+            BatchTempDwgingPlot form = PrjExploreHelper.m_BatchTempDwgingPlotManage.m_BatchTempDwgingPlot;
+            PickFiles(dir + "b.dwg", dir + "c.dwg");
+            form.bt_AddLocal.PerformClick();
+            form.tb_Folder.Text = dir;
+            form.ck_PDF.Checked = true;
+            var texts = new List<string>();
+            using (Messages(texts))
+            {
+                form.bt_Start.PerformClick();
+                TestHost.Pump(() => form.bt_Stop.Enabled, 20);
+                form.bt_Stop.PerformClick(); // 暂停 after the first file
+                form.lv_Files.SelectedItems.Clear();
+                form.lv_Files.Items[1].Selected = true;
+                form.bt_Del.PerformClick();
+                form.bt_Stop.PerformClick(); // 继续
+                TestHost.Pump(() => texts.Contains("过程图打印完毕！"), 20);
+            }
+            form.Close();
+            Assert.Equal("过程图打印完毕！", texts.Last());
+            Assert.Single(texts, "过程图打印完毕！");
         }
 
         static string[] Texts(Document doc, string layer)

@@ -137,8 +137,9 @@ namespace MelleRia.Cad.PlugIn.Tests
         public void AuditMarkToolBarIsAddedDockedWithItsButtonsEachRunningACommand()
         {
             TestHost.Run("CoGwAuditMarkToolBar");
+            TestHost.Run("CoGwAuditMarkToolBar");
             ZcadToolbar bar = MenuManager.m_AuditMarkToolbar;
-            Assert.Contains(bar, Toolbars());
+            Assert.Same(bar, Assert.Single(Toolbars(), t => t.Name == "红线批注"));
             Assert.True(bar.Visible);
             Assert.Equal(ZcToolbarDockStatus.zcToolbarDockLeft, bar.DockStatus);
             ZcadToolbarItem[] items = bar.Cast<ZcadToolbarItem>().ToArray();
