@@ -5,7 +5,7 @@
 using System.Collections;
 using System.Collections.Generic;
 
-// PrjExploreHepler.cs imports this namespace; the control itself lives in System.Windows.Forms,
+// CADReactor.cs imports this namespace; the control itself lives in System.Windows.Forms,
 // which every file that uses it imports.
 namespace TreeListView
 {
