@@ -1,4 +1,4 @@
-// FunctionLogic.12.cs imports this namespace; the dialogs it opens live in MelleRia.Cad.ResourceDialog.
+// FunctionLogic.MenuState.cs imports this namespace; the dialogs it opens live in MelleRia.Cad.ResourceDialog.
 namespace MelleRia.Cad.ResourceDialog.Comparer
 {
 }

@@ -1,4 +1,4 @@
-// FunctionLogic.9.cs imports this namespace; the dialogs it opens live in MelleRia.Cad.ResourceDialog.
+// FunctionLogic.Upload.cs imports this namespace; the dialogs it opens live in MelleRia.Cad.ResourceDialog.
 namespace MelleRia.Cad.ResourceDialog.RegForm.Global
 {
 }
