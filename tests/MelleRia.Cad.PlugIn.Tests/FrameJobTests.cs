@@ -246,8 +246,9 @@ namespace MelleRia.Cad.PlugIn.Tests
             + "<Block Name=\"*Paper_Space\"><BlockReference Name=\"TK_H_A3_GW\" Position=\"0,0,0\"><AttributeReference Tag=\"图号\" TextString=\"A-02\"/></BlockReference></Block>";
 
         /// <summary>Opens a drawing with old frames in model space and on Layout1, syncs the first frame type with the new
-        /// frame G_H_A3 to the local frame folder, runs the frame replace and adds the drawing to its list.</summary>
-        static BatchReplaceFrame ShowFrameReplace(out string path)
+        /// frame G_H_A3 to the local frame folder, runs the frame replace and adds the drawing to its list, after setting
+        /// the dialog's modes if given.</summary>
+        static BatchReplaceFrame ShowFrameReplace(out string path, Action<BatchReplaceFrame> modes = null)
         {
             SyncFrameType("G_H_A3", "<Drawing>" + string.Format(Frame, "G_H_A3_GW").Replace("</Block>",
                 "<AttributeDefinition Tag=\"比例\" TextString=\"1:1\" Position=\"380,30,0\" Height=\"3.5\"/></Block>")
@@ -257,6 +258,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             path = doc.Name;
             TestHost.Run("CoGwFrameReplace");
             BatchReplaceFrame dlg = System.Windows.Forms.Application.OpenForms.OfType<BatchReplaceFrame>().Single();
+            modes?.Invoke(dlg);
             dlg.bt_AddCurrent.PerformClick();
             Pump(() => dlg.Enabled && dlg.lv_Files.Items.Count == 1);
             return dlg;
@@ -277,6 +279,50 @@ namespace MelleRia.Cad.PlugIn.Tests
             finally
             {
                 dlg.Close();
+            }
+        }
+
+        [Fact]
+        public void FrameReplaceWithTheBulkModeTooStillListsTheStandardFrames()
+        {
+            string path;
+            BatchReplaceFrame dlg = ShowFrameReplace(out path, d => d.ck_Bulk.Checked = true);
+            try
+            {
+                dlg.lv_Files.Items[0].Selected = true;
+                Assert.Equal(new[] { "Model|A-01|平面|A3|True|G_H_A3.dwg", "Layout1|A-02||A3|True|G_H_A3.dwg" }, dlg.lv_FrameInfo.Rows.Cast<DataGridViewRow>()
+                    .Select(r => string.Join("|", r.Cells.Cast<DataGridViewCell>().Select(c => c.Value))));
+            }
+            finally
+            {
+                dlg.Close();
+            }
+        }
+
+        [Fact]
+        public void FrameReplaceWithTheAttributeBlockModeListsADrawingWhoseBlockHoldsAnother()
+        {
+            TestHost.SignIn();
+            Document doc = Open("nested.dwg", string.Format(Frame, "PART") + "<Block Name=\"GROUP\"><BlockReference Name=\"PART\" Position=\"0,0,0\"/></Block>");
+            string path = doc.Name;
+            TestHost.Run("CoGwFrameReplace");
+            BatchReplaceFrame dlg = System.Windows.Forms.Application.OpenForms.OfType<BatchReplaceFrame>().Single();
+            var texts = new List<string>();
+            try
+            {
+                dlg.ck_AttBlock.Checked = true;
+                using (Dialogs.AnswerBoxes(texts))
+                {
+                    dlg.bt_AddCurrent.PerformClick();
+                    Pump(() => dlg.Enabled);
+                }
+                Assert.Equal(new[] { path }, dlg.lv_Files.Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text));
+                Assert.Empty(texts);
+            }
+            finally
+            {
+                dlg.Close();
+                Application.DocumentManager.Cast<Document>().FirstOrDefault(d => d.Name == path)?.CloseAndDiscard();
             }
         }
 

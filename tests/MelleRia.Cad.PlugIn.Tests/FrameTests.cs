@@ -68,7 +68,7 @@ namespace MelleRia.Cad.PlugIn.Tests
             var db = new Database(true, true);
             ObjectId first = Frame(db, false, "图号", "A-008", "图纸名称", "一");
             ObjectId model = Frame(db, false, "图号", "A-555", "图纸名称", "二");
-            ObjectId paper = Frame(db, true, "图号", "A-555", "图纸名称", "三");
+            ObjectId paper = Frame(db, true, "图号", "A-555"); // a numbered frame without 图纸名称 is listed too
             db.SaveAs(path, DwgVersion.Current);
 
             FunctionLogic.ModifyNumber(null, new List<ListViewItem> { new ListViewItem { Tag = new DrawingInfoDTO { Name = "A", FilePath = folder + "/A.dwg" } } });
@@ -77,11 +77,26 @@ namespace MelleRia.Cad.PlugIn.Tests
             form.NumberIncreaseModify.PerformClick();
             FontTests.Answer(Forms.DialogResult.OK);
             form.btnStart.PerformClick();
-            form.Close();
+            Func<string[]> numbers = () =>
+            {
+                using (var read = new Database(false, true))
+                {
+                    read.ReadDwgFile(path, FileShare.Read, true, "");
+                    return new[] { first, model, paper }.Select(id => Values(read, read.GetObjectId(false, id.Handle, 0))[0]).ToArray();
+                }
+            };
+            Assert.Equal(new[] { "A-008", "A-555", "A-009" }, numbers());
 
-            db = new Database(false, true);
-            db.ReadDwgFile(path, FileShare.Read, true, "");
-            Assert.Equal(new[] { "A-008", "A-555", "A-009" }, new[] { first, model, paper }.Select(id => Values(db, db.GetObjectId(false, id.Handle, 0))[0]));
+            // a start after a restore writes only its own change, not the earlier run's again
+            FontTests.Answer(Forms.DialogResult.OK);
+            form.btnRestore.PerformClick();
+            form.lvNewNumbers.Items[2].Selected = true;
+            form.tbNumber.Text = "A-010";
+            form.btnModifyNumber.PerformClick();
+            FontTests.Answer(Forms.DialogResult.OK);
+            form.btnStart.PerformClick();
+            form.Close();
+            Assert.Equal(new[] { "A-008", "A-555", "A-010" }, numbers());
         }
     }
 }
