@@ -84,7 +84,7 @@ namespace MelleRia.Cad.PlugIn
                     // All three "by" line weights collapse to "-3", so ByBlock and ByLayer are not
                     // told apart in this output.
                     if (weight == LineWeight.ByBlock || weight == LineWeight.ByLayer || weight == LineWeight.ByLayerDefault) layer_info.strLineWeight = "-3";
-                    else layer_info.strLineWeight = weight.ToString();
+                    else layer_info.strLineWeight = (((int)weight) / 100.0).ToString();
                     layer_info.strPlotStyleName = layer.PlotStyleName;
                     layer_info.IsPlottable = layer.IsPlottable;
                     layer_info.strDescription = layer.Description;

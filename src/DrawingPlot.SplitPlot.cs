@@ -27,6 +27,7 @@ namespace MelleRia.Cad.PlugIn
     {
         public bool ElectricityDrawingPlotProcess()
         {
+            Document doc = null;
             try
             {
                 #region 准备工作，如检测类型是否配置
@@ -38,7 +39,7 @@ namespace MelleRia.Cad.PlugIn
                 }
                 #endregion
 
-                Document doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+                doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
                 // The PDF folder is taken from the drawing's own path, so an unsaved drawing
                 // without a directory gives just a backslash.
                 string docPath = System.IO.Path.GetDirectoryName(doc.Name) + "\\";
@@ -357,10 +358,22 @@ namespace MelleRia.Cad.PlugIn
                 }
                 #endregion
 
+                return true;
+            }
+            catch (System.Exception ex)
+            {
+                // Any failure in any stage ends up here, so frames already plotted or uploaded
+                // before the error stay done while the method reports false; the added entities
+                // are still erased below.
+                ZwSoft.ZwCAD.ApplicationServices.Application.ShowAlertDialog(string.Format("DrawingPlotProcess异常：{0}", ex.Message));
+                return false;
+            }
+            finally
+            {
                 #region 删除加入打印基点的图板图框内容
                 // Entities added as plot base points are erased only when m_IsDel is set;
                 // otherwise they stay in the drawing and the id list is kept.
-                if (m_IsDel)
+                if (m_IsDel && doc != null && m_PlotAddObjIds != null)
                 {
                     using (doc.LockDocument())
                     {
@@ -379,15 +392,6 @@ namespace MelleRia.Cad.PlugIn
                     m_PlotAddObjIds.Clear();
                 }
                 #endregion
-
-                return true;
-            }
-            catch (System.Exception ex)
-            {
-                // Any failure in any stage ends up here, so frames already plotted or uploaded
-                // before the error stay done while the method reports false.
-                ZwSoft.ZwCAD.ApplicationServices.Application.ShowAlertDialog(string.Format("DrawingPlotProcess异常：{0}", ex.Message));
-                return false;
             }
         }
     }

@@ -22,6 +22,7 @@ namespace MelleRia.Cad.PlugIn
         #region 签名、会签、条形码、二维码打印标记信息
         public Boolean DrawingPlotProcess(string remarks)
         {
+            Document _Document = null;
             try
             {
                 if (GlobalData.PlotFileTypes.Count == 0)
@@ -29,7 +30,7 @@ namespace MelleRia.Cad.PlugIn
                     throw new Exception("未配置打印文件类型");
                 }
 
-                Document _Document = Application.DocumentManager.MdiActiveDocument;
+                _Document = Application.DocumentManager.MdiActiveDocument;
                 string path = Path.GetDirectoryName(_Document.Name) + "\\";           
                 List<Handle> frameHandles = GetAllFrameHandles(_Document);  //获取所有图框的句柄
                 // The work is split into three document locks and transactions. The first commits
@@ -453,8 +454,20 @@ namespace MelleRia.Cad.PlugIn
                     }
                 }
 
+                return true;
+            }
+            catch (Exception ex)
+            {
+                // Any failure shows the message and returns false. Transactions committed earlier
+                // are not rolled back, so files already plotted remain; the texts added are
+                // still erased below.
+                Application.ShowAlertDialog("DrawingPlotProcess异常：" + ex.Message);
+                return false;
+            }
+            finally
+            {
                 //进入事务，删除插入的打印信息（若进行了删除）
-                if (m_IsDel)
+                if (m_IsDel && _Document != null && m_PlotAddObjIds != null)
                 {
                     // Erasing happens in its own lock and transaction, after all plots are
                     // written, so the plot files keep the added marks while the drawing loses
@@ -474,14 +487,6 @@ namespace MelleRia.Cad.PlugIn
                     // Cleared only after the erase transaction commits.
                     m_PlotAddObjIds.Clear();
                 }
-                return true;
-            }
-            catch (Exception ex)
-            {
-                // Any failure shows the message and returns false. Transactions committed earlier
-                // are not rolled back, so texts already added and files already plotted remain.
-                Application.ShowAlertDialog("DrawingPlotProcess异常：" + ex.Message);
-                return false;
             }
         }
         #endregion

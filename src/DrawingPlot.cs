@@ -142,6 +142,7 @@ namespace MelleRia.Cad.PlugIn
         /// </summary>
         public bool DrawingPlotProcessAllLayout(string remarks)
         {
+            Document DocActve = null;
             try
             {
                 if (GlobalData.PlotFileTypes.Count == 0)
@@ -149,7 +150,7 @@ namespace MelleRia.Cad.PlugIn
                     throw new Exception("未配置打印文件类型");
                 }
 
-                Document DocActve = AppShell.DocumentManager.MdiActiveDocument;
+                DocActve = AppShell.DocumentManager.MdiActiveDocument;
                 string outDir = Path.GetDirectoryName(DocActve.Name) + "\\";
                 // 获取所有布局名称及布局的图框
                 Dictionary<string, List<Handle>> layouFrameHandles = GetAllLayoutFrameHandles(DocActve);
@@ -627,8 +628,19 @@ namespace MelleRia.Cad.PlugIn
                 }
 
 
+                return true;
+            }
+            catch (Exception exp)
+            {
+                // Any failure stops processing of the remaining layouts, is shown to the user and
+                // yields false; the marks added for plotting are still erased below.
+                AppShell.ShowAlertDialog("DrawingPlotProcess异常：" + exp.Message);
+                return false;
+            }
+            finally
+            {
                 //删除添加的签章
-                if (m_IsDel && m_PlotAddObjIds != null)
+                if (m_IsDel && m_PlotAddObjIds != null && DocActve != null)
                 {
                     using (DocumentLock docLck = DocActve.LockDocument())
                     {
@@ -644,15 +656,6 @@ namespace MelleRia.Cad.PlugIn
                     }
                     m_PlotAddObjIds.Clear();
                 }
-
-                return true;
-            }
-            catch (Exception exp)
-            {
-                // Any failure stops processing of the remaining layouts, is shown to the user and
-                // yields false; changes already committed stay in the drawing.
-                AppShell.ShowAlertDialog("DrawingPlotProcess异常：" + exp.Message);
-                return false;
             }
         }
     }

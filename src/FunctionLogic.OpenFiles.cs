@@ -250,6 +250,7 @@ namespace MelleRia.Cad.PlugIn
             }
             catch (Exception e)
             {
+                CADReactor.m_UserDel = false;
                 // The original exception is wrapped with the method name prefixed to its message,
                 // so callers see where it failed.
                 throw new Exception("OpenDrawing异常："+e.Message);
@@ -531,6 +532,7 @@ namespace MelleRia.Cad.PlugIn
             }
             catch (Exception e)
             {
+                CADReactor.m_UserDel = false;
                 throw new Exception("OpenFetchFileElectricity异常：" + e.Message);
             }
         }
@@ -610,6 +612,7 @@ namespace MelleRia.Cad.PlugIn
             }
             catch (Exception e)
             {
+                CADReactor.m_UserDel = false;
                 throw new Exception("OpenAuditFileElectricity异常：" + e.Message);
             }
         }
@@ -769,6 +772,7 @@ namespace MelleRia.Cad.PlugIn
             }
             catch(Exception e)
             {
+                CADReactor.m_UserDel = false;
                 MessageBox.Show(e.Message); return false;
             }
         }
@@ -874,6 +878,7 @@ namespace MelleRia.Cad.PlugIn
             }
             catch (Exception e)
             {
+                CADReactor.m_UserDel = false;
                 MessageBox.Show(e.Message); return false;
             }
         }

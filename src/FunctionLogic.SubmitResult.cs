@@ -877,7 +877,9 @@ namespace MelleRia.Cad.PlugIn
                     catch ( Exception eximp )
                     {
                         // A failure to close one drawing is reported, and the loop goes on closing
-                        // the rest.
+                        // the rest; the delete mark is taken back, so no other drawing's file is
+                        // deleted when it closes.
+                        CADReactor.m_UserDel = false;
                         MessageBox.Show("文件关闭异常：" + pair.Value + eximp.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error );
                     }
 

@@ -377,7 +377,7 @@ namespace MelleRia.Cad.PlugIn
                     DrawingInfoDTO xrefDTO = CacheTool.DrawingGetByFilePath(xrefFile.Key);
                     // A reference with no cached DTO is passed as null to
                     // DrawingDTOToXrefDrawingDTO. Any resulting exception, like every other
-                    // failure here, is swallowed by the empty catch.
+                    // failure here, is shown by the catch below.
                     xrefsDTOs.Add(DrawingDTOToXrefDrawingDTO(xrefDTO));
                 }
 
@@ -386,9 +386,9 @@ namespace MelleRia.Cad.PlugIn
                 if (newDwgDTO == null)
                 {
                     MessageBox.Show("上传失败！", "信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                    // The upload failure is shown to the user first, and this throw then exits
-                    // through the empty catch so no cache change happens.
-                    throw new Exception();
+                    // The upload failure is shown to the user, and the return leaves the cache
+                    // as it was.
+                    return;
                 }
 
                 //上传引用关系
@@ -401,9 +401,9 @@ namespace MelleRia.Cad.PlugIn
                 CacheTool.DrawingDelete(curDwgDTO.ID);
                 CacheTool.DrawingAdd(newDwgDTO);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                MessageBox.Show("上传失败！" + ex.Message, "信息", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 

@@ -252,7 +252,7 @@ namespace MelleRia.Cad.PlugIn
                         var pBTR = (BlockTableRecord)transOld.GetObject(item, OpenMode.ForWrite);
                         // Every block reference is expected to carry the extension dictionary and
                         // table. A reference without them throws, and the catch at the end then
-                        // abandons the whole pass silently.
+                        // reports it and abandons the whole pass.
                         foreach (var it in pBTR.GetBlockReferenceIds(true, true))
                         {
                             var objNew = (Entity)transOld.GetObject(it, OpenMode.ForWrite, true);
@@ -312,9 +312,9 @@ namespace MelleRia.Cad.PlugIn
                     dbOld.Dispose();
                 }
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-
+                MessageBox.Show(ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 

@@ -243,7 +243,9 @@ namespace MelleRia.Cad.PlugIn
                 int entCount = 0;
                 using (Transaction tran = database.TransactionManager.StartTransaction())
                 {
-                    BlockTableRecord bltr = tran.GetObject(database.CurrentSpaceId, OpenMode.ForRead) as BlockTableRecord;
+                    // The paper space is read, whatever space was current when the file was
+                    // saved.
+                    BlockTableRecord bltr = tran.GetObject(SymbolUtilityServices.GetBlockPaperSpaceId(database), OpenMode.ForRead) as BlockTableRecord;
                     foreach (var entId in bltr)
                     {
                         entCount++;
@@ -253,7 +255,7 @@ namespace MelleRia.Cad.PlugIn
                 List<ObjectId> idList = new List<ObjectId>();
                 using (Transaction tran = database.TransactionManager.StartTransaction())
                 {
-                    BlockTableRecord bltr = database.CurrentSpaceId.GetObject(OpenMode.ForRead) as BlockTableRecord;
+                    BlockTableRecord bltr = SymbolUtilityServices.GetBlockPaperSpaceId(database).GetObject(OpenMode.ForRead) as BlockTableRecord;
 
                     foreach (var entId in bltr)
                     {
@@ -324,7 +326,7 @@ namespace MelleRia.Cad.PlugIn
                     bar.ShowProcess(BarState.GetEntitySpace, 90, "图元筛选完成", null);
                 }
                 // The whole file is saved back, so everything not erased above (other spaces,
-                // other layouts, tables) is kept in the output; only the current space is
+                // other layouts, tables) is kept in the output; only the paper space is
                 // filtered.
                 database.SaveAs(spiltFilePath, true, DwgVersion.AC1021, database.SecurityParameters);
                 bar.ShowProcess(BarState.GetEntitySpace, 100, "另存完成", null);

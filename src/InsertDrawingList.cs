@@ -563,10 +563,11 @@ namespace MelleRia.Cad.PlugIn
                         //插入图框之前查询图框尺寸
                         bool isFirst = false;
                         GetFrame(strFrame[0], frame);
-                        // One frame per page of rows, rounded up. For example, 30 rows at 25 per
-                        // page give Math.Ceiling(1.2) = 2 frames. With zero rows no frame is
-                        // inserted and isFirst stays false.
-                        int ALLFrame = Convert.ToInt32(Math.Ceiling(Convert.ToDouble(selFrameInfo.Count) / catalogConfig.RowCount));
+                        // One frame per table drawn below: the rows and the summary row after
+                        // them, a page each, rounded up. For example, 30 rows at 25 per page give
+                        // Math.Ceiling(1.24) = 2 frames, and 25 rows give 2 too, the second
+                        // holding the summary row's table.
+                        int ALLFrame = Convert.ToInt32(Math.Ceiling(Convert.ToDouble(selFrameInfo.Count + 1) / catalogConfig.RowCount));
                         for (int i = 0; i < ALLFrame; i++)
                         {
                             if (i == 0)
@@ -1817,6 +1818,7 @@ namespace MelleRia.Cad.PlugIn
                         }
                         //附加属性
                         blkRef.AttributeCollection.AppendAttribute(attr);
+                        trans.AddNewlyCreatedDBObject(attr, true);
                     }
                 }
             }

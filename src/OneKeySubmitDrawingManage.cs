@@ -872,6 +872,7 @@ namespace MelleRia.Cad.PlugIn
                     }
                     catch (Exception ex)
                     {
+                        CADReactor.m_UserDel = false;
                         System.Windows.Forms.MessageBox.Show("文件关闭异常：" + item.Value + ex.Message, "错误", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                     }
                 }

@@ -209,6 +209,22 @@ namespace MelleRia.Cad.PlugIn
                 {
                     throw new Exception("调用接口失败！");
                 }
+                if (theSelAudit.AuditType == AuditType.Audit)
+                {
+                    var theProject = ServerProjectData.GetFullProjectInfo(m_prjExplorer.CurPrjID);
+                    if (theProject.ProjectType == "常规")
+                    {
+                        url = GlobalData.SvrFile.IniReadValue("ServerInfo", "RoutineAuditListUrl");
+                    }
+                    else if (theProject.ProjectType == "综合")
+                    {
+                        url = GlobalData.SvrFile.IniReadValue("ServerInfo", "SyntheticalAuditListUrl");
+                    }
+                }
+                else if (theSelAudit.AuditType == AuditType.DesignChange)
+                {
+                    url = GlobalData.SvrFile.IniReadValue("ServerInfo", "DesignChangeUrl");
+                }
                 if (string.IsNullOrEmpty(GlobalData.CurUserDTO.JWTToken))
                 {
                     url = url + "&TaskExecID=" + theSelAudit.TaskExecID + "&ID=" + theSelAudit.ID + "&SystemName=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Account) + "&IsDomain=False&PWD=" + HttpUtility.UrlEncode(GlobalData.CurUserDTO.Password) + "&T=" + System.DateTime.Now.ToString();

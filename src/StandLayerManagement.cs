@@ -434,9 +434,15 @@ namespace MelleRia.Cad.PlugIn
                     string ruleName = dlg.RuleName;
 
                     if (string.IsNullOrEmpty(majorName))
-                        throw new System.Exception("未选择专业！");
+                    {
+                        MessageBox.Show("未选择专业！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        return;
+                    }
                     if (string.IsNullOrEmpty(ruleName))
-                        throw new System.Exception("未输入规则名！");
+                    {
+                        MessageBox.Show("未输入规则名！", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        return;
+                    }
 
                     // 获取当前专业规则
                     TreeNode majorTreeNode = m_layerManager.GetMajorTreeNode(majorName);
@@ -762,7 +768,7 @@ namespace MelleRia.Cad.PlugIn
             }
             catch (System.Exception)
             {
-
+                throw;
             }
 
         }

@@ -40,6 +40,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
     public static class SymbolUtilityServices
     {
         public static ObjectId GetBlockModelSpaceId(Database db) => db.ModelSpaceId;
+        public static ObjectId GetBlockPaperSpaceId(Database db) => db.PaperSpaceId;
     }
 
     public class Database : IDisposable
@@ -106,7 +107,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Point3d Pextmin => SpaceExtents(PaperSpaceId).MinPoint;
         public Point3d Pextmax => SpaceExtents(PaperSpaceId).MaxPoint;
 
-        private ObjectId PaperSpaceId => TileMode ? Blocks[BlockTableRecord.PaperSpace] : CurrentSpaceId;
+        internal ObjectId PaperSpaceId => TileMode ? Blocks[BlockTableRecord.PaperSpace] : CurrentSpaceId;
 
         private static Extents3d SpaceExtents(ObjectId spaceId)
         {

@@ -110,7 +110,7 @@ namespace MelleRia.Cad.ResourceDialog
         }
 
         /// <summary>
-        /// "-1" 随层，"-2" 随块，"-3" 默认，其余为毫米数（"0.25" 或值名 "LineWeight025" 显示为 "0.25 mm"）
+        /// "-1" 随层，"-2" 随块，"-3" 默认，其余为毫米数（如 "0.25" 显示为 "0.25 mm"）
         /// </summary>
         public static string LineWeightText(string code)
         {
@@ -122,8 +122,6 @@ namespace MelleRia.Cad.ResourceDialog
             }
             double mm;
             if (double.TryParse(code, out mm)) return mm.ToString() + " mm";
-            ZwSoft.ZwCAD.DatabaseServices.LineWeight weight;
-            if (code != null && code.StartsWith("LineWeight") && System.Enum.TryParse(code, out weight)) return ((int)weight / 100.0).ToString() + " mm";
             return code;
         }
 
