@@ -198,6 +198,31 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
+        public void ManagerAsksForTheNameOfANewRuleAndAddsNone()
+        {
+            string major = Standard(Std("WALL", 1));
+            try
+            {
+                Dialogs.When<LayerManagerDlg>(f =>
+                {
+                    f.MajorTree.SelectedNode = f.GetMajorTreeNode(major);
+                    Dialogs.When<AddLayerRule>(d =>
+                    {
+                        Dialogs.When("MessageBoxForm", box => box.DialogResult = DialogResult.OK);
+                        d.BtnOK.PerformClick();
+                        d.Close();
+                    });
+                    f.AddRuleBt.PerformClick();
+                    f.CloseBt.PerformClick();
+                });
+                TestHost.Run("CoGwLayerManager");
+                XElement table = XDocument.Load(LayerTableXmlManager.XmlPath).Descendants("LayerTable").Single(t => (string)t.Attribute("Subject") == major);
+                Assert.Single(table.Elements("Rule"));
+            }
+            finally { DropStandard(major); }
+        }
+
+        [Fact]
         public void XrefManagerSavesARuleAndAppliesItToTheXrefLayersOnly()
         {
             string major = Standard(Std("WALL", 3));

@@ -114,6 +114,33 @@ namespace MelleRia.Cad.PlugIn.Tests
         }
 
         [Fact]
+        public void AttachingACheckedResultToAnAuditOpensTheAuditPageOfTheProjectsType()
+        {
+            string audit = Path.Combine(TestHost.Store, "audits", "attach.json");
+            File.WriteAllText(audit, "{\"UserID\":\"u001\",\"Audit\":{\"ID\":\"attach\",\"PrjId\":\"p001\",\"TaskExecID\":\"t9\",\"AuditType\":\"Audit\",\"IsExecuting\":true}}");
+            try
+            {
+                PrjExplorer explorer = SelectFolder(n => ((ProjectFolderDTO)n.Tag).ID == "arc-result-pkg");
+                Show(explorer.SpiltWorkFileList);
+                foreach (Forms.ListViewItem item in explorer.SpiltWorkFileList.Items)
+                    item.Checked = item.SubItems[2].Text == "ARC-PM-001.dwg";
+                string address = null;
+                Dialogs.When<AuditList>(a =>
+                {
+                    a.lv_Audits.Items.Cast<Forms.ListViewItem>().Single(i => ((AuditListInfoDTO)i.Tag).ID == "attach").Selected = true;
+                    a.bt_Ok.PerformClick();
+                });
+                Dialogs.When<webhtp>(w => { address = w.tb_Address.Text; w.Close(); });
+                var boxes = new List<string>();
+                using (Dialogs.AnswerBoxes(boxes))
+                    PrjExploreHelper.SpiltListMenu_OnAttachAuditSubmit(null, EventArgs.Empty);
+                Assert.Empty(boxes);
+                Assert.StartsWith(GlobalData.SvrFile.IniReadValue("ServerInfo", "RoutineAuditListUrl") + "&TaskExecID=t9&ID=attach&", address);
+            }
+            finally { File.Delete(audit); }
+        }
+
+        [Fact]
         public void DoubleClickOnAResultOpensItAsAResult()
         {
             PrjExplorer explorer = SelectFolder(n => ((ProjectFolderDTO)n.Tag).ID == "arc-result-pkg");

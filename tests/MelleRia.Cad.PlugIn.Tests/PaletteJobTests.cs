@@ -581,6 +581,8 @@ namespace MelleRia.Cad.PlugIn.Tests
             Assert.Contains(files, t => t.Contains("一层平面图"));
         }
 
+        /// <summary>With a page of two rows, the folder's two drawings fill the first table, so the summary row's
+        /// table has a frame of its own.</summary>
         [Fact]
         public void BuildCatalogListsTheFoldersDrawings()
         {
@@ -597,16 +599,21 @@ namespace MelleRia.Cad.PlugIn.Tests
             });
             List<ObjectId> before = ModelSpace().ToList();
             List<string> boxes;
+            Cad.Common.Common.DWGCatalogConfig config = Cad.Common.Common.CatalogConfigMananger.GetInstance().GetConfigByType("图纸目录");
+            int rowCount = config.RowCount;
+            config.RowCount = 2;
             try
             {
                 boxes = Click(PrjExploreHelper.TreeMenu_onBulidDWGCatalog);
             }
             finally
             {
+                config.RowCount = rowCount;
                 DropFrameType();
             }
             Assert.Empty(boxes);
             Assert.Contains(files, t => t.Contains("一层平面图"));
+            Assert.Equal(2, ModelSpace().Except(before).Count(id => id.GetObject(OpenMode.ForRead) is BlockReference));
             List<string> texts = Texts(ModelSpace().Except(before));
             Assert.Contains("ARC-PM-001", texts);
             Assert.Contains("二层平面图", texts);
