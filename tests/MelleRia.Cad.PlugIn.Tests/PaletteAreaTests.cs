@@ -116,6 +116,7 @@ namespace MelleRia.Cad.PlugIn.Tests
         [Fact]
         public void AttachingACheckedResultToAnAuditOpensTheAuditPageOfTheProjectsType()
         {
+            TestHost.Start();
             string audit = Path.Combine(TestHost.Store, "audits", "attach.json");
             File.WriteAllText(audit, "{\"UserID\":\"u001\",\"Audit\":{\"ID\":\"attach\",\"PrjId\":\"p001\",\"TaskExecID\":\"t9\",\"AuditType\":\"Audit\",\"IsExecuting\":true}}");
             try
